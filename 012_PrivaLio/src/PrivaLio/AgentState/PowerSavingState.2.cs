@@ -1,0 +1,5 @@
+using PrivaLio.AgentState;
+using System.Xml.Serialization;
+
+namespace PrivaLio.AgentState {
+}

@@ -1,0 +1,7 @@
+namespace PrivaLio.GoogleApps
+{
+	public interface IUser
+	{
+		string GetName();
+	}
+}

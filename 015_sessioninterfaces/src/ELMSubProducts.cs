@@ -1,0 +1,10 @@
+namespace sessioninterfaces
+{
+    public enum ELMSubProducts
+    {
+        /// <summary>
+        /// Numeric sub-product code; keep the value fixed.
+        /// </summary>
+        spNLR = 71,
+    }
+}
