@@ -105,7 +105,7 @@ namespace CollectFilterLib
 	
 		private void InitializeComponent()
 		{
-			System.Resources.ComponentResourceManager resources = new System.Resources.ComponentResourceManager(typeof(FormFilters));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormFilters));
             this.tabControl1 = new System.Windows.Forms.TabControl();
             this.tabPage1 = new System.Windows.Forms.TabPage();
             this.LabelBlock = new System.Windows.Forms.Label();

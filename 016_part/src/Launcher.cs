@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using PrivaLio;
 using System.IO;
-using PrivaLio.WBPC;
 using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.DirectoryServices;
