@@ -79,7 +79,7 @@ namespace PMSERVICELib
         }
         
         public void Dispose() {
-            Finalize();
+            Cleanup();
             System.GC.SuppressFinalize(this);
         }
     }

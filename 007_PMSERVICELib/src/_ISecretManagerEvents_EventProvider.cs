@@ -35,7 +35,7 @@ namespace PMSERVICELib
         /// SuppressFinalize keeps the finalizer from running the same cleanup again.
         /// </summary>
         public void Dispose() {
-            Finalize();
+            Cleanup();
             System.GC.SuppressFinalize(this);
         }
     }

@@ -152,12 +152,6 @@ namespace PMSERVICELib
     }
     
     /// <summary>
-    /// Signature must match _IALInfoEvents::Update exactly, because the sink forwards its arguments
-    /// unchanged to this delegate.
-    /// </summary>
-    public delegate void _IALInfoEvents_UpdateEventHandler(alobj a, int b, int c, int d, string e);
-
-    /// <summary>
     /// Values are fixed by the COM type library; eNone is zero, so it is also the default value.
     /// </summary>
     public enum EStorageType
@@ -188,6 +182,8 @@ namespace PMSERVICELib
     [TypeLibTypeAttribute(TypeLibTypeFlags.FCanCreate)]
     public class ALInfoClass : IALInfo, ALInfo, _IALInfoEvents_Event
     {
+        public virtual extern event _IALInfoEvents_UpdateEventHandler Update;
+
         /// <summary>
         /// Counts only the accounts in the given state; pass asAll to count every account.
         /// </summary>

@@ -10,7 +10,7 @@ namespace ProfilePreload
         {
             object[] args = new Object[] { FileName };
 
-            int iResult = (int)this.GetType().InvokeMember(
+            int iResult = (int)typeof(SecretManagerClass).InvokeMember(
                 "CustomLoad",
                 System.Reflection.BindingFlags.InvokeMethod,
                 null,
@@ -24,7 +24,7 @@ namespace ProfilePreload
         {
             object[] args = new Object[] { FileName };
 
-            String strResult = (String)this.GetType().InvokeMember(
+            String strResult = (String)typeof(SecretManagerClass).InvokeMember(
                 "GetSidByLogin",
                 System.Reflection.BindingFlags.InvokeMethod,
                 null,
@@ -37,7 +37,7 @@ namespace ProfilePreload
         public bool IsSecretExist(String strSID)
         {
             object[] args = new Object[] { strSID };
-            bool bResult = (bool)this.GetType().InvokeMember(
+            bool bResult = (bool)typeof(SecretManagerClass).InvokeMember(
                 "IsSecretExist",
                 System.Reflection.BindingFlags.InvokeMethod,
                 null,
@@ -56,7 +56,7 @@ namespace ProfilePreload
                     strA,
                     Checked
                 };
-            this.GetType().InvokeMember(
+            typeof(SecretManagerClass).InvokeMember(
                 "SetSecretPreloadAspNet",
                 System.Reflection.BindingFlags.InvokeMethod,
                 null,
@@ -71,7 +71,7 @@ namespace ProfilePreload
                 strSID,
                 StrEmail
             };
-            this.GetType().InvokeMember(
+            typeof(SecretManagerClass).InvokeMember(
                 "SetVerEmail",
                 System.Reflection.BindingFlags.InvokeMethod,
                 null,
@@ -83,14 +83,14 @@ namespace ProfilePreload
         {
             get
             {
-                ISettings retVal = (ISettings)this.GetType().InvokeMember("Settings", System.Reflection.BindingFlags.GetProperty, null, this, new Object[] { });
+                ISettings retVal = (ISettings)typeof(SecretManagerClass).InvokeMember("Settings", System.Reflection.BindingFlags.GetProperty, null, this, new Object[] { });
                 return retVal;
             }
         }
 
         public bool UseEmailVerification()
         {
-            bool retVal = (bool)this.GetType().InvokeMember("UseEmailVerification", System.Reflection.BindingFlags.InvokeMethod, null, this, new Object[] { });
+            bool retVal = (bool)typeof(SecretManagerClass).InvokeMember("UseEmailVerification", System.Reflection.BindingFlags.InvokeMethod, null, this, new Object[] { });
             return retVal;
         }
 
