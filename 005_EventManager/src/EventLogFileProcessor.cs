@@ -1036,7 +1036,7 @@ internal sealed class EventLogFileProcessor
 			string text = string.Empty;
 			try
 			{
-				AD_Utils.GetDomainParameters(Environment.UserDomainName, out empty, out text);
+				AD_Utils.GetDomainParameters(Environment.UserDomainName, ref empty, ref text);
 			}
 			catch (Exception ex)
 			{

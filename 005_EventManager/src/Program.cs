@@ -16,7 +16,6 @@ using NCM_Setup_Actions;
 using EllaVan;
 
 using PrivaLio;
-using PrivaLio.AD_Storage;
 
 using PrivaLio.SharedMemory;
 

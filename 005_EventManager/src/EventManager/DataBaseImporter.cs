@@ -541,7 +541,7 @@ namespace EventManager
                                     // the directory. The SID text itself is used as the user name.
                                     try
                                     {
-                                        PrivaLio.AD_Utils.GetDomainParameters(Environment.UserDomainName.ToString(), out adDomainAddress, out adDomainAlias);
+                                        PrivaLio.AD_Utils.GetDomainParameters(Environment.UserDomainName.ToString(), ref adDomainAddress, ref adDomainAlias);
                                     }
                                     catch
                                     {
