@@ -11,6 +11,18 @@ namespace PrivaLio
         #region ctor
         private Dictionary<ProductType, string> productTypesAsString;
 
+        public AboutForm()
+        {
+            InitializeComponent();
+            this.Text = About.title;
+            this.lblProductNameAndVersion.Text = About.title + " " + About.version;
+            this.label_AboutText.Text = About.productCode;
+            this.pictureBox_Logo.Image = About.iconImage;
+            this.mmoLicense.Text = About.urlOrderPage;
+            FillInfo();
+            SetStateGUI(About.licenseProductType);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null)) 
