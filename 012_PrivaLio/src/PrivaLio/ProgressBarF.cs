@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
 using PrivaLio.SharedMemory;
@@ -11,7 +12,8 @@ namespace PrivaLio
     /// the window, so Do returns once the task has finished. Cancel sets doCancel and calls
     /// task.CancelTask. A quiet bar (ProgressBarF(true)) shows nothing and runs the task in Do.
     /// With ExportToSharedMemory_Progress set, the percentage done is also written to the shared
-    /// memory object pbar_Export_Data_Variable_Name, for another process to show.
+    /// memory object pbar_Export_Data_Variable_Name, for another process to show. An exception
+    /// thrown by the task is traced and ends the run as Complete does.
     /// </summary>
     public class ProgressBarF : Form
     {
@@ -137,6 +139,12 @@ namespace PrivaLio
             try
             {
                 task.RunTask();
+            }
+            catch (Exception ex)
+            {
+                // A task may stop by throwing (a cancelled scan does); the caller reads its result
+                // or its own cancel state after Do.
+                Trace.TraceWarning("Long task ended with an exception: " + ex);
             }
             finally
             {
