@@ -100,6 +100,15 @@ namespace PrivaLio.TaskScheduler
             }
         }
 
+        /// <summary>
+        /// For how long after each start the task is started again.
+        /// </summary>
+        public int DurationMinutes
+        {
+            get { return (int)_Trigger.MinutesDuration; }
+            set { _Trigger.MinutesDuration = (uint)value; SyncTrigger(); }
+        }
+
         protected void SetStartTime(ushort hour, ushort minutes)
         {
             _Trigger.StartHour = hour;
