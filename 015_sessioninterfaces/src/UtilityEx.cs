@@ -75,13 +75,13 @@ namespace sessioninterfaces
         /// Every provider, including espEventManager, currently maps to the same extension; the
         /// switch only gives a place to diverge per provider.
         /// </summary>
-        public static string GetReportFileNameExtension(PrivaLio.Session.eSessionProvider prov_enum)
+        public static string GetReportFileNameExtension(eSessionProvider prov_enum)
         {
             string retval = null;
 
             switch (prov_enum)
             {
-                case PrivaLio.Session.eSessionProvider.espEventManager:
+                case eSessionProvider.espEventManager:
                     retval = AUX.iv_PGXLSX;
                     break;
 

@@ -15,6 +15,12 @@ namespace sessioninterfaces
 		private System.Windows.Forms.TextBox tbSingleText;
 		private bool forceClosing = false;
 
+		public WaitingForm()
+		{
+			InitializeComponent();
+			this.FormClosing += StopProgressOnClosing;
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && (components != null))

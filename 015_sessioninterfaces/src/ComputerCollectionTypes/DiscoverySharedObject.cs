@@ -12,6 +12,10 @@ namespace sessioninterfaces.ComputerCollectionTypes
         SharedObjectSource _source;
         Platform _platform;
 
+        public DiscoverySharedObject()
+        {
+        }
+
         public DiscoverySharedObject(Platform platform, SharedObjectSource source)
         {
             _platform = platform;

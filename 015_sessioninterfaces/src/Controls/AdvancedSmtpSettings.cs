@@ -21,6 +21,10 @@ namespace sessioninterfaces.Controls {
     private Label label7;
     private HLine hLine2;
 
+    public AdvancedSmtpSettings() {
+      InitializeComponent();
+    }
+
     protected override void Dispose(bool disposing) {
       if (disposing && components != null) {
         components.Dispose();

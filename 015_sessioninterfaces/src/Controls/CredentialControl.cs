@@ -23,6 +23,11 @@ namespace sessioninterfaces.Controls
         private Label lblDescription2;
         private Label lblName;
         private Label lblDivider;
+
+        public CredentialControl()
+        {
+            InitializeComponent();
+        }
         #endregion
 
         #region Dispose

@@ -19,6 +19,11 @@ namespace sessioninterfaces.Controls
         private PictureBox featureImage;
         private Label featureRightDivider;
         private TableLayoutPanel featureContainer;
+
+        public FeatureSet()
+        {
+            InitializeComponent();
+        }
         #endregion
 
         #region Dispose
