@@ -31,8 +31,8 @@ namespace sessioninterfaces.DiscoveryControls
             Label through = new Label { Text = "through", AutoSize = true };
             through.Location = new System.Drawing.Point(138, 11);
             ipEnd.SetBounds(188, 8, 126, 20);
-            ipStart.AutoHeight = ipEnd.AutoHeight = true;
             ipStart.BorderStyle = ipEnd.BorderStyle = BorderStyle.Fixed3D;
+            ipStart.AutoHeight = ipEnd.AutoHeight = true;
             btnAdd.Text = "Add";
             btnAdd.SetBounds(277, 36, 75, 23);
             lbRanges.SetBounds(8, 36, 262, 174);

@@ -11,6 +11,7 @@ namespace sessioninterfaces.DiscoveryControls
     public class IPAddressControl : UserControl
     {
         private readonly TextBox[] boxes = new TextBox[4];
+        private readonly Label[] dots = new Label[3];
         private bool allowInternalTab;
         private bool autoHeight;
 
@@ -23,15 +24,16 @@ namespace sessioninterfaces.DiscoveryControls
                 box.BorderStyle = BorderStyle.None;
                 box.MaxLength = 3;
                 box.TextAlign = HorizontalAlignment.Center;
-                box.Width = 28;
-                box.Dock = DockStyle.Left;
                 box.TabStop = i == 0;
                 box.KeyPress += Box_KeyPress;
                 box.KeyUp += delegate(object sender, KeyEventArgs e) { OnKeyUp(e); };
                 boxes[i] = box;
                 Controls.Add(box);
                 if (i < 3)
-                    Controls.Add(new Label { Text = ".", Width = 6, Dock = DockStyle.Left, BackColor = SystemColors.Window });
+                {
+                    dots[i] = new Label { Text = ".", AutoSize = false, BackColor = SystemColors.Window };
+                    Controls.Add(dots[i]);
+                }
             }
             Size = new Size(4 * 28 + 3 * 6 + 4, 20);
         }
@@ -59,7 +61,7 @@ namespace sessioninterfaces.DiscoveryControls
             {
                 autoHeight = value;
                 if (autoHeight)
-                    Height = boxes[0].PreferredHeight + 4;
+                    Height = boxes[0].PreferredHeight + (Height - ClientSize.Height) + 4;
             }
         }
 
@@ -84,6 +86,26 @@ namespace sessioninterfaces.DiscoveryControls
                 for (int i = 0; i < 4; i++)
                     boxes[i].Text = i < parts.Length ? parts[i].Trim() : string.Empty;
             }
+        }
+
+        /// <summary>
+        /// The four boxes share the width left beside the three dots, left to right.
+        /// </summary>
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            int width = Math.Max(8, (ClientSize.Width - 3 * 6) / 4);
+            int x = 0;
+            for (int i = 0; i < 4 && boxes[3] != null; i++)
+            {
+                boxes[i].SetBounds(x, 1, width, ClientSize.Height - 1);
+                x += width;
+                if (i < 3)
+                {
+                    dots[i].SetBounds(x, 1, 6, ClientSize.Height - 1);
+                    x += 6;
+                }
+            }
+            base.OnLayout(e);
         }
 
         public byte[] GetAddressBytes()

@@ -11,6 +11,7 @@ namespace sessioninterfaces.DiscoveryControls
     public class SelectSiteForm : Form
     {
         private readonly ListBox lbSites = new ListBox();
+        private readonly Label lbError = new Label();
         private readonly Button btnOk = new Button();
         private readonly Button btnCancel = new Button();
 
@@ -21,7 +22,8 @@ namespace sessioninterfaces.DiscoveryControls
             MaximizeBox = MinimizeBox = false;
             ShowInTaskbar = false;
             ClientSize = new System.Drawing.Size(300, 260);
-            lbSites.SetBounds(8, 8, 284, 210);
+            lbSites.SetBounds(8, 8, 284, 184);
+            lbError.SetBounds(8, 196, 284, 28);
             btnOk.Text = "OK";
             btnOk.DialogResult = DialogResult.OK;
             btnOk.SetBounds(136, 228, 75, 23);
@@ -33,7 +35,7 @@ namespace sessioninterfaces.DiscoveryControls
             btnOk.Enabled = false;
             AcceptButton = btnOk;
             CancelButton = btnCancel;
-            Controls.AddRange(new Control[] { lbSites, btnOk, btnCancel });
+            Controls.AddRange(new Control[] { lbSites, lbError, btnOk, btnCancel });
             Load += delegate { LoadSites(); };
         }
 
@@ -60,7 +62,7 @@ namespace sessioninterfaces.DiscoveryControls
             catch (Exception e)
             {
                 Trace.TraceError("SelectSiteForm: " + e.Message);
-                MessageBox.Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                lbError.Text = e.Message;
             }
         }
     }
