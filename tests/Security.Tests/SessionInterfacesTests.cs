@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using sessioninterfaces;
+using sessioninterfaces.ComputerCollectionTypes;
+using sessioninterfaces.Controls;
+using sessioninterfaces.DiscoveryControls;
+using sessioninterfaces.Session;
+using sessioninterfaces.Sessions;
+using Xunit;
+
+namespace Security.Tests
+{
+    public class SessionInterfacesTests
+    {
+        public class TestSession : ISession
+        {
+            public DateTime DateTimeGenerated { get; set; }
+            public eSessionProvider Provider { get; set; }
+            public SessionStatus Status { get; set; }
+        }
+
+        static IPRange Range(string from, string to)
+        {
+            return new IPRange(from.Split('.').Select(byte.Parse).ToArray(), to.Split('.').Select(byte.Parse).ToArray());
+        }
+
+        [Fact]
+        public void IPRangeExpandsToItsAddressesLessTheExcludedOnes()
+        {
+            var source = new IPRangeSource(Range("10.0.0.254", "10.0.1.3"), new List<IPRange> { Range("10.0.1.0", "10.0.1.1") });
+            var addresses = IPRangeSource.GetAllAddresses(source).Select(ip => ip.ToString());
+            Assert.Equal(new[] { "10.0.0.254", "10.0.0.255", "10.0.1.2", "10.0.1.3" }, addresses);
+        }
+
+        [Fact]
+        public void IPRangeWithStartAfterEndDoesNotValidate()
+        {
+            string message;
+            Assert.False(new IPRangeSource(Range("10.0.0.9", "10.0.0.1"), new List<IPRange>()).Validate(out message));
+            Assert.NotEmpty(message);
+        }
+
+        [Fact]
+        public void SessionFilterKeepsSessionsMeetingEveryClause()
+        {
+            var sessions = new SessionCollection<TestSession>();
+            sessions.Add(new TestSession { Provider = eSessionProvider.InactiveUsers, Status = SessionStatus.Completed });
+            sessions.Add(new TestSession { Provider = eSessionProvider.InactiveUsers, Status = SessionStatus.Error });
+            sessions.Add(new TestSession { Provider = eSessionProvider.PwdExpNotifier, Status = SessionStatus.Success });
+            var filter = new SessionFilter<TestSession>();
+            filter.AddFilter("Provider", eSessionProvider.Provider, sessioninterfaces.Filter.FilterClause.AND, sessioninterfaces.Filter.FilterOperand.EQUAL);
+            filter.AddFilter("Status", SessionStatus.Success, sessioninterfaces.Filter.FilterClause.AND);
+            var found = filter.Filter(sessions);
+            Assert.Equal(1, found.Count);
+            Assert.Same(sessions[0], found[0]);
+        }
+
+        [Fact]
+        public void ManagedObjectNameEncodingRoundTripsAndIsFileSafe()
+        {
+            string name = @"corp\srv:01 50%";
+            string encoded = name.ConvertNormalToEncodedManObjName();
+            Assert.Equal(-1, encoded.IndexOfAny(new[] { '\\', ':' }));
+            Assert.Equal(name, encoded.ConvertEncodedManObjNameToNormal());
+        }
+
+        [Fact]
+        public void DialogsOpen()
+        {
+            var ipControl = new IPRangeUserControl();
+            ipControl.Initialize(new IPRangeSource(Range("10.0.0.1", "10.0.0.5"), new List<IPRange>()), new List<string>());
+            var nameControl = new NameUserControl();
+            nameControl.Initialize(new ComputerNameSource("srv01"), null);
+            var adControl = new ADUserControl();
+            adControl.Initialize(new ADSiteSource("Default-First-Site-Name", ComputerType.Workstations), new List<string>());
+            var forms = new Form[] { new WaitingForm(), new SelectName(), new SelectSiteForm(), new ExcIpRangeForm(new List<IPRange>()), new Form(), new Form(), new Form(), new Form() };
+            forms[4].Controls.Add(ipControl);
+            forms[5].Controls.Add(nameControl);
+            forms[6].Controls.Add(adControl);
+            forms[7].Controls.Add(new FeatureSet());
+            foreach (Form f in forms)
+            {
+                f.Show();
+                Application.DoEvents();
+                Assert.True(f.Visible);
+                f.Close();
+            }
+            Assert.Equal("10.0.0.1 - 10.0.0.5", ipControl.Source.ToStringEx());
+            Assert.Equal("srv01", ((NameSource)nameControl.Source).Name);
+            Assert.Equal(ComputerType.DomainControllers, ((ADSource)adControl.Source).ComputerType);
+            Assert.NotNull(new Platform("Linux", 2, false, true).Icon);
+            Assert.NotNull(ResourcesEx.Success);
+        }
+    }
+}
