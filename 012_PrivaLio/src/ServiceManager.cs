@@ -5,6 +5,7 @@ using System.Net;
 using System.Collections.Generic;
 using System.ServiceProcess;
 using PrivaLio;
+using AgentsHelper = PrivaLio.AgentsHelper;
 
 internal static class ServiceManager
 {

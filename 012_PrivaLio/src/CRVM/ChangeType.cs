@@ -1,7 +1,7 @@
 using System;
 using PrivaLio;
 
-namespace CRVM
+namespace PrivaLio.DataBase
 {
 	/// <summary>
 	/// Type of object change

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
+using RECT = PrivaLio.NativeTabControl.RECT;
 
 namespace PrivaLio
 {

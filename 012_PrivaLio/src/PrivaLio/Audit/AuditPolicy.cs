@@ -103,6 +103,11 @@ namespace PrivaLio.Audit
 		/// </summary>
 		private Dictionary<string, SubauditEventType> dicGUID;
 
+		public AuditPolicy()
+		{
+			InitGUIDtoEnumCorrespond();
+		}
+
 		[DllImport("advapi32.dll", SetLastError = true)]
 		static extern bool AuditEnumerateSubCategories(IntPtr AuditCategoryGuid, bool RetrieveAllSubCategories,	out IntPtr pAuditSubCategoryGuids, ref UInt32 countReturned);
 

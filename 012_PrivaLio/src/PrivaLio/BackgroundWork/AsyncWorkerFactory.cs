@@ -24,5 +24,11 @@ namespace PrivaLio.BackgroundWork
             // if the work failed.
             return new ShowWaitProgressAsyncWorker<T>(title, statusText, owner);
         }
+
+        // Same worker with a wait dialog, for LongOperationWorker.
+        public static IAsyncWorker<T> CreateForWindow<T>(string title, string statusText, IWin32Window owner)
+        {
+            return Create<T>(title, statusText, owner);
+        }
     }
 }

@@ -7,6 +7,17 @@ namespace PrivaLio.BackgroundWork
   /// </summary>
   public class BackgroundWorkerEventArg<T> : EventArgs
   {
+    public BackgroundWorkerEventArg(T eventArg)
+    {
+      this.SetEventArg(eventArg);
+    }
+
+    public BackgroundWorkerEventArg(T eventArg, Exception exception)
+    {
+      this.SetEventArg(eventArg);
+      this.SetException(exception);
+    }
+
     private T eventArg;
 
     /// <summary>

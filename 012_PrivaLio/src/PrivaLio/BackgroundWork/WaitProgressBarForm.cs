@@ -9,6 +9,11 @@ namespace PrivaLio.BackgroundWork
     private ProgressBar progressBar;
     private Button btnCancel;
 
+    public WaitProgressBarForm()
+    {
+      InitializeComponent();
+    }
+
     /// <summary>
     /// Clean up any resources being used.
     /// </summary>

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using PrivaLio.EndConfigurationHelpInfo.Forms.Controls;
 using System.Diagnostics;
 
-using PrivaLio.EndConfigurationHelpInfo.Utils;
-using PrivaLio.EndConfigurationHelpInfo.Utils.Consts;
 namespace PrivaLio.EndConfigurationHelpInfo
 {
 	/// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ServiceProcess;
 using System.Diagnostics;
 using PrivaLio.DataBase;
+using PrivaLio.ServerManagement;
 using System.Data.SqlTypes;
 
 namespace PrivaLio.EventLogWriters

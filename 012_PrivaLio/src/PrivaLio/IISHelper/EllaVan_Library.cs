@@ -6,7 +6,6 @@ namespace PrivaLio.IISHelper
     using System.DirectoryServices;
     using System.Collections;
     using System.Collections.Generic;
-    using PrivaLio;
     using PrivaLio.IISHelper.IPHelper;
     using System.Text;
     using System.IO;
