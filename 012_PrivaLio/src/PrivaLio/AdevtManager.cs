@@ -103,8 +103,8 @@ namespace PrivaLio
                     sr = new StreamReader(fi);
                     String currRead = sr.ReadToEnd();
 
-                    //look for \rn\f
-                    int pos = currRead.LastIndexOf("\rn\f");
+                    //look for the last rn field
+                    int pos = currRead.LastIndexOf("rn" + AdevtEvent.DUMP_DELIM_FIELDNAME);
 
                     string rs = "0";
                     if (pos > -1)
