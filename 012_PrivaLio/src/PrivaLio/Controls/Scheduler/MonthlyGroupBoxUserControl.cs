@@ -10,6 +10,10 @@ namespace PrivaLio.Controls.Scheduler
 	{
         private EventHandler _dataChanged;
         private bool _disableExecution;
+        public MonthlyGroupBoxUserControl()
+        {
+            InitializeComponent();
+        }
         public event EventHandler DataChanged
         {
             add

@@ -6,6 +6,11 @@ namespace PrivaLio.Controls.Scheduler
 {
     public partial class WeeklyGroupBoxUserControl : UserControl
     {
+        public WeeklyGroupBoxUserControl()
+        {
+            InitializeComponent();
+        }
+
         #region Public Properties
 
         public SerializableDictionary<DayOfWeek, bool> Days
