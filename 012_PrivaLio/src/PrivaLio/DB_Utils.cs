@@ -31,6 +31,16 @@ namespace PrivaLio
     /// </summary>
     public class DB_Utils
     {
+        /// <summary>
+        /// Vendor prefix of a full product name; GetShortProductName strips it, so
+        /// KEY_DB_PATH + code names the same settings key as the code alone.
+        /// </summary>
+        public const string KEY_DB_PATH = "Ellavan ";
+
+        /// <summary>
+        /// Value in the settings key holding the connection timeout in seconds, read by GetDBConnectString.
+        /// </summary>
+        public const string SQL_TIMEOUT_PARAM = "SecondsTimeOut";
 
         private static string _UncompatibleDB = string.Empty;
         public static string UncompatibleDB
@@ -1197,7 +1207,7 @@ namespace PrivaLio
         {
             bool RetVal = false;
 
-            DBSelDialog DBSelForm = new DBSelDialog(product, SRSProductFolder, bTopMost, ProductId, DBVersion, bShowRetention, MMC_Default, RegistryPathToWrite, enableAdvancedReportingCheckBox);
+            DBSelDialog DBSelForm = new DBSelDialog(product, SRSProductFolder, bTopMost, ProductId, DBVersion, bShowRetention, MMC_Default, RegistryPathToWrite);
 
             if (DBSelForm.ShowDialog() == DialogResult.OK)
             {

@@ -7,6 +7,11 @@ namespace PrivaLio.SRS
     {
         public event EventHandler OnCancel;
 
+        public ReportUploadFormBase()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Setting Maximum to zero first forces Value back to zero, so a reused dialog starts the
         /// new count empty instead of keeping progress from an earlier run.

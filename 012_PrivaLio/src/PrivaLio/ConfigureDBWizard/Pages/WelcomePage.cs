@@ -12,6 +12,11 @@ namespace PrivaLio.ConfigureDBWizard.Pages
         private LinkLabel linkLabel1;
         private Label label1;
 
+        public WelcomePage()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Marks the link visited before trying to open the site, so the colour changes even if no
         /// browser starts. A failure to launch is only written to debug output and never reaches
