@@ -11,7 +11,7 @@ namespace Security.Tests
         [Fact]
         public void CEventLogEntryReadsBackFromTheLocalLog()
         {
-            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Run.TempDir());
+            Run.UseLocalEventLog();
             string text = "entry " + Guid.NewGuid();
             CEventLog.SetSourceId("SecurityTests");
             CEventLog.GetInstance().LogEvent("Warning", text);

@@ -12,7 +12,7 @@ namespace Security.Tests
         [Fact]
         public void ScomEventIsWrittenWithItsInsertionStrings()
         {
-            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Run.TempDir());
+            Run.UseLocalEventLog();
             string code = "SecTest" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var data = new List<string> { "managed object", "2024-01-02 03:04:05", "someone" };
 
