@@ -81,7 +81,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void LicenceCodeNeedsTheIssuedTerm()
+        public void StoredLicenceCodeIsNotTakenAsValid()
         {
             using (RegistryKey key = ProductKey())
             {
@@ -94,9 +94,8 @@ namespace Security.Tests
 
             using (RegistryKey key = ProductKey())
                 key.SetValue("LicenseExpires", DateTime.Now.AddYears(1).ToString("yyyy-MM-dd"));
-            Assert.True(lh.CheckLicense());
+            Assert.False(lh.CheckLicense());
             Assert.False(lh.IsEval());
-            Assert.Equal("25", lh.licenseCount);
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace PrivaLio
     /// (HKLM\SOFTWARE\EllaVan\productreg or its Wow6432Node copy): LicenseName, LicenseCount,
     /// LicenseCode, LicenseExpires, SupportExpires and LicenseVersion as the licence issuer wrote
     /// them, and EvaluationStart once a trial was begun. With nothing stored there is no valid
-    /// licence.
+    /// licence, and a stored code is never verified here.
     /// </summary>
     public class LicenseHelper
     {
@@ -78,7 +78,9 @@ namespace PrivaLio
                 IsOldLicenseGeneration = isCommercial && versionMajor > 0
                     && Version.TryParse(ReadString(key, "LicenseVersion"), out issued) && issued.Major < versionMajor;
             }
-            return (isCommercial || IsEval()) && !IsLicenseExpired && !IsOldLicenseGeneration;
+            // The issuer's check of a licence code is not in the tree, so no stored code is taken as
+            // valid here: only the product's own trial can be.
+            return IsEval() && !IsLicenseExpired;
         }
 
         /// <summary>
