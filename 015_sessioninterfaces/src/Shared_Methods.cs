@@ -141,8 +141,7 @@ namespace sessioninterfaces
 
         public static void Perform_GC()
         {
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
+            AD_Utils.Perform_GC();
         }
 
         public static string RemoveHTMLTags(string text)

@@ -53,7 +53,7 @@ namespace Security.Tests
             filter.AddFilter("Provider", eSessionProvider.Provider, sessioninterfaces.Filter.FilterClause.AND, sessioninterfaces.Filter.FilterOperand.EQUAL);
             filter.AddFilter("Status", SessionStatus.Success, sessioninterfaces.Filter.FilterClause.AND);
             var found = filter.Filter(sessions);
-            Assert.Equal(1, found.Count);
+            Assert.Single(found.Cast<TestSession>());
             Assert.Same(sessions[0], found[0]);
         }
 
@@ -80,6 +80,8 @@ namespace Security.Tests
             forms[5].Controls.Add(nameControl);
             forms[6].Controls.Add(adControl);
             forms[7].Controls.Add(new FeatureSet());
+            forms[7].Controls.Add(new CredentialControl());
+            forms[7].Controls.Add(new AdvancedSmtpSettings());
             foreach (Form f in forms)
             {
                 f.Show();
@@ -92,6 +94,43 @@ namespace Security.Tests
             Assert.Equal(ComputerType.DomainControllers, ((ADSource)adControl.Source).ComputerType);
             Assert.NotNull(new Platform("Linux", 2, false, true).Icon);
             Assert.NotNull(ResourcesEx.Success);
+        }
+
+        [Fact]
+        public void SessionStoreFiltersByProviderAndStopsAtTheHiddenFileName()
+        {
+            string dir = Run.TempDir();
+            var manager = new SessionManager<TestSession>(dir);
+            var iut = new TestSession { Provider = eSessionProvider.InactiveUsers, DateTimeGenerated = new DateTime(2024, 1, 2, 3, 4, 5) };
+            manager.Add(iut);
+            manager.Add(new TestSession { Provider = eSessionProvider.PwdExpNotifier, DateTimeGenerated = new DateTime(2024, 1, 3) });
+            var filter = new SessionFilter<TestSession>();
+            filter.AddFilter("Provider", eSessionProvider.InactiveUsers, sessioninterfaces.Filter.FilterClause.AND);
+            var found = manager.Filter(filter);
+            Assert.Single(found.Cast<TestSession>());
+            Assert.Same(iut, found[0]);
+            // The session file name template and search pattern are hidden strings, so both are
+            // empty: the write lands on the folder itself and the search pattern is refused.
+            Assert.Throws<UnauthorizedAccessException>(() => manager.Save());
+            Assert.Throws<ArgumentException>(() => manager.Load());
+        }
+
+        [Fact]
+        public void ChangeSetFilesSaveAndReadBackPlainAndZipped()
+        {
+            string dir = Run.TempDir();
+            var cm = new sessioninterfaces.ChangesManager.ChangesManager(dir, eSessionProvider.ADProvider);
+            var changes = new List<string> { "user1 created", "group2 changed" };
+            string plain = cm.SaveChanges(changes, "plain");
+            string zipped = cm.SaveChanges(changes, "zipped" + sessioninterfaces.ChangesManager.ChangesManager.CHANGES_EXTENSION, true);
+            Assert.False(sessioninterfaces.ChangesManager.ChangesManager.IsFileCompressed(plain));
+            Assert.True(sessioninterfaces.ChangesManager.ChangesManager.IsFileCompressed(zipped));
+            Assert.Equal(changes, cm.ReadChanges<List<string>>("plain"));
+            Assert.Equal(changes, cm.ReadChanges<List<string>>("zipped"));
+            Assert.Null(cm.ReadChanges<List<string>>("missing"));
+            var when = new DateTime(2024, 5, 6, 7, 8, 9);
+            cm.SaveChanges(changes, cm.ConstructChangesFileName(when, "AD"));
+            Assert.Equal(new[] { when }, cm.GetAvailableChanges(dir, "AD"));
         }
     }
 }
