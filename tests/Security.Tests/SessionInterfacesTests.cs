@@ -35,6 +35,20 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void ScanScopeReadsBackFromXml()
+        {
+            var scope = new List<DiscoverySharedObject>
+            {
+                new DiscoverySharedObject(PlatformCollection.DefaulCollection[1], new IPRangeSource(Range("192.168.1.1", "192.168.1.3"), new List<IPRange> { Range("192.168.1.2", "192.168.1.2") })),
+                new DiscoverySharedObject(PlatformCollection.DefaulCollection[4], new ComputerNameSource("sql01"))
+            };
+            var back = PrivaLio.XmlUtility.XmlStr2Obj<List<DiscoverySharedObject>>(PrivaLio.XmlUtility.Obj2XmlStr(scope));
+            Assert.Equal(scope, back);
+            Assert.Equal(new[] { "192.168.1.1", "192.168.1.3" }, IPRangeSource.GetAllAddresses((IPRangeSource)back[0].Source).Select(ip => ip.ToString()));
+            Assert.Equal("sql01", ((NameSource)back[1].Source).Name);
+        }
+
+        [Fact]
         public void IPRangeWithStartAfterEndDoesNotValidate()
         {
             string message;
