@@ -92,6 +92,30 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void ReportGeneratorReportsTheProgressTheRunExports()
+        {
+            string name = "quick-report-" + Guid.NewGuid();
+            var generator = new SharedMemoryReportGenerator(name, 1);
+            string status = null;
+            ManualResetEvent progressed = new ManualResetEvent(false), done = new ManualResetEvent(false);
+            generator.DoWork += (s, e) =>
+            {
+                new SharedMemoryClass(name).WriteToSM(40);
+                Thread.Sleep(1500);
+            };
+            generator.ProgressChanged += (s, e) =>
+            {
+                status = ((PercentCompletedEventArgs)e.UserState).Status;
+                progressed.Set();
+            };
+            generator.RunWorkerComleted += (s, e) => done.Set();
+            generator.RunWorkerAsync();
+            Assert.True(progressed.WaitOne(10000));
+            Assert.Equal("40%", status);
+            Assert.True(done.WaitOne(10000));
+        }
+
+        [Fact]
         public void PrivateDataReadsBackPerKeyAndEmptyRemovesIt()
         {
             var password = new LSA_Utils("test-pw-" + Guid.NewGuid());
