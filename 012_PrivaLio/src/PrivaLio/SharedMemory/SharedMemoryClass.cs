@@ -7,9 +7,9 @@ namespace PrivaLio.SharedMemory
 {
     /// <summary>
     /// One named object that several processes share: one process writes it (a "report now" flag,
-    /// a task's progress), another reads it and removes it. Windows keeps it in a named file
-    /// mapping; Mono has no named mappings, so it is kept in a file named after the object in the
-    /// folder PrivaLio.SharedMemory under the temp path, which every process of the user sees.
+    /// a task's progress), another reads it and removes it. Mono has no named file mappings, so on
+    /// every system the object is kept in a file named after it in the folder
+    /// PrivaLio.SharedMemory under the temp path, which every process of the user sees.
     /// A named mutex keeps writes and reads apart.
     /// </summary>
     public class SharedMemoryClass
