@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using PrivaLio.DataBase.AD;
 
 namespace PrivaLio.DataBase.GP
 {
@@ -33,16 +34,11 @@ namespace PrivaLio.DataBase.GP
         }
 
         /// <summary>
-        /// Plain text for the report server: the names joined by ", ".
+        /// Plain text for the report server, as the other change types give it.
         /// </summary>
         public string GetWhoChangedStringForSRS()
         {
-            List<string> names = new List<string>();
-            foreach (DictionaryEntry de in hWhoChanged)
-            {
-                names.Add(de.Key.ToString());
-            }
-            return string.Join(", ", names.ToArray());
+            return ADChanges.GetWhoChangedString(hWhoChanged, true);
         }
     }
 }
