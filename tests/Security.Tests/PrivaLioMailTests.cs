@@ -18,9 +18,38 @@ namespace Security.Tests
         [Fact]
         public void MailSenderDeliversToTheSmtpServer()
         {
+            string text = Deliver(string.Empty, false);
+            Assert.Contains("From: tracker@example.test", text);
+            Assert.Contains("To: admin@example.test", text);
+            Assert.Contains("report body", text);
+        }
+
+        [Fact]
+        public void MailSenderSpeaksImplicitSslItself()
+        {
+            string dir = Run.TempDir(), cert = Path.Combine(dir, "c.pem"), key = Path.Combine(dir, "k.pem");
+            Process.Start(new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -days 1 -subj /CN=127.0.0.1 -keyout " + key + " -out " + cert)
+                { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
+            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+            try
+            {
+                string text = Deliver("--smtpscert " + cert + " --smtpskey " + key, true);
+                Assert.Contains("To: admin@example.test", text);
+                // A body line that starts with a dot arrives as it was written.
+                Assert.Contains("\n.signature\n", text.Replace("\r", string.Empty));
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = null;
+            }
+        }
+
+        /// <summary>Sends one report through MailSender to an aiosmtpd started for it; gives what the server printed.</summary>
+        static string Deliver(string serverArgs, bool implicitSsl)
+        {
             int port = FreePort();
             string log = Path.Combine(Run.TempDir(), "smtp.log");
-            var psi = new ProcessStartInfo("/usr/bin/python3", "-u -m aiosmtpd -n -l 127.0.0.1:" + port)
+            var psi = new ProcessStartInfo("/usr/bin/python3", "-u -m aiosmtpd -n -l 127.0.0.1:" + port + " " + serverArgs)
             {
                 UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             };
@@ -35,16 +64,13 @@ namespace Security.Tests
                     string subject = "Inactive users " + Guid.NewGuid();
                     var settings = new SMTPSettings
                     {
-                        SmtpServer = "127.0.0.1", SmtpPort = port, SmtpUserFrom = "tracker@example.test"
+                        SmtpServer = "127.0.0.1", SmtpPort = port, SmtpUserFrom = "tracker@example.test",
+                        SmtpUseSSL = implicitSsl, UseSSLImplicit = implicitSsl
                     };
-                    var mail = new MailMessage { Subject = subject, Body = "report body" };
+                    var mail = new MailMessage { Subject = subject, Body = "report body\r\n.signature\r\nend" };
                     mail.To.Add("admin@example.test");
                     new MailSender(settings, mail, 100000).SmartSendMail();
-
-                    string text = WaitForText(output, log, subject);
-                    Assert.Contains("From: tracker@example.test", text);
-                    Assert.Contains("To: admin@example.test", text);
-                    Assert.Contains("report body", text);
+                    return WaitForText(output, log, subject);
                 }
                 finally
                 {

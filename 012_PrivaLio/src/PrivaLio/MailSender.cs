@@ -1,20 +1,22 @@
 using System;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Mail;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Text;
 
 namespace PrivaLio
 {
     /// <summary>
     /// Sends one message with the server, login and encryption of the given settings. Explicit SSL
     /// (STARTTLS) and plain mail go through System.Net.Mail; implicit SSL (SMTPS, usually port 465),
-    /// which System.Net.Mail can't speak, goes through System.Web.Mail's CDO fields (Windows).
+    /// which System.Net.Mail can't speak, is spoken here over a TLS stream.
     /// Failures are thrown to the caller.
     /// </summary>
     public class MailSender
     {
-        private const string CdoConfiguration = "http://schemas.microsoft.com/cdo/configuration/";
-
         private readonly ISMTPSettings settings;
         private readonly MailMessage message;
         private readonly int timeout;
@@ -55,37 +57,79 @@ namespace PrivaLio
             }
         }
 
-#pragma warning disable 618
+        /// <summary>
+        /// SMTP over a TLS connection opened at once (SMTPS). System.Net.Mail writes the message
+        /// into a pickup folder and the text is sent from there; the server's certificate is checked
+        /// as SmtpClient checks it (ServicePointManager.ServerCertificateValidationCallback).
+        /// </summary>
         private void SendImplicitSsl(SmtpServer server)
         {
-            System.Web.Mail.MailMessage mail = new System.Web.Mail.MailMessage();
-            mail.From = message.From.ToString();
-            mail.To = message.To.ToString().Replace(',', ';');
-            mail.Cc = message.CC.ToString().Replace(',', ';');
-            mail.Bcc = message.Bcc.ToString().Replace(',', ';');
-            mail.Subject = message.Subject;
-            mail.Body = message.Body;
-            mail.BodyFormat = message.IsBodyHtml ? System.Web.Mail.MailFormat.Html : System.Web.Mail.MailFormat.Text;
-            if (message.BodyEncoding != null)
-                mail.BodyEncoding = message.BodyEncoding;
-            foreach (Attachment attachment in message.Attachments)
-                // System.Web.Mail attaches by path; the callers' attachments are all read from files.
-                mail.Attachments.Add(new System.Web.Mail.MailAttachment(((FileStream)attachment.ContentStream).Name));
-
-            mail.Fields[CdoConfiguration + "sendusing"] = 2;
-            mail.Fields[CdoConfiguration + "smtpserver"] = server.Server;
-            mail.Fields[CdoConfiguration + "smtpserverport"] = server.Port;
-            mail.Fields[CdoConfiguration + "smtpusessl"] = true;
-            mail.Fields[CdoConfiguration + "smtpconnectiontimeout"] = Math.Max(1, timeout / 1000);
-            if (settings.SmtpAuth)
+            string pickup = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pickup);
+            try
             {
-                mail.Fields[CdoConfiguration + "smtpauthenticate"] = 1;
-                mail.Fields[CdoConfiguration + "sendusername"] = settings.SmtpUserName;
-                mail.Fields[CdoConfiguration + "sendpassword"] = settings.SmtpPass;
+                using (SmtpClient writer = new SmtpClient())
+                {
+                    writer.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+                    writer.PickupDirectoryLocation = pickup;
+                    writer.Send(message);
+                }
+                string data = File.ReadAllText(Directory.GetFiles(pickup)[0]);
+                // Envelope lines some writers put first are not part of the message.
+                while (data.StartsWith("X-Sender:") || data.StartsWith("X-Receiver:"))
+                    data = data.Substring(data.IndexOf("\r\n") + 2);
+
+                using (TcpClient tcp = new TcpClient(server.Server, server.Port))
+                using (SslStream ssl = new SslStream(tcp.GetStream(), false, ServicePointManager.ServerCertificateValidationCallback))
+                {
+                    tcp.ReceiveTimeout = timeout;
+                    tcp.SendTimeout = timeout;
+                    ssl.AuthenticateAsClient(server.Server);
+                    StreamReader reader = new StreamReader(ssl, Encoding.ASCII);
+                    Command(ssl, reader, null, 220);
+                    Command(ssl, reader, "EHLO " + Dns.GetHostName(), 250);
+                    if (settings.SmtpAuth)
+                    {
+                        Command(ssl, reader, "AUTH LOGIN", 334);
+                        Command(ssl, reader, Convert.ToBase64String(Encoding.UTF8.GetBytes(settings.SmtpUserName)), 334);
+                        Command(ssl, reader, Convert.ToBase64String(Encoding.UTF8.GetBytes(settings.SmtpPass)), 235);
+                    }
+                    Command(ssl, reader, "MAIL FROM:<" + message.From.Address + ">", 250);
+                    foreach (MailAddress to in message.To.Concat(message.CC).Concat(message.Bcc))
+                        Command(ssl, reader, "RCPT TO:<" + to.Address + ">", 250);
+                    Command(ssl, reader, "DATA", 354);
+                    // A line that starts with a dot gets a second one, so no line ends the data early.
+                    Command(ssl, reader, ("\r\n" + data.TrimEnd('\r', '\n')).Replace("\r\n.", "\r\n..").Substring(2) + "\r\n.", 250);
+                    Command(ssl, reader, "QUIT", 221);
+                }
             }
-            System.Web.Mail.SmtpMail.SmtpServer = server.Server;
-            System.Web.Mail.SmtpMail.Send(mail);
+            finally
+            {
+                Directory.Delete(pickup, true);
+            }
         }
-#pragma warning restore 618
+
+        /// <summary>
+        /// Sends one command (none: only reads the greeting) and reads the reply, whose last line
+        /// must carry the expected code.
+        /// </summary>
+        private static void Command(Stream stream, StreamReader reader, string command, int expected)
+        {
+            if (command != null)
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(command + "\r\n");
+                stream.Write(bytes, 0, bytes.Length);
+            }
+            string line;
+            do
+            {
+                line = reader.ReadLine();
+                if (line == null)
+                    throw new SmtpException("The server closed the connection.");
+            }
+            while (line.Length > 3 && line[3] == '-');
+            if (!line.StartsWith(expected.ToString()))
+                throw new SmtpException(line);
+        }
     }
 }
