@@ -99,7 +99,7 @@ namespace Security.Tests
         public void CheckMailParamsAcceptsGoodSettings()
         {
             string shown = null;
-            bool ok = WithMessageBoxes(() => VerifyMail.CheckMailParams("a@x.test;b@y.test", "127.0.0.1", "2525", "me@x.test"), t => shown = t);
+            bool ok = Run.WithMessageBoxes(() => VerifyMail.CheckMailParams("a@x.test;b@y.test", "127.0.0.1", "2525", "me@x.test"), t => shown = t);
             Assert.True(ok);
             Assert.Null(shown);
         }
@@ -113,32 +113,12 @@ namespace Security.Tests
         public void CheckMailParamsTellsWhatIsWrong(string to, string server, string port, string from, string expected)
         {
             string shown = null;
-            bool ok = WithMessageBoxes(() => VerifyMail.CheckMailParams(to, server, port, from), t => shown = t);
+            bool ok = Run.WithMessageBoxes(() => VerifyMail.CheckMailParams(to, server, port, from), t => shown = t);
             Assert.False(ok);
             Assert.Contains(expected, shown);
         }
 
         /// <summary>Runs action, closing every message box it shows and handing its text to seen.</summary>
-        static T WithMessageBoxes<T>(Func<T> action, Action<string> seen)
-        {
-            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form f in Application.OpenForms)
-                        if (f.Modal)
-                        {
-                            var text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                            seen(text == null ? f.Text : (string)text.GetValue(f));
-                            f.Close();
-                            return;
-                        }
-                };
-                timer.Start();
-                return action();
-            }
-        }
-
         static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);

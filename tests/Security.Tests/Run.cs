@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 
 // Tests share process-wide settings (environment, registry, event log): one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -23,6 +25,27 @@ namespace Security.Tests
             string d = Path.Combine(Path.GetTempPath(), "sec-tests", Path.GetRandomFileName());
             Directory.CreateDirectory(d);
             return d;
+        }
+
+        /// <summary>Runs the action while a timer closes each modal box it opens, handing on the box's text.</summary>
+        public static T WithMessageBoxes<T>(Func<T> action, Action<string> seen)
+        {
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms)
+                        if (f.Modal)
+                        {
+                            var text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                            seen(text == null ? f.Text : (string)text.GetValue(f));
+                            f.Close();
+                            return;
+                        }
+                };
+                timer.Start();
+                return action();
+            }
         }
     }
 }
