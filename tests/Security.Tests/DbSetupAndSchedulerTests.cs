@@ -121,11 +121,7 @@ namespace Security.Tests
                 wiz.SetActivePage(WizardPages.StepThree);
                 var shown = new System.Collections.Generic.List<string>();
                 // The page's warning box is closed as soon as it opens.
-                var t = new Timer { Interval = 200 };
-                t.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != wiz).ToList()) { shown.Add(f.Text); f.Close(); } };
-                t.Start();
-                Find<Button>(wiz, "m_NextButton").PerformClick();
-                t.Stop();
+                Run.WithMessageBoxes(() => { Find<Button>(wiz, "m_NextButton").PerformClick(); return 0; }, shown.Add);
 
                 Assert.Single(shown);
                 Assert.True(Find<Control>(wiz, "StepThreePage").Visible);
@@ -140,10 +136,7 @@ namespace Security.Tests
             // A local listener answers as the report server: no item exists yet, and every
             // report has one data source.
             const string ns = "http://schemas.microsoft.com/sqlserver/2005/06/30/reporting/reportingservices";
-            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            int port = Run.FreePort();
             var calls = new System.Collections.Generic.List<string>();
             var http = new System.Net.HttpListener();
             http.Prefixes.Add("http://127.0.0.1:" + port + "/");

@@ -47,7 +47,7 @@ namespace Security.Tests
         /// <summary>Sends one report through MailSender to an aiosmtpd started for it; gives what the server printed.</summary>
         static string Deliver(string serverArgs, bool implicitSsl)
         {
-            int port = FreePort();
+            int port = Run.FreePort();
             string log = Path.Combine(Run.TempDir(), "smtp.log");
             var psi = new ProcessStartInfo("/usr/bin/python3", "-u -m aiosmtpd -n -l 127.0.0.1:" + port + " " + serverArgs)
             {
@@ -119,15 +119,6 @@ namespace Security.Tests
         }
 
         /// <summary>Runs action, closing every message box it shows and handing its text to seen.</summary>
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
         static void WaitForPort(int port)
         {
             for (int i = 0; i < 100; i++)
