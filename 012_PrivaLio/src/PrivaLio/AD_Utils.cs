@@ -108,12 +108,7 @@ namespace PrivaLio
         /// </summary>
         public static string GetEllaVanCapitalizedUserName(string userName)
         {
-            if (string.IsNullOrEmpty(userName) || userName.Length < 2)
-                return userName == null ? null : userName.ToUpper();
-            int slash = userName.IndexOf('\\');
-            string name = userName.Substring(slash + 1);
-            string capitalized = name.Length == 0 ? name : name.Substring(0, 1).ToUpper() + name.Substring(1).ToLower();
-            return slash < 0 ? capitalized : userName.Substring(0, slash).ToUpper() + "\\" + capitalized;
+            return PrivaLio.DataBase.SC.SCChangeElem.GetActualUserName(userName);
         }
 
         public static string GeneratePassword(int length)

@@ -172,7 +172,7 @@ namespace PrivaLio.DataBase.SC
         /// Normalises casing: "dom\\jSMITH" becomes "DOM\\Jsmith" and "bob" becomes "Bob". Names of
         /// one character or less are just upper-cased.
         /// </summary>
-        private static string GetActualUserName(string strWho)
+        internal static string GetActualUserName(string strWho)
         {
             string finalUppName =  string.Empty;
             string firstname = string.Empty;
