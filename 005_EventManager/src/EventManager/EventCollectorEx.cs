@@ -405,7 +405,7 @@ namespace EventManager
 		{
 			CollectMode result = useAgents ? CollectMode.UseAgentsOnly : CollectMode.NoAgentsOnly;
 			string commandLine = Process.GetCurrentProcess().MainModule.FileName;
-			commandLine = commandLine.Remove(commandLine.LastIndexOf("\\"));
+			commandLine = commandLine.Remove(commandLine.LastIndexOf(Path.DirectorySeparatorChar));
 			commandLine += "\\nwElmrep.ini";
 
 			if (File.Exists(commandLine))

@@ -13,6 +13,7 @@ using PrivaLio;
 using sessioninterfaces;
 using RepositoryLib;
 using ELMLib;
+using Repository = RepositoryLib.Repository;
 
 namespace EventManager
 {
@@ -85,6 +86,14 @@ namespace EventManager
                         site.SelectedIndex = i;
                 }
             }
+        }
+
+        /// <summary>
+        /// The quiet report: the form of the given tasks with no profile chosen; it writes the
+        /// report while it is built (PopulateComputers), from the static param_ fields.
+        /// </summary>
+        public FormEventViewer(List<ELMLib.TaskInfo> tasksInfo) : this(tasksInfo, string.Empty)
+        {
         }
 
         private void PopulateComputers()
