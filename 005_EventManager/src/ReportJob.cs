@@ -2268,7 +2268,7 @@ sealed class ReportJob
                     }
                     // The log name, computer and time come from the stored original name when
                     // known, so the report names the source file and not the compressed copy.
-                    RepositoryLib.Repository.ParseEventFileName(originalName, ref computerName, ref logName, ref firstRecord, ref firstTime, ref lastRecord, ref lastTime);
+                    RepositoryLib.Repository.ParseEventFileName(originalName, out computerName, out logName, out firstRecord, out firstTime, out lastRecord, out lastTime);
                     CollectReportEx report = new CollectReportEx();
                     report.m_iErrorCode = 0;
                     report.m_strEventFileName = fileName;

@@ -215,7 +215,7 @@ namespace EventManager
                 string computer = null, logname = null;
                 uint id = 0, endId = 0;
                 DateTime startTime = DateTime.MinValue, endTime = DateTime.MinValue;
-                RepositoryLib.Repository.ParseEventFileName(file, ref computer, ref logname, ref id, ref startTime, ref endId, ref endTime);
+                RepositoryLib.Repository.ParseEventFileName(file, out computer, out logname, out id, out startTime, out endId, out endTime);
                 // Moves the date back to the start of the earliest file that spans requiredDate,
                 // so the import never begins partway through a file. If no file spans it,
                 // requiredDate is returned unchanged.
@@ -259,7 +259,7 @@ namespace EventManager
                     // With no older name on record, the repository file name itself is parsed.
                     if (string.IsNullOrEmpty(oldFile))
                         oldFile = file;
-                    RepositoryLib.Repository.ParseEventFileName(oldFile, ref sourceFile, ref conpServer, ref id, ref startTime, ref endId, ref endTime);
+                    RepositoryLib.Repository.ParseEventFileName(oldFile, out sourceFile, out conpServer, out id, out startTime, out endId, out endTime);
 
                     var curOutdatedLogStartDate = _dateFrom;
                     var curOutdatedLogEndDate = _dateTo;
