@@ -1,0 +1,75 @@
+using System;
+using System.Globalization;
+using System.IO;
+using RepositoryLib;
+
+namespace EventManager.RCA
+{
+    /// <summary>Name endings of the small dump files and their cause-analysis files.</summary>
+    public static class SmallDumps
+    {
+        public const string RCSD_4_smdp_gz = ".rcsd.4.smdp.gz";
+        public const string RCA_4_smdp_gz = ".rca.4.smdp.gz";
+    }
+
+    /// <summary>
+    /// A small dump file named as a repository file ("computer_log_firstRecord_firstTime_lastRecord_lastTime")
+    /// followed by its ending; files sort by first record, then first time.
+    /// </summary>
+    public class AdevtFile : IComparable<AdevtFile>
+    {
+        public string ComputerName = string.Empty;
+        public string EventLogName = string.Empty;
+        public uint StartRecordNumber;
+        public DateTime StartDateTime;
+        public uint EndRecordNumber;
+        public DateTime EndDateTime;
+
+        public AdevtFile()
+        {
+        }
+
+        /// <summary>Reads the parts of the name; throws FormatException for another layout.</summary>
+        public AdevtFile(string name)
+        {
+            string file = Path.GetFileName(name);
+            int end = file.IndexOf('.');
+            Repository.ParseEventFileName((end < 0 ? file : file.Substring(0, end)) + Repository.LogExtension, out ComputerName, out EventLogName,
+                out StartRecordNumber, out StartDateTime, out EndRecordNumber, out EndDateTime);
+        }
+
+        public int CompareTo(AdevtFile other)
+        {
+            int result = StartRecordNumber.CompareTo(other.StartRecordNumber);
+            return result != 0 ? result : StartDateTime.CompareTo(other.StartDateTime);
+        }
+
+        public static string CreateNewFileName(string log, uint startRecord, DateTime startTime, uint endRecord, DateTime endTime)
+        {
+            return Name(log, startRecord, startTime, endRecord, endTime) + SmallDumps.RCSD_4_smdp_gz;
+        }
+
+        protected static string Name(string log, uint startRecord, DateTime startTime, uint endRecord, DateTime endTime)
+        {
+            return string.Join("_", new string[] { log, startRecord.ToString(), Time(startTime), endRecord.ToString(), Time(endTime) });
+        }
+
+        static string Time(DateTime time)
+        {
+            return time.ToUniversalTime().ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+        }
+    }
+
+    /// <summary>The cause-analysis file that goes with a small dump file: the same name, another ending.</summary>
+    public class DescriptionFile : AdevtFile
+    {
+        public DescriptionFile(string name) : base(name)
+        {
+        }
+
+        public static new string CreateNewFileName(string log, uint startRecord, DateTime startTime, uint endRecord, DateTime endTime)
+        {
+            return Name(log, startRecord, startTime, endRecord, endTime) + SmallDumps.RCA_4_smdp_gz;
+        }
+    }
+}
