@@ -143,6 +143,9 @@ namespace EventManager
 			// Including
 			else if (fct == FilterCollectionType.Including)
 				pNewFilter = in_fs.AddIncludingFilterEx(1);
+			// Default: a plain including filter
+			else
+				pNewFilter = in_fs.AddIncludingFilter();
 
 			// Setting the parameters
 
