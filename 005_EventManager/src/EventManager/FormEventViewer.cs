@@ -809,7 +809,7 @@ namespace EventManager
                 this.bw.Write(curNewEventLogRecord.TimeGenereted);
                 this.bw.Write(curNewEventLogRecord.TimeWritten);
                 this.bw.Write(curNewEventLogRecord.EventID);
-                this.bw.Write(curNewEventLogRecord.EventType);
+                this.bw.Write((ushort)curNewEventLogRecord.EventType);
                 this.bw.Write(System.Convert.ToUInt16(curNewEventLogRecord.Strings.Count));
                 this.bw.Write(curNewEventLogRecord.EventCategory);
                 this.bw.Write(System.Convert.ToUInt16(0));
