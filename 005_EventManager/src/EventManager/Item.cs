@@ -10,6 +10,10 @@ namespace EventManager
 		public string Computer;
 		public DateTime DateTime;
 
+		public Item()
+		{
+		}
+
 		public Item(string computer, DateTime dateTime)
 		{
 			Computer = computer;
