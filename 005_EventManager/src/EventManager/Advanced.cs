@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using ELMLib;
+using PrivaLio;
 
 namespace EventManager
 {

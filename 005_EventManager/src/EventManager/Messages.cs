@@ -36,7 +36,7 @@ namespace EventManager
         public static string FileNumberFormat() { return "File {0} of {1}"; }
         public static string FullVersionRequired() { return "This feature requires the full version."; }
         public static string IeInitializeFail() { return "Initialization failed for {0}: {1}"; }
-        public static string ImportTitle() { return "Import"; }
+        public static string ImportTitle() { return "Importing events to the database"; }
         public static string InvalidDateRange() { return "Invalid date range."; }
         public static string MessageNoEvents() { return "No events."; }
         public static string NoEventsFound() { return "No events found."; }

@@ -1,9 +1,11 @@
 namespace EventManager
 {
-    /// <summary>Texts added to an event's keywords on its import into the database.</summary>
+    /// <summary>
+    /// Texts added to an event's keywords in the database for audit results.
+    /// </summary>
     internal static class Resources
     {
-        public static string AuditFailure { get { return " Audit Failure"; } }
-        public static string AuditSuccess { get { return " Audit Success"; } }
+        internal const string AuditFailure = " Audit Failure";
+        internal const string AuditSuccess = " Audit Success";
     }
 }

@@ -1,17 +1,40 @@
+using System.DirectoryServices;
 using System.Security.Principal;
 
 namespace PrivaLio
 {
-    /// <summary>Names of the accounts behind the SIDs found in audit events.</summary>
+    /// <summary>
+    /// Names the account behind a SID for the change and event reports.
+    /// </summary>
     public class ADChangeSecure
     {
         /// <summary>
-        /// The account name ("DOMAIN\user") of a SID. domain is the short name of the domain the
-        /// event came from; the SID is resolved by the system, which throws where it cannot.
+        /// "DOMAIN\name" from the security authority, else the account name found in the directory
+        /// at domainAddress (a naming context such as "DC=corp,DC=example"); empty when neither knows
+        /// the SID.
         /// </summary>
-        public string GetNameBySID(string sid, string domain)
+        public string GetNameBySID(string sid, string domainAddress)
         {
-            return new SecurityIdentifier(sid).Translate(typeof(NTAccount)).Value;
+            try
+            {
+                return new SecurityIdentifier(sid).Translate(typeof(NTAccount)).Value;
+            }
+            catch
+            {
+            }
+            try
+            {
+                using (DirectoryEntry root = new DirectoryEntry("LDAP://" + domainAddress))
+                using (DirectorySearcher searcher = new DirectorySearcher(root, "(objectSid=" + sid + ")", new string[] { "sAMAccountName" }))
+                {
+                    SearchResult found = searcher.FindOne();
+                    return found == null ? string.Empty : (string)found.Properties["sAMAccountName"][0];
+                }
+            }
+            catch
+            {
+                return string.Empty;
+            }
         }
     }
 }

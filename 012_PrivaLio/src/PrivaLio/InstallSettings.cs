@@ -1,15 +1,16 @@
 namespace PrivaLio
 {
     /// <summary>
-    /// Registry key and value names of a product's settings (HKLM\SOFTWARE\EllaVan\product\profile)
-    /// as the installer writes them; the database name that is shrunk.
+    /// Names of the registry keys and values the installer sets up for a product's profiles:
+    /// HKLM\SOFTWARE\EllaVan\&lt;product&gt;\&lt;profile&gt;, its "Monitor Settings" subkey and the
+    /// database import values.
     /// </summary>
     public static class InstallSettings
     {
         public const string ProductsRegistryKey = @"SOFTWARE\EllaVan\";
         public const string SeparatorRegistryKey = @"\";
-        public const string MonitorSettingsRegistryKey = @"\MonitorSettings";
-        public const string HeaderDatabase = "HeaderDatabase";
+        public const string MonitorSettingsRegistryKey = @"\Monitor Settings";
+        public const string HeaderDatabase = "EllaVan";
         public const string BulkCopyTimeout = "BulkCopyTimeout";
         public const string DBImportBacthSize = "DBImportBatchSize";
         public const string DBImportDeadLockErrorCount = "DBImportDeadLockErrorCount";
