@@ -35,6 +35,7 @@ internal static class FeatureFlags
     public static LicenseHelper License;
     public static bool IsSilentMode = false;
     public static bool IsFullVersion = false;
+    public static bool es = false; // a bare member, hidden as its strings are: left at its default
 
     /// <summary>
     /// Main method
