@@ -47,6 +47,23 @@ namespace Security.Tests
         /// <summary>Sends one report through MailSender to an aiosmtpd started for it; gives what the server printed.</summary>
         static string Deliver(string serverArgs, bool implicitSsl)
         {
+            string subject = "Inactive users " + Guid.NewGuid();
+            return Receive(serverArgs, subject, port =>
+            {
+                var settings = new SMTPSettings
+                {
+                    SmtpServer = "127.0.0.1", SmtpPort = port, SmtpUserFrom = "tracker@example.test",
+                    SmtpUseSSL = implicitSsl, UseSSLImplicit = implicitSsl
+                };
+                var mail = new MailMessage { Subject = subject, Body = "report body\r\n.signature\r\nend" };
+                mail.To.Add("admin@example.test");
+                new MailSender(settings, mail, 100000).SmartSendMail();
+            });
+        }
+
+        /// <summary>Starts aiosmtpd on a free loopback port for send(port); gives what it printed once a message holding text arrived.</summary>
+        internal static string Receive(string serverArgs, string text, Action<int> send)
+        {
             int port = Run.FreePort();
             string log = Path.Combine(Run.TempDir(), "smtp.log");
             var psi = new ProcessStartInfo("/usr/bin/python3", "-u -m aiosmtpd -n -l 127.0.0.1:" + port + " " + serverArgs)
@@ -61,16 +78,8 @@ namespace Security.Tests
                 try
                 {
                     WaitForPort(port);
-                    string subject = "Inactive users " + Guid.NewGuid();
-                    var settings = new SMTPSettings
-                    {
-                        SmtpServer = "127.0.0.1", SmtpPort = port, SmtpUserFrom = "tracker@example.test",
-                        SmtpUseSSL = implicitSsl, UseSSLImplicit = implicitSsl
-                    };
-                    var mail = new MailMessage { Subject = subject, Body = "report body\r\n.signature\r\nend" };
-                    mail.To.Add("admin@example.test");
-                    new MailSender(settings, mail, 100000).SmartSendMail();
-                    return WaitForText(output, log, subject);
+                    send(port);
+                    return WaitForText(output, log, text);
                 }
                 finally
                 {
