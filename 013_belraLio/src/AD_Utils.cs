@@ -117,9 +117,9 @@ namespace belraLio
             var parts       = cidr.Split('/');
             var baseAddress = BitConverter.ToInt32(IPAddress.Parse(parts[0]).GetAddressBytes(), 0);
             var address     = BitConverter.ToInt32(IPAddress.Parse(ipAddress).GetAddressBytes(), 0);
-            // A prefix of 0 shifts by 32, which C# masks to 0, so the mask stays all ones instead
-            // of none.
-            var mask        = IPAddress.HostToNetworkOrder(-1 << (32 - int.Parse(parts[1])));
+            // A prefix of 0 masks nothing: -1 << 32 would stay all ones, as C# masks the shift.
+            var prefix      = int.Parse(parts[1]);
+            var mask        = prefix == 0 ? 0 : IPAddress.HostToNetworkOrder(-1 << (32 - prefix));
 
             return 
             (   

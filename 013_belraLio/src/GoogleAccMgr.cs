@@ -1,11 +1,8 @@
 using System;
 using Google.GData.Apps;
 using Google.GData.Extensions.Apps;
-using Google.GData.Apps.Groups;
-using Google.GData.Apps.GroupsSettings;
 using System.Security.Cryptography.X509Certificates;
 using Google.GData.Client;
-using Google.GData.Extensions;
 
 namespace belraLio
 {
