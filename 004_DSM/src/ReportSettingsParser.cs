@@ -186,9 +186,9 @@ internal sealed class ReportSettingsParser{
     }
 
     protected static string BuildProfilePath(CTaskInfo Task) {
-        string path = "{0}.xml";
-        // ".xml" is appended twice. ProfilePath "C:\p" with ProfileName "t" gives
-        // "C:\p\t.xml.xml".
+        // The scheduled task's command line, which TryLoadProfile reads back: ProfilePath "C:\p"
+        // with ProfileName "t" gives <ASSIGNED TaskFile="C:\p\t.xml".
+        string path = "<ASSIGNED TaskFile=\"{0}\"";
         string result = string.Format(path, Path.Combine(Task.ProfilePath, Task.ProfileName + ".xml"));
         return result;
     }

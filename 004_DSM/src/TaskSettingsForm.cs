@@ -1034,7 +1034,7 @@ public sealed class TaskSettingsForm : Form {
 
         strAdminAddrs = string.Join ( ";", ( string[] ) vAverageAdminAddrs.ToArray() );
 
-        string strUserName = ctrlSmtpUser.Text.Contains( @"\" ) ? ctrlSmtpUser.Text : ctrlSmtpUser.Text + @"\" + taskInfo.strDomainName;
+        string strUserName = ctrlSmtpUser.Text.Contains( "@" ) ? ctrlSmtpUser.Text : ctrlSmtpUser.Text + "@" + taskInfo.strDomainName;
         VerifyMail.MailVerify ( strAdminAddrs, ctrlSmtpServer.Text, ctrlSmtpPort.Text, strUserName, "Test message from " + Program.ProductRegistryKey );
 
     } //CtrlVerifyAllMessages

@@ -1,0 +1,128 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using DSM;
+using PrivaLio;
+using Xunit;
+
+namespace Security.Tests
+{
+    /// <summary>004 DSM, the disk-space monitor, as the free edition (no licence stored).</summary>
+    public class DsmTests
+    {
+        static CTaskInfo NewProfile()
+        {
+            var ti = new CTaskInfo(false) { ProfilePath = Run.TempDir(), ProfileName = "servers" };
+            ti.strSmtpServer = "127.0.0.1";
+            ti.strSmtpUser = "dsm@example.test";
+            return ti;
+        }
+
+        [Fact]
+        public void ProfileIsReadBackFromTheScheduledTaskCommandLine()
+        {
+            CTaskInfo ti = NewProfile();
+            ti.ServerList.Add("srv1", 10);
+            ti.ServerList.Add(@"srv2\d:\data", 25);
+            ti.nSmtpPort = 2525;
+            ti.lstAdminAddrs.Add("admin@example.test");
+            string error;
+            Assert.True(CTaskInfo.SaveToProfile(ti, out error));
+
+            CTaskInfo loaded = new CTaskInfo(false);
+            Assert.True(ReportSettingsParser.TryLoadProfile(ReportSettingsParser.GetProfileFile(ti), ref loaded));
+            Assert.Equal("servers", loaded.ProfileName);
+            Assert.Equal("10", loaded.ServerList["srv1"]);
+            Assert.Equal("25", loaded.ServerList[@"srv2\d:\data"]);
+            Assert.Equal(2525, loaded.nSmtpPort);
+            Assert.Equal("dsm@example.test", loaded.strSmtpUser);
+            Assert.Equal(new object[] { "admin@example.test" }, loaded.lstAdminAddrs.ToArray());
+        }
+
+        [Fact]
+        public void ArgumentsSetTheTaskAndFullVersionOnesAreIgnored()
+        {
+            CTaskInfo ti = NewProfile();
+            string[] args = { "-ServerList=srv1,10;a%2Cb,20", "-SmtpServer=mail.test", "-SmtpPort=25", "-NotifyAddress=a@x.test;b@x.test",
+                              "-Statistics=false", "-FullReport=true", "-ReportAddress=r@x.test" };
+            Assert.True(ReportSettingsParser.ApplyArguments(args, ti));
+            Assert.Equal(10, ti.ServerList["srv1"]);
+            Assert.Equal(20, ti.ServerList["a,b"]);
+            Assert.Equal("mail.test", ti.strSmtpServer);
+            Assert.Equal(25, ti.nSmtpPort);
+            Assert.Equal(new object[] { "a@x.test", "b@x.test" }, ti.lstAdminAddrs.ToArray());
+            Assert.True(ti.bPercent);
+            Assert.False(ti.bFullReport);
+            Assert.Empty(ti.lstFullReportAddrs);
+
+            // A bad server entry empties the list; the first bad argument stops the rest.
+            Assert.True(ReportSettingsParser.ApplyArguments(new[] { "-ServerList=srv1" }, ti));
+            Assert.Empty(ti.ServerList);
+            Assert.False(ReportSettingsParser.ApplyArguments(new[] { "-SmtpUser=u@x.test", "SmtpPort=26", "-SmtpServer=other" }, ti));
+            Assert.Equal("u@x.test", ti.strSmtpUser);
+            Assert.Equal("mail.test", ti.strSmtpServer);
+            Assert.False(ReportSettingsParser.ApplyArguments(new[] { "-SmtpPort" }, ti));
+            Assert.False(ReportSettingsParser.ApplyArguments(new[] { "-Colour=red" }, ti));
+        }
+
+        [Fact]
+        public void DiskIsAlarmedBelowItsServersThresholdInPercentOnly()
+        {
+            CTaskInfo ti = NewProfile();
+            ti.ServerList.Add(@"srv1\d:\data", "10");
+            var disks = new Dictionary<string, MemoryUsage>
+            {
+                { "c:", new MemoryUsage(999, 10000) },   // 9.99 % free
+                { "d:", new MemoryUsage(1000, 10000) },  // 10 % free
+                { "e:", new MemoryUsage(5000, 10000) },
+            };
+            var shares = new ServerShares(@"srv1\d:\data", disks, ti);
+            Assert.Equal("srv1", shares.nd);
+            Assert.True(shares.ContainsDisk("c:"));
+            Assert.False(shares.ContainsDisk("d:"));
+            Assert.False(shares.ContainsDisk("e:"));
+
+            // The free edition has no absolute (megabyte) threshold: 999 bytes free stay 9 %.
+            ti.bPercent = false;
+            Assert.True(new ServerShares(@"srv1\d:\data", disks, ti).ContainsDisk("c:"));
+        }
+
+        [Fact]
+        public void ReportNamesTheServersTheFreeEditionLeftOut()
+        {
+            CTaskInfo ti = NewProfile();
+            var scanner = new ShareScanner(ti);
+            var disks = new Dictionary<string, MemoryUsage> { { "c:", new MemoryUsage(1, 100) } };
+            scanner.servers.Add(new ServerShares("srv1", disks, ti));
+            scanner.diskSpaces.Add(@"srv1\c:", disks["c:"]);
+            scanner.GetErrors().Add(new ShareScanner.ScanError("no answer", "srv2"));
+            scanner.serverTable.Add("srv11", 10);
+
+            string report = new CommandRunner(ti).DocumentToString(scanner, true, true);
+            Assert.Contains("srv11", report);
+        }
+
+        [Fact]
+        public void ScheduledRunScansAndMailsTheAdministrators()
+        {
+            Run.UseLocalEventLog();
+            CTaskInfo ti = NewProfile();
+            ti.ServerList.Add("localhost", 10);
+            ti.nSmtpPort = Run.FreePort();
+            string admin = "admin-" + Guid.NewGuid().ToString("N") + "@example.test";
+            ti.lstAdminAddrs.Add(admin);
+            string error;
+            Assert.True(CTaskInfo.SaveToProfile(ti, out error));
+            Program.License = new LicenseHelper(Program.ProductRegistryKey, "DSM", new string[0], true, Program.IsFullVersion);
+
+            // As the scheduler passes the task's command line: split at the space.
+            new CommandRunner().Run(ReportSettingsParser.GetProfileFile(ti).Split(new[] { ' ' }, 2));
+
+            // Nothing listens on the profile's SMTP port, so the notice of the failed mail names the address.
+            using (var log = new EventLog("Application"))
+                Assert.Contains(log.Entries.Cast<EventLogEntry>(), e => e.Message.StartsWith("Could not send the notification to " + admin));
+        }
+    }
+}
