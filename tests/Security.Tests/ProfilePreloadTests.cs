@@ -149,10 +149,10 @@ namespace Security.Tests
     /// <summary>Hands one request to ASP.NET inside the site's application and gives back the page it wrote.</summary>
     public class PageHost : MarshalByRefObject
     {
-        public string Process(string verb, string contentType, byte[] body)
+        public string Process(string verb, string contentType, byte[] body, string page = "Default.aspx")
         {
             var output = new StringWriter();
-            var request = new Request(verb, contentType, body, output);
+            var request = new Request(page, verb, contentType, body, output);
             HttpRuntime.ProcessRequest(request);
             request.Done.WaitOne();
             return output.ToString();
@@ -169,7 +169,7 @@ namespace Security.Tests
             readonly byte[] body;
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
 
-            public Request(string verb, string contentType, byte[] body, TextWriter output) : base("Default.aspx", "", output)
+            public Request(string page, string verb, string contentType, byte[] body, TextWriter output) : base(page, "", output)
             {
                 this.verb = verb;
                 this.contentType = contentType;
