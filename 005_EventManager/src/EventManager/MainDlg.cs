@@ -58,7 +58,7 @@ namespace EventManager
             Controls.Add(port);
 
             AddButton("Advanced...", 12, 290, EditAdvanced);
-            Button ok = AddButton("OK", 243, 290, SaveAndClose);
+            Button ok = AddButton("OK", 233, 290, SaveAndClose);
             Button cancel = AddButton("Cancel", 324, 290, (s, e) => Close());
             AcceptButton = ok;
             CancelButton = cancel;
