@@ -21,6 +21,14 @@ namespace IUTLib
         private LdapConnection cn = null;
         private string domain = null;
 
+        /// <summary>
+        /// Callers that search with changing filters set Filter and PropertiesToLoad afterwards.
+        /// </summary>
+        public LightweightDirectorySearcher(string ldapServer, string distinguishedName)
+            : this(ldapServer, distinguishedName, null, null)
+        {
+        }
+
         public LightweightDirectorySearcher(string ldapServer, string distinguishedName, string filter, string[] propertiesToLoad)
         {
             cn = new LdapConnection(ldapServer);

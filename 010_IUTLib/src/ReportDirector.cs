@@ -34,7 +34,7 @@ namespace IUTLib
                     
                     // These two values are computed for each column but not used in the row.
                     int days = CInactiveAccFinder.GetDaysInActive(x.nlastLogon);
-                    int days_creat = CInactiveAccFinder.GetDaysCreationTime(x.whenCreated);
+                    int days_creat = CInactiveAccFinder.GetDaysCreationTimeInt(x.whenCreated);
                     // Strips the first and last character of each column token, for example
                     // "[Status]" becomes "Status". Tokens must be at least two characters long, or
                     // Substring throws.
@@ -82,7 +82,7 @@ namespace IUTLib
         private static string IUTDaysCreationTimePresent(ADInactUserTracker.SUserInfo x)
         {
             ADInactUserTracker.SUserInfo x1 = x;
-            int tmp = CInactiveAccFinder.GetDaysCreationTime(x1.whenCreated);
+            int tmp = CInactiveAccFinder.GetDaysCreationTimeInt(x1.whenCreated);
             return tmp + " days ago"; 
         }
 

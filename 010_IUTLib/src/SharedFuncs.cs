@@ -3,7 +3,6 @@ using System.Linq;
 using sessioninterfaces;
 using System.Windows.Forms;
 using System.IO;
-using Models;
 using PrivaLio;
 using System.Xml.Serialization;
 using System.Diagnostics;
@@ -57,7 +56,13 @@ namespace IUTLib
         public enum TemplateType
         {
             Administrator,
-            Manager
+            Manager,
+            // The tracker's names: its admin reports and mail use the administrator template, the
+            // mail to a manager about his accounts the manager template.
+            Report = Administrator,
+            Mail = Administrator,
+            UserReport = Administrator,
+            AccountReport = Manager
         }
 
         public static string GetReportTemplateVersionBased(bool isFullVersion, string managedObjectName, TemplateType templateType)
