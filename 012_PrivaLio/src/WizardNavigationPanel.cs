@@ -17,6 +17,10 @@ internal sealed class WizardNavigationPanel : FlowLayoutPanel {
 	private Button cancelButton;
 	#endregion
 
+	public WizardNavigationPanel() {
+		InitializeComponent();
+	}
+
 	#region dipose
 	/// <summary>
 	/// Disposing this instance

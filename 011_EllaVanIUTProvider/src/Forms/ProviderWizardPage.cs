@@ -196,7 +196,7 @@ namespace EllaVan.IUTProvider.Forms
             {
                 try
                 {
-                    ChangeReporterConfigurator changeReporterConfigurator = (ChangeReporterConfigurator)clientProxy.ChangeReporterConfigurator;
+                    EllaVan.ChangeReporterConfigurator.ChangeReporterConfigurator changeReporterConfigurator = (EllaVan.ChangeReporterConfigurator.ChangeReporterConfigurator)clientProxy.ChangeReporterConfigurator;
                     string toAddress = TakeMailsFromList();
                     string fromAddress = changeReporterConfigurator.Configuration.Settings.SMTPSettings.FromAddress;
                     string server = changeReporterConfigurator.Configuration.Settings.SMTPSettings.ServerName;

@@ -209,7 +209,7 @@ namespace EllaVan.IUTProvider.Forms
         /// </summary>
         private string GetReportFileName()
         {
-            eSessionProvider providerOrder = ProviderReference.ProviderOrder;
+            eSessionProvider providerOrder = (eSessionProvider)ProviderReference.ProviderOrder;
             string extension = Reporting.GetReportFileNameExtension(providerOrder);
             string displayName = ProviderReference.ProviderDisplayName;
 

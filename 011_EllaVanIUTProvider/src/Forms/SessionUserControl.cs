@@ -37,6 +37,11 @@ namespace EllaVan.IUTProvider.Forms
 
 		#endregion Instance Variables
 
+		public SessionUserControl()
+		{
+			InitializeComponent();
+		}
+
 		#region Private Instance Methods
 
 		/// <summary>

@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using PrivaLio;
+using PrivaLio.TaskScheduler;
+using sessioninterfaces;
+
+namespace EllaVan.ChangeReporterProviderLib
+{
+    /// <summary>
+    /// What the providers' programs share about their scheduled tasks.
+    /// </summary>
+    public static class Shared_Methods
+    {
+        public static bool GetShedTaskRealName(bool isInteractive, IScheduleTasksNames names, string profile, ref string realName, out List<string> taskNames, bool isCommercial)
+        {
+            return GetShedTaskRealName(isInteractive, names, profile, ref realName, out taskNames, isCommercial, null);
+        }
+
+        /// <summary>
+        /// Finds the provider's scheduled tasks: those named "&lt;managed object&gt;" + LongTaskNameSuffix,
+        /// or holding the provider's middle part, or named as its old single task. taskNames gets
+        /// their managed objects (the task name where it has no suffix); realName the task of the
+        /// profile, or with no profile the only task. False when a run without a window finds no
+        /// task to run. The edition and licence are not weighed here.
+        /// </summary>
+        public static bool GetShedTaskRealName(bool isInteractive, IScheduleTasksNames names, string profile, ref string realName, out List<string> taskNames, bool isCommercial, LicenseHelper licenseInfo)
+        {
+            taskNames = new List<string>();
+            var found = new List<string>();
+            foreach (string task in new ScheduledTasks().GetTaskNames())
+            {
+                if (!task.Contains(names.MiddlePart) && task != names.OldTaskName)
+                    continue;
+                found.Add(task);
+                taskNames.Add(task.EndsWith(names.LongTaskNameSuffix)
+                    ? sessioninterfaces.Shared_Methods.ConvertEncodedManObjNameToNormal(task.Substring(0, task.Length - names.LongTaskNameSuffix.Length))
+                    : task);
+            }
+            if (string.IsNullOrEmpty(profile))
+            {
+                if (found.Count == 1)
+                    realName = found[0];
+            }
+            else
+            {
+                int i = taskNames.IndexOf(profile);
+                if (i >= 0)
+                    realName = found[i];
+            }
+            return isInteractive || !string.IsNullOrEmpty(realName);
+        }
+    }
+}
