@@ -10,6 +10,22 @@ namespace EllaVan.ChangeReporterProviderLib
     /// </summary>
     public static class Shared_Methods
     {
+        /// <summary>The managed object (computer collection) a provider's profile has by default.</summary>
+        public const string DefaultCompCollectionName = "Default";
+
+        /// <summary>
+        /// The scheduled task of a managed object: the task named "&lt;encoded name&gt;_..." (the long form
+        /// GetShedTaskRealName reads back), or the name itself where there is none.
+        /// </summary>
+        public static string GetLongTaskName(string managedObject)
+        {
+            string prefix = sessioninterfaces.Shared_Methods.ConvertNormalToEncodedManObjName(managedObject) + "_";
+            foreach (string task in new ScheduledTasks().GetTaskNames())
+                if (task.StartsWith(prefix))
+                    return task;
+            return managedObject;
+        }
+
         public static bool GetShedTaskRealName(bool isInteractive, IScheduleTasksNames names, string profile, ref string realName, out List<string> taskNames, bool isCommercial)
         {
             return GetShedTaskRealName(isInteractive, names, profile, ref realName, out taskNames, isCommercial, null);
