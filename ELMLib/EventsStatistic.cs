@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using PrivaLio;
@@ -45,26 +46,17 @@ namespace ELMLib
 
         public int GetTotalAlertsCount()
         {
-            int total = 0;
-            foreach (Entry entry in entries)
-                total += entry.Alerts;
-            return total;
+            return Total(delegate(Entry e) { return e.Alerts; });
         }
 
         public int GetTotalRepositoryEventsCount()
         {
-            int total = 0;
-            foreach (Entry entry in entries)
-                total += entry.RepositoryEvents;
-            return total;
+            return Total(delegate(Entry e) { return e.RepositoryEvents; });
         }
 
         public int GetTotalDBEventsCount()
         {
-            int total = 0;
-            foreach (Entry entry in entries)
-                total += entry.DBEvents;
-            return total;
+            return Total(delegate(Entry e) { return e.DBEvents; });
         }
 
         public void Clear()
@@ -76,6 +68,14 @@ namespace ELMLib
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             XmlUtility.WriteToFile(XmlUtility.Obj2XmlStr(entries), path);
+        }
+
+        int Total(Converter<Entry, int> count)
+        {
+            int total = 0;
+            foreach (Entry entry in entries)
+                total += count(entry);
+            return total;
         }
 
         Entry GetEntry(string repository)

@@ -9,6 +9,15 @@ using sessioninterfaces.ComputerCollectionTypes;
 namespace ELMLib
 {
     /// <summary>
+    /// A profile's mail settings (recipients, sender, server login and encryption), as the settings
+    /// dialogs of the event manager edit them.
+    /// </summary>
+    [XmlType("ElmSmtpSettings")]
+    public class SmtpSettings : PrivaLio.SmtpSettings
+    {
+    }
+
+    /// <summary>
     /// A profile's settings: which computers to collect from, the alert rules, where the repository
     /// is, and the mail settings. It is kept as TaskInfo.xml in the profile's data folder and is
     /// also the mail settings its mails are sent with.
