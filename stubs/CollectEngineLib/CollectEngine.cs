@@ -160,7 +160,7 @@ namespace CollectEngineLib
             AddField(line, "RecordNumber", entry.Index);
             AddField(line, "TimeGenerated", ToDword(entry.TimeGenerated));
             AddField(line, "TimeWritten", ToDword(entry.TimeWritten));
-            AddField(line, "EventID", entry.InstanceId & 0xFFFF);
+            AddField(line, "EventID", entry.InstanceId & 0x3FFFFFFF);
             AddField(line, "EventType", (int)entry.EntryType);
             AddField(line, "EventCategory", entry.CategoryNumber);
             AddField(line, "EventSource", entry.Source);
@@ -244,7 +244,7 @@ namespace CollectEngineLib
     class TaskComputerInfo : ITaskComputerInfo
     {
         public string Domain { get { return Environment.UserDomainName; } }
-        public string FullName { get { return Dns.GetHostEntry(string.Empty).HostName; } }
+        public string FullName { get { return Dns.GetHostName(); } }
         /// <summary>1: a workstation, as the OS reports its product type.</summary>
         public int Type { get { return 1; } }
         public int VersionMajor { get { return Environment.OSVersion.Version.Major; } }
