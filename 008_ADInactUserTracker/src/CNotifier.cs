@@ -180,7 +180,7 @@ namespace ADInactUserTracker {
 
                                         if (error) {
                                             var tusr = new SUserInfo {
-                                                AccType = sAMAccountType.USER_OBJECT, bNDeleteAccts = false,
+                                                AccType = sAMAccountType.User, bNDeleteAccts = false,
                                                 bNDisable = false, bNMoveToOU = false, bNPasswAccts = false,
                                                 bNSendNotifyToManags = false,
                                                 Enabled = !IsAccountDisabled(int.Parse(dirEntry.Properties["UserFlags"][0].ToString())),
@@ -634,7 +634,7 @@ namespace ADInactUserTracker {
                                     //сперва проверим, что срок бездействия учетной записи не истек, чтобы отправить ей только одно сообщение.
                                     if (nDaysInactive < mTaskInfo.nDayExpPeriodDeleteAccts) {
                                         //проверим, что в данный момент эта учетная запись еще активна.
-                                        if (!htUsersFile.ContainsKey(usrInf.Sid) && usrInf.Enabled && usrInf.AccType == sAMAccountType.USER_OBJECT) {
+                                        if (!htUsersFile.ContainsKey(usrInf.Sid) && usrInf.Enabled && usrInf.AccType == sAMAccountType.User) {
                                             // For a local machine, CollectLocalUsers has already
                                             // acted on each account. Here the report text is only
                                             // rebuilt from the bNPasswAccts flag that collection
@@ -714,7 +714,7 @@ namespace ADInactUserTracker {
                                     }
                                 } else {
                                     //проверим, что в данный момент эта учетная запись еще активна.
-                                    if (!htUsersFile.ContainsKey(usrInf.Sid) && usrInf.Enabled && usrInf.AccType == sAMAccountType.USER_OBJECT) {
+                                    if (!htUsersFile.ContainsKey(usrInf.Sid) && usrInf.Enabled && usrInf.AccType == sAMAccountType.User) {
                                         if (!mTaskInfo.bIsLocalMachine) {
                                             if (oInactiveAccFinder.SetRandomPasswAccount(usrInf.sDCName, usrInf.sAMAccountName, usrInf.sUsername, ref usrInf.newPassword)) {
                                                 if (Program.WriteEventLog) {
@@ -1107,7 +1107,7 @@ namespace ADInactUserTracker {
                                           && string.IsNullOrEmpty(strSetNewPassword)
                                           && string.IsNullOrEmpty(strMoveTo)
                                           && string.IsNullOrEmpty(strDisable))) {
-                                        if (!(usrInf.AccType == sAMAccountType.MACHINE_ACCOUNT
+                                        if (!(usrInf.AccType == sAMAccountType.Computer
                                               && !notifyComputerManager)) {
                                             // This report text is overwritten at the end of the
                                             // loop. The manager text assigned just below is
@@ -1138,7 +1138,7 @@ namespace ADInactUserTracker {
                                     }
                                 } else {
                                     //если не нужно отправлять, то
-                                    if (!(usrInf.AccType == sAMAccountType.MACHINE_ACCOUNT
+                                    if (!(usrInf.AccType == sAMAccountType.Computer
                                           && !notifyComputerManager)) {
                                         // With no manager set, the report gets the "not sent"
                                         // note, except when no action was taken and the account is

@@ -289,13 +289,13 @@ namespace ADInactUserTracker
                 if( !report.flgEmptyReportFile)
 				{
 					//Fill report data.
-					if (ti.bIsOU)
+					if (ti.IsOu)
 					{
 					    // Only the first organizational unit is named, so lstOUs must hold at
 					    // least one entry when bIsOU is set.
 					    strRep.Append(
 					        string.Format(Resources.STR_MAIL_BODY_DOMAIN_ADMIN, "Organizational unit",
-					                      string.Format("<b>{0}</b>", ti.lstOUs[0])));
+					                      string.Format("<b>{0}</b>", ti.Ous[0])));
 					}
 					else
 					{
@@ -676,11 +676,11 @@ namespace ADInactUserTracker
 			sError = sError.Replace("\n","<br>");
 
 			strRep.Append("<font color='red'>");
-            if (ti.bIsOU)
+            if (ti.IsOu)
 			{
 				// Names only the first organizational unit, so lstOUs must not be empty when bIsOU
 				// is set.
-				strRep.Append(string.Format(Resources.STR_MAIL_BODY_DOMAIN_ADMIN_FAIL, "Organizational unit", string.Format("<b>{0}</b>", ti.lstOUs[0])));
+				strRep.Append(string.Format(Resources.STR_MAIL_BODY_DOMAIN_ADMIN_FAIL, "Organizational unit", string.Format("<b>{0}</b>", ti.Ous[0])));
 			}
 			else
 			{

@@ -152,15 +152,6 @@ namespace IUTLib
         /// </summary>
         public bool IsOu;
         /// <summary>
-        /// Name of IsOu in the tracker, the console provider and its set-up step.
-        /// </summary>
-        [XmlIgnore]
-        public bool bIsOU
-        {
-            get { return IsOu; }
-            set { IsOu = value; }
-        }
-        /// <summary>
         /// Просроченность для перемещения в другой OU.
         /// </summary>
         public int nDayExpPeriodMoveTo;
@@ -190,15 +181,6 @@ namespace IUTLib
         /// Список заранее определённых OU, в которых необходимо искать аккаунты.
         /// </summary>
         public List<string> Ous;
-        /// <summary>
-        /// Name of Ous in the tracker, the console provider and its set-up step.
-        /// </summary>
-        [XmlIgnore]
-        public List<string> lstOUs
-        {
-            get { return Ous; }
-            set { Ous = value; }
-        }
         /// <summary>
         /// OU для перемещения найденных неактивных аккаунтов.
         /// </summary>

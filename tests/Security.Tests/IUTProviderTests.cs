@@ -86,7 +86,7 @@ namespace Security.Tests
             var fill = typeof(ScheduleTaskCommandLineCreator).GetMethod("FillCTaskInfo", BindingFlags.NonPublic | BindingFlags.Static);
             var ti = (CTaskInfo)fill.Invoke(null, new object[] { reference });
             Assert.Equal("corp.example", ti.strDomainName);
-            Assert.True(ti.bIsOU);
+            Assert.True(ti.IsOu);
             Assert.Equal(new[] { "admin@corp.example" }, ti.lstAdminAddrs);
             Assert.True(ti.bDisableAccount);
             Assert.Equal("127.0.0.1", ti.strSmtpServer);

@@ -32,7 +32,7 @@ namespace Security.Tests
             Assert.Equal(2525, ti.nSmtpPort);
             Assert.Equal(new[] { "a@corp.example", "b@corp.example" }, ti.lstAdminAddrs);
             Assert.Equal("OU=Old,DC=corp", ti.strOU);
-            Assert.True(ti.bIsOU);
+            Assert.True(ti.IsOu);
             Assert.Equal("corp\\admin", ti.strUserName);
         }
 
@@ -44,10 +44,10 @@ namespace Security.Tests
             var free = Parse(false, out ok, args);
             Assert.True(ok);
             Assert.False(free.bDisableAccount || free.bDeleteAccts || free.bPasswAccts || free.bIncludeCompAccts || free.bFilterByOU);
-            Assert.Empty(free.lstOUs);
+            Assert.Empty(free.Ous);
             var full = Parse(true, out ok, args);
             Assert.True(full.bDisableAccount && full.bDeleteAccts && full.bPasswAccts && full.bIncludeCompAccts && full.bFilterByOU);
-            Assert.Equal(new[] { "corp.example/Sales", "corp.example/HR" }, full.lstOUs);
+            Assert.Equal(new[] { "corp.example/Sales", "corp.example/HR" }, full.Ous);
         }
 
         [Fact]

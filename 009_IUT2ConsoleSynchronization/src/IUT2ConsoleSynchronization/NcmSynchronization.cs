@@ -276,7 +276,7 @@ namespace IUT2ConsoleSynchronization
                     iutConfigurator.Load(prRef.ProviderConfiguration);
                     var iutConfiguration = iutConfigurator.Configuration;
                     iutConfiguration.MailAddresses = lstMailAdr;
-                    iutConfiguration.LstOUs = pTaskInfo.lstOUs;
+                    iutConfiguration.LstOUs = pTaskInfo.Ous;
                     iutConfiguration.LstUsersWildcards = pTaskInfo.lstUsersWildcards;
                     iutConfiguration.DayDeleteAccts = pTaskInfo.nDayExpPeriodDeleteAccts;
                     iutConfiguration.DayDisableAccts = pTaskInfo.nDayExpPeriodDisableAccts;
@@ -295,7 +295,7 @@ namespace IUT2ConsoleSynchronization
                     iutConfiguration.PasswAccts = pTaskInfo.bPasswAccts;
                     iutConfiguration.SendNotifyManags = pTaskInfo.bSendNotifyManags;
                     iutConfiguration.StrOU = pTaskInfo.strOU;
-                    iutConfiguration.IsOU = pTaskInfo.bIsOU;
+                    iutConfiguration.IsOU = pTaskInfo.IsOu;
                     iutConfiguration.OnceNotifyManager = pTaskInfo.OnceNotifyManager;
 
                     strConf = iutConfigurator.Save();

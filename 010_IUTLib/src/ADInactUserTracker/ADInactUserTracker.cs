@@ -18,10 +18,7 @@ namespace IUTLib.ADInactUserTracker
     {
         User = 0x30000000,
         Computer = 0x30000001,
-        None = 0x00000000,
-        // The tracker's names for the same two types.
-        USER_OBJECT = User,
-        MACHINE_ACCOUNT = Computer
+        None = 0x00000000
     }
 }
 

@@ -127,10 +127,10 @@ namespace EllaVan.IUTProvider.IUTConfiguration
             ti.strOU = pds.Configuration.StrOU;
             ti.bMoveToOU = pds.Configuration.MoveToOU;
             ti.nDayExpPeriodMoveTo = pds.Configuration.DayPeriodMoveTo;
-            ti.bIsOU = pds.Configuration.IsOU;
+            ti.IsOu = pds.Configuration.IsOU;
             ti.bFilterByOU = pds.Configuration.FilterByOU;
             ti.bFilterByAccountName = pds.Configuration.FilterByAccountName;
-            ti.lstOUs = pds.Configuration.LstOUs;
+            ti.Ous = pds.Configuration.LstOUs;
 
             ti.bUseAuth = configurator.Configuration.Settings.SMTPSettings.UseSmtpAuthChecked;
             ti.bUseSSL = configurator.Configuration.Settings.SMTPSettings.UseSSL;
