@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using ELMLib;
-using PrivaLio;
 
 namespace EventManager
 {

@@ -108,7 +108,7 @@ namespace EventManager
                 form.UseAgents = task.UseAgents;
                 if (form.ShowDialog(this) != DialogResult.OK)
                     return;
-                SmtpSettings settings = form.SmtpSettings;
+                ELMLib.SmtpSettings settings = form.SmtpSettings;
                 settings.Emails = task.SmtpSettings.Emails;
                 settings.From = task.SmtpSettings.From;
                 task.SmtpSettings = settings;
