@@ -22,7 +22,6 @@ namespace ELMLib
     public class CustomAlertTemplate
     {
         public const string DefaultBody =
-            "Alert rule: #" + CustomAlertTemplateAvalibleWords.ALRET_RULE_NAME + "#<br/>" +
             "Computer: #" + CustomAlertTemplateAvalibleWords.COMPUTER_NAME + "#<br/>" +
             "Date and time: #" + CustomAlertTemplateAvalibleWords.DATE_TIME + "#<br/>" +
             "Event log: #" + CustomAlertTemplateAvalibleWords.EVENT_LOG_NAME + "#<br/>" +
