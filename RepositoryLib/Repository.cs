@@ -57,6 +57,19 @@ namespace RepositoryLib
             eventLog = prefix.Substring(split + 1).Replace(BlankSubstitute, Blank);
         }
 
+        /// <summary>
+        /// A repository file name less its extension: the prefix ("computer_log", blanks already
+        /// substituted, or a log's code), then the records and UTC times.
+        /// </summary>
+        public static string CreateEventFileNameBase(string prefix, uint firstRecord, DateTime firstTime,
+            uint lastRecord, DateTime lastTime)
+        {
+            return string.Join("_", new string[] { prefix, firstRecord.ToString(CultureInfo.InvariantCulture),
+                firstTime.ToUniversalTime().ToString(TimeFormat, CultureInfo.InvariantCulture),
+                lastRecord.ToString(CultureInfo.InvariantCulture),
+                lastTime.ToUniversalTime().ToString(TimeFormat, CultureInfo.InvariantCulture) });
+        }
+
         /// <summary>The computer part of a repository file name: what stands before its first '_'.</summary>
         public static string GetComputerNameFromLogName(string fileName)
         {

@@ -1,7 +1,7 @@
 // Stands in for the product's native event collector. It can read this machine's logs only: Mono's
 // event log (MONO_EVENTLOG_TYPE=local:<folder> keeps them as files); any other server fails as an
 // unreachable one would. A task writes the records after its last position to one gzip repository
-// file in the layout of RepositoryLib (file name "server_log_first_firstTime_last_lastTime.gz", or
+// file in the layout of RepositoryLib (its file name "server_log_first_firstTime_last_lastTime.gz", or
 // the compact code in place of "server_log"; one "<Field>value</Field>" line per record). The filter
 // set, agents, WMI and message resources are the native engine's and are not used here: the event
 // manager's own rules still sort what was collected.
@@ -14,6 +14,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Text;
+using RepositoryLib;
 
 namespace CollectEngineLib
 {
@@ -134,9 +135,8 @@ namespace CollectEngineLib
         string Write(string server, List<EventLogEntry> entries)
         {
             EventLogEntry first = entries[0], last = entries[entries.Count - 1];
-            string prefix = string.IsNullOrEmpty(compactName) ? server + "_" + eventLog.Replace(" ", "_") : compactName;
-            string name = string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2:yyyyMMddHHmmss}_{3}_{4:yyyyMMddHHmmss}.gz",
-                prefix, lastPosition, first.TimeGenerated.ToUniversalTime(), last.Index, last.TimeGenerated.ToUniversalTime());
+            string prefix = string.IsNullOrEmpty(compactName) ? server + "_" + eventLog.Replace(Repository.Blank, Repository.BlankSubstitute) : compactName;
+            string name = Repository.CreateEventFileNameBase(prefix, lastPosition, first.TimeGenerated, (uint)last.Index, last.TimeGenerated) + Repository.LogExtension;
             Directory.CreateDirectory(savePath);
             using (Stream file = File.Create(Path.Combine(savePath, name)))
             using (StreamWriter writer = new StreamWriter(new GZipStream(file, CompressionMode.Compress), new UTF8Encoding(false)))
@@ -158,8 +158,8 @@ namespace CollectEngineLib
                 user = user.Substring(slash + 1);
             }
             AddField(line, "RecordNumber", entry.Index);
-            AddField(line, "TimeGenerated", ToDword(entry.TimeGenerated));
-            AddField(line, "TimeWritten", ToDword(entry.TimeWritten));
+            AddField(line, "TimeGenerated", Repository.TimeToDWORD(entry.TimeGenerated));
+            AddField(line, "TimeWritten", Repository.TimeToDWORD(entry.TimeWritten));
             AddField(line, "EventID", entry.InstanceId & 0x3FFFFFFF);
             AddField(line, "EventType", (int)entry.EntryType);
             AddField(line, "EventCategory", entry.CategoryNumber);
@@ -176,11 +176,6 @@ namespace CollectEngineLib
         {
             string text = WebUtility.HtmlEncode(Convert.ToString(value, CultureInfo.InvariantCulture)).Replace("\r", "&#13;").Replace("\n", "&#10;");
             line.Append('<').Append(name).Append('>').Append(text).Append("</").Append(name).Append('>');
-        }
-
-        static uint ToDword(DateTime time)
-        {
-            return (uint)(time.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
         }
 
         static bool IsThisMachine(string server)

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using RepositoryLib;
 
@@ -46,18 +45,9 @@ namespace EventManager.RCA
 
         public static string CreateNewFileName(string log, uint startRecord, DateTime startTime, uint endRecord, DateTime endTime)
         {
-            return Name(log, startRecord, startTime, endRecord, endTime) + SmallDumps.RCSD_4_smdp_gz;
+            return Repository.CreateEventFileNameBase(log, startRecord, startTime, endRecord, endTime) + SmallDumps.RCSD_4_smdp_gz;
         }
 
-        protected static string Name(string log, uint startRecord, DateTime startTime, uint endRecord, DateTime endTime)
-        {
-            return string.Join("_", new string[] { log, startRecord.ToString(), Time(startTime), endRecord.ToString(), Time(endTime) });
-        }
-
-        static string Time(DateTime time)
-        {
-            return time.ToUniversalTime().ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
-        }
     }
 
     /// <summary>The cause-analysis file that goes with a small dump file: the same name, another ending.</summary>
@@ -69,7 +59,7 @@ namespace EventManager.RCA
 
         public static new string CreateNewFileName(string log, uint startRecord, DateTime startTime, uint endRecord, DateTime endTime)
         {
-            return Name(log, startRecord, startTime, endRecord, endTime) + SmallDumps.RCA_4_smdp_gz;
+            return Repository.CreateEventFileNameBase(log, startRecord, startTime, endRecord, endTime) + SmallDumps.RCA_4_smdp_gz;
         }
     }
 }
