@@ -179,14 +179,16 @@ namespace RepositoryLib
         }
 
         /// <summary>
-        /// Splits "prefix_firstRecord_firstTime_lastRecord_lastTime.gz" and returns the prefix.
+        /// Splits "prefix_firstRecord_firstTime_lastRecord_lastTime.gz" and returns the prefix. The name
+        /// ends at the first '.' after its last '_', so ".adevt.db.adevt" or ".rcsd.4.smdp.gz" may follow.
         /// </summary>
         private static string ParseRange(string fileName, out uint firstRecord, out DateTime firstTime,
             out uint lastRecord, out DateTime lastTime)
         {
             string name = Path.GetFileName(fileName);
-            if (name.EndsWith(LogExtension, StringComparison.OrdinalIgnoreCase))
-                name = name.Substring(0, name.Length - LogExtension.Length);
+            int end = name.IndexOf('.', name.LastIndexOf('_') + 1);
+            if (end >= 0)
+                name = name.Substring(0, end);
             string[] parts = name.Split('_');
             int n = parts.Length;
             firstRecord = lastRecord = 0;

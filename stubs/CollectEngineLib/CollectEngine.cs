@@ -2,9 +2,10 @@
 // event log (MONO_EVENTLOG_TYPE=local:<folder> keeps them as files); any other server fails as an
 // unreachable one would. A task writes the records after its last position to one gzip repository
 // file in the layout of RepositoryLib (its file name "server_log_first_firstTime_last_lastTime.gz", or
-// the compact code in place of "server_log"; one "<Field>value</Field>" line per record). The filter
-// set, agents, WMI and message resources are the native engine's and are not used here: the event
-// manager's own rules still sort what was collected.
+// the compact code in place of "server_log"; one "<Field>value</Field>" line per record). A filter set
+// handed to SetFilter (the XML of stubs/EventCollectorLib) is applied when its UseFilter is on: a record
+// is written when an including filter of its log matches it and no excluding filter does. Agents, WMI
+// and message resources are the native engine's and are not used here.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -12,8 +13,11 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using RepositoryLib;
 
 namespace CollectEngineLib
@@ -71,6 +75,7 @@ namespace CollectEngineLib
         string eventLog = string.Empty;
         string compactName = string.Empty;
         uint lastPosition;
+        XElement filter;
 
         public bool ResolveSIDs { get; set; }
         public bool SeekLastFirstRun { get; set; }
@@ -79,7 +84,7 @@ namespace CollectEngineLib
         public void SetSavePath(string path) { savePath = path; }
         public void SetEventLog(string log) { eventLog = log; }
         public void SetLastPosition(uint lastRecordNumber, uint eventLogSize) { lastPosition = lastRecordNumber; }
-        public void SetFilter(string filter) { }
+        public void SetFilter(string filter) { this.filter = string.IsNullOrEmpty(filter) ? null : XElement.Parse(filter); }
         public void CollectEventResources(bool collect) { }
         public void ResolveComputerName(bool resolve) { }
         public void UseCompactLogName(string name) { compactName = name; }
@@ -121,7 +126,7 @@ namespace CollectEngineLib
             {
                 foreach (EventLogEntry entry in log.Entries)
                 {
-                    if (entry.Index > lastPosition)
+                    if (entry.Index > lastPosition && Keep(entry))
                         entries.Add(entry);
                     else if (entry.Index == lastPosition)
                         result.lastEventFound = true;
@@ -130,6 +135,42 @@ namespace CollectEngineLib
             if (entries.Count > 0)
                 result.eventFileName = Write(server, entries);
             return result;
+        }
+
+        bool Keep(EventLogEntry entry)
+        {
+            if (filter == null || !(bool)filter.Attribute("UseFilter"))
+                return true;
+            return filter.Elements("Including").Elements("Filter").Any(f => Matches(f, entry))
+                && !filter.Elements("Excluding").Elements("Filter").Any(f => Matches(f, entry));
+        }
+
+        /// <summary>
+        /// A filter of the record's log (or of every log: "*" or none) matching what its Flags switch on:
+        /// 1 DateFrom, 2 DateTo, 4 event IDs ("4624,4625"), 8 types, 16 category, 32 source, 64 user,
+        /// 128 computer, 256 insertion strings; source, user, computer and strings are masks with * and ?.
+        /// </summary>
+        bool Matches(XElement f, EventLogEntry entry)
+        {
+            uint flags = (uint)f.Attribute("Flags"), time = Repository.TimeToDWORD(entry.TimeGenerated);
+            string log = (string)f.Attribute("EventLog");
+            string[] strings = entry.ReplacementStrings;
+            return (log == string.Empty || log == "*" || string.Equals(log, eventLog, StringComparison.OrdinalIgnoreCase))
+                && ((flags & 1) == 0 || time >= (uint)f.Attribute("DateFrom"))
+                && ((flags & 2) == 0 || time <= (uint)f.Attribute("DateTo"))
+                && ((flags & 4) == 0 || ((string)f.Attribute("EventID")).Split(',').Any(id => id.Trim() == (entry.InstanceId & 0x3FFFFFFF).ToString(CultureInfo.InvariantCulture)))
+                && ((flags & 8) == 0 || ((uint)f.Attribute("EventType") & (uint)entry.EntryType) != 0)
+                && ((flags & 16) == 0 || (uint)f.Attribute("EventCategory") == entry.CategoryNumber)
+                && ((flags & 32) == 0 || Like(entry.Source, (string)f.Attribute("EventSource")))
+                && ((flags & 64) == 0 || Like(entry.UserName, (string)f.Attribute("User")))
+                && ((flags & 128) == 0 || Like(entry.MachineName, (string)f.Attribute("Computer")))
+                && ((flags & 256) == 0 || f.Elements("String").All(s => (uint)s.Attribute("Index") - 1 < strings.Length
+                    && Like(strings[(uint)s.Attribute("Index") - 1], s.Value)));
+        }
+
+        static bool Like(string value, string mask)
+        {
+            return Regex.IsMatch(value ?? string.Empty, "^" + Regex.Escape(mask).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase);
         }
 
         string Write(string server, List<EventLogEntry> entries)

@@ -28,13 +28,17 @@ namespace Security.Tests
             Assert.Equal(Repository.TimeToDWORD(t), Repository.TimeToDWORD(t.ToLocalTime()));
         }
 
-        [Fact]
-        public void RepositoryFileNameGivesComputerLogRecordsAndUtcTimes()
+        /// <summary>A repository file, 003's packed import file and 005's small dump.</summary>
+        [Theory]
+        [InlineData(".gz")]
+        [InlineData(".adevt.db.adevt")]
+        [InlineData(".rcsd.4.smdp.gz")]
+        public void RepositoryFileNameGivesComputerLogRecordsAndUtcTimes(string ending)
         {
             string computer, log;
             uint first, last;
             DateTime start, end;
-            Repository.ParseEventFileName(Path.Combine("repo", "PC1", "PC1_Directory_Service_10_20240301080000_15_20240302093000.gz"),
+            Repository.ParseEventFileName(Path.Combine("repo", "PC1", "PC1_Directory_Service_10_20240301080000_15_20240302093000" + ending),
                 out computer, out log, out first, out start, out last, out end);
             Assert.Equal("PC1", computer);
             Assert.Equal("Directory Service", log);

@@ -45,6 +45,7 @@ namespace Security.Tests
             Assert.Equal(0, report.m_iErrorCode);
 
             string file = Path.Combine(task.FullRepositoryPath, report.m_strServer, report.m_strEventFileName);
+            Assert.Equal(new[] { id }, EventIds(file));
             string name = logs.GetOldFileName(report.m_strEventFileName, report.m_strServer);
             string computer, log; uint first, last; DateTime t1, t2;
             Repository.ParseEventFileName(name, out computer, out log, out first, out t1, out last, out t2);
@@ -60,6 +61,38 @@ namespace Security.Tests
             Assert.Equal(new[] { id }, EventIds(file));
             Assert.Empty(CMailer.sendMailErrors);
             Assert.Equal(alertsBefore + 1, new EventsStatistic(statistics).GetTotalAlertsCount());
+        }
+
+        /// <summary>A filter set as 002's FormFilters edits it: one including and one excluding filter.</summary>
+        [Fact]
+        public void CollectorKeepsWhatAnIncludingFilterAndNoExcludingFilterMatches()
+        {
+            Run.UseLocalEventLog();
+            int id = new Random().Next(30000, 40000);
+            EventLog.WriteEntry("EventManagerTests", "kept", EventLogEntryType.Warning, id);
+            EventLog.WriteEntry("NoisyTests", "excluded", EventLogEntryType.Warning, id);
+            EventLog.WriteEntry("EventManagerTests", "not included", EventLogEntryType.Warning, id + 1);
+            var filters = new EventCollectorLib.Filters();
+            filters.Init(Path.Combine(Run.TempDir(), "filters.xml"));
+            filters.UseFilter = true;
+            filters.AddLog().Name = "Application";
+            EventCollectorLib.Filter include = filters.AddIncludingFilter();
+            include.EventLog = "Application";
+            include.EventID = id.ToString();
+            include.Flags = 4 | 8;
+            include.EventType = 2;
+            EventCollectorLib.Filter exclude = filters.AddExcludingFilter();
+            exclude.EventLog = "*";
+            exclude.EventSource = "noisy*";
+            exclude.Flags = 32;
+            string repository = Run.TempDir();
+            var logs = new LogsInfoManager(repository);
+            logs.GetInfo(Environment.MachineName).AddLog("Application", "Application");
+            var collector = new EventCollectorEx(repository);
+            collector.AddServer(Environment.MachineName, false, filters);
+            CollectReportEx report = collector.Collect().Find(r => r.m_strEventLog == "Application");
+
+            Assert.Equal(new[] { "EventManagerTests" }, Sources(Path.Combine(repository, report.m_strServer, report.m_strEventFileName)));
         }
 
         [Theory]
@@ -148,6 +181,24 @@ namespace Security.Tests
                 found.Add(f.EventLog + ":" + f.EventID + ":" + f.Description.Split(':')[1] + ":" + (f.DateFrom != 0));
             Assert.Equal(new[] { "Application:7:SRV1:False", "Application:7:SRV2:False", "System:6005,6006:SRV1:True", "System:6005,6006:SRV2:True" }, found);
             Assert.True(filters.UseFilter);
+        }
+
+        /// <summary>Main's lookup of its task when several profiles have one: the task whose parameters are this process's arguments.</summary>
+        [Fact]
+        public void ScheduledRunFindsTheTaskThatStartedItAmongSeveral()
+        {
+            Environment.SetEnvironmentVariable("MSTASK_TASKS_DIR", Run.TempDir());
+            string[] args = Environment.GetCommandLineArgs();
+            foreach (string profile in new[] { "A", "B" })
+            {
+                PrivaLio.TaskScheduler.Task task = new PrivaLio.TaskScheduler.ScheduledTasks().CreateTask(profile + "_Event Log Manager_Task");
+                task.Parameters = profile == "A" ? string.Join(" ", args, 1, args.Length - 1) : "-profile=B";
+                task.Save();
+            }
+            string name = null;
+            List<string> profiles;
+            Assert.True(EllaVan.ChangeReporterProviderLib.Shared_Methods.GetShedTaskRealName(false, new SheduleTaskNames(), string.Empty, ref name, out profiles, false));
+            Assert.Equal("A_Event Log Manager_Task", name);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using RepositoryLib;
 
 namespace EventManager.RCA
@@ -31,9 +30,7 @@ namespace EventManager.RCA
         /// <summary>Reads the parts of the name; throws FormatException for another layout.</summary>
         public AdevtFile(string name)
         {
-            string file = Path.GetFileName(name);
-            int end = file.IndexOf('.');
-            Repository.ParseEventFileName((end < 0 ? file : file.Substring(0, end)) + Repository.LogExtension, out ComputerName, out EventLogName,
+            Repository.ParseEventFileName(name, out ComputerName, out EventLogName,
                 out StartRecordNumber, out StartDateTime, out EndRecordNumber, out EndDateTime);
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using PrivaLio;
 using PrivaLio.TaskScheduler;
@@ -35,14 +36,16 @@ namespace EllaVan.ChangeReporterProviderLib
         /// Finds the provider's scheduled tasks: those named "&lt;managed object&gt;" + LongTaskNameSuffix,
         /// or holding the provider's middle part, or named as its old single task. taskNames gets
         /// their managed objects (the task name where it has no suffix); realName the task of the
-        /// profile, or with no profile the only task. False when a run without a window finds no
-        /// task to run. The edition and licence are not weighed here.
+        /// profile, or with no profile the only task, or among several the one whose parameters are
+        /// this process's arguments (the task that started it). False when a run without a window
+        /// finds no task to run. The edition and licence are not weighed here.
         /// </summary>
         public static bool GetShedTaskRealName(bool isInteractive, IScheduleTasksNames names, string profile, ref string realName, out List<string> taskNames, bool isCommercial, LicenseHelper licenseInfo)
         {
             taskNames = new List<string>();
             var found = new List<string>();
-            foreach (string task in new ScheduledTasks().GetTaskNames())
+            var scheduled = new ScheduledTasks();
+            foreach (string task in scheduled.GetTaskNames())
             {
                 if (!task.Contains(names.MiddlePart) && task != names.OldTaskName)
                     continue;
@@ -55,6 +58,13 @@ namespace EllaVan.ChangeReporterProviderLib
             {
                 if (found.Count == 1)
                     realName = found[0];
+                else
+                {
+                    string args = string.Join(" ", Environment.GetCommandLineArgs(), 1, Environment.GetCommandLineArgs().Length - 1);
+                    foreach (string task in found)
+                        if (scheduled.OpenTask(task).Parameters == args)
+                            realName = task;
+                }
             }
             else
             {
