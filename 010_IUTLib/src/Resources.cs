@@ -385,4 +385,10 @@ internal sealed class LocalizedMessages
 	{
 		return GetResourceManager().GetString(EmbeddedResources.LoadString(-1758952843), culture);
 	}
+
+	/// <summary>The hidden tail of the IUT task names; this reader has no entry for it, so it is empty.</summary>
+	internal static string TailPartTaskName
+	{
+		get { return string.Empty; }
+	}
 }

@@ -13,9 +13,8 @@ namespace IUTLib
         public string LongTaskNameSuffix
         {
             // The suffix is an underscore, the middle part, another underscore, then the tail
-            // part. The reader of this version has no TailPartTaskName member and which of its
-            // hidden entries holds the tail is not known, so the missing member gives an empty tail.
-            get { return "_" + LocalizedMessages.GetMessageText02() + "_" + string.Empty; }
+            // part.
+            get { return "_" + LocalizedMessages.GetMessageText02() + "_" + LocalizedMessages.TailPartTaskName; }
         }
 
         public ProviderParameterStyle providerParameterStyle

@@ -14,8 +14,6 @@ namespace sessioninterfaces
     /// </summary>
     public static class Shared_Methods
     {
-        private const string ProductsKey = "Software\\EllaVan\\";
-        private const string ProductsKey32 = "Software\\Wow6432Node\\EllaVan\\";
         private static readonly char[] EncodedChars = "%\\/:*?\"<>|".ToCharArray();
 
         /// <summary>
@@ -63,16 +61,7 @@ namespace sessioninterfaces
         /// </summary>
         public static string GetProviderRegistryValue(string productCode, string valueName)
         {
-            foreach (string root in new string[] { ProductsKey, ProductsKey32 })
-            {
-                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(root + productCode))
-                {
-                    object value = key == null ? null : key.GetValue(valueName);
-                    if (value != null)
-                        return value.ToString();
-                }
-            }
-            return string.Empty;
+            return RegistryKeys.ReadKey(valueName, productCode).ToString();
         }
 
         /// <summary>
@@ -81,18 +70,7 @@ namespace sessioninterfaces
         /// </summary>
         public static void RepairRegistryValue(string valueName, eSessionProvider provider)
         {
-            string productCode = GetProviderProductCode(provider);
-            using (RegistryKey key32 = Registry.LocalMachine.OpenSubKey(ProductsKey32 + productCode))
-            {
-                object value = key32 == null ? null : key32.GetValue(valueName);
-                if (value == null)
-                    return;
-                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ProductsKey + productCode))
-                {
-                    if (key.GetValue(valueName) == null)
-                        key.SetValue(valueName, value, key32.GetValueKind(valueName));
-                }
-            }
+            new RegistryClass(GetProviderProductCode(provider)).CopyCRSToDS(valueName);
         }
 
         public static string GetProviderSubscriptionFilePath(string managedObjectName, eSessionProvider provider)

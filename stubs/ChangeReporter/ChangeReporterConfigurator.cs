@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Xml.Serialization;
 using EllaVan.ChangeReporterProviderInterfaces;
 using PrivaLio;
@@ -70,7 +71,7 @@ namespace EllaVan.ChangeReporterConfigurator
         {
             Attach(Configuration.ConfigurationRoot);
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(ConfigurationFile)));
-            File.WriteAllText(ConfigurationFile, XmlUtility.Obj2XmlStr(Configuration));
+            File.WriteAllText(ConfigurationFile, XmlUtility.Obj2XmlStr(Configuration), Encoding.Unicode);
         }
 
         /// <summary>Ties each provider reference to its managed object, this console and its provider's order.</summary>

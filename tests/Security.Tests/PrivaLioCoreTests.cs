@@ -130,5 +130,46 @@ namespace Security.Tests
             Updater.SetCheckUpdate(product, false);
             Assert.False(Updater.IsUpdateOn(product));
         }
+
+        /// <summary>The start's check offers a newer version unless its key's NeverRemind names that version.</summary>
+        [Fact]
+        public void StartUpdateOffersANewerVersionUnlessTheUserSkippedIt()
+        {
+            var server = new System.Net.HttpListener();
+            string url = "http://127.0.0.1:" + Run.FreePort() + "/";
+            server.Prefixes.Add(url);
+            server.Start();
+            new System.Threading.Thread(() =>
+            {
+                byte[] answer = System.Text.Encoding.UTF8.GetBytes("<update><version>9.9</version><url>http://example.test/</url></update>");
+                try
+                {
+                    while (true)
+                    {
+                        System.Net.HttpListenerResponse response = server.GetContext().Response;
+                        response.OutputStream.Write(answer, 0, answer.Length);
+                        response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                    // Stop ends the wait.
+                }
+            }) { IsBackground = true }.Start();
+            using (RegistryKey key = ProductKey())
+            {
+                key.SetValue("UpdateUrl", url);
+                key.SetValue("NeverRemind", "9.9");
+            }
+            var offers = new List<string>();
+            Run.WithMessageBoxes(() => { new Updater("Test", "code", "1.0", product, true, null).StartUpdate(null, false); return 0; }, offers.Add);
+            Assert.Empty(offers);
+
+            using (RegistryKey key = ProductKey())
+                key.SetValue("NeverRemind", "9.8");
+            Run.WithMessageBoxes(() => { new Updater("Test", "code", "1.0", product, true, null).StartUpdate(null, false); return 0; }, offers.Add);
+            server.Stop();
+            Assert.Single(offers);
+        }
     }
 }

@@ -146,5 +146,24 @@ namespace Security.Tests
             cm.SaveChanges(changes, cm.ConstructChangesFileName(when, "AD"));
             Assert.Equal(new[] { when }, cm.GetAvailableChanges(dir, "AD"));
         }
+
+        /// <summary>005's start: the value the 32-bit installer wrote is copied to the provider's own key, that value alone.</summary>
+        [Fact]
+        public void RepairCopiesTheOneValueTheProviderKeyLacks()
+        {
+            string name = "Test" + Guid.NewGuid().ToString("N");
+            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Wow6432Node\EllaVan\ADProvider"))
+            {
+                key.SetValue(name + "A", "a");
+                key.SetValue(name + "B", "b");
+            }
+            Shared_Methods.RepairRegistryValue(name + "A", eSessionProvider.ADProvider);
+            using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\EllaVan\ADProvider"))
+            {
+                Assert.Equal("a", key.GetValue(name + "A"));
+                Assert.Null(key.GetValue(name + "B"));
+            }
+            Assert.Equal("b", Shared_Methods.GetProviderRegistryValue("ADProvider", name + "B"));
+        }
     }
 }

@@ -20,13 +20,19 @@ namespace PrivaLio
         /// </summary>
         public void CopyCRSToDS()
         {
+            CopyCRSToDS(null);
+        }
+
+        /// <summary>The same for the one value valueName, where the installer stored it (every value where null).</summary>
+        public void CopyCRSToDS(string valueName)
+        {
             using (RegistryKey source = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\EllaVan\" + job))
             {
-                if (source == null)
+                if (source == null || (valueName != null && source.GetValue(valueName) == null))
                     return;
                 using (RegistryKey target = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\EllaVan\" + job))
                 {
-                    foreach (string name in source.GetValueNames())
+                    foreach (string name in valueName == null ? source.GetValueNames() : new[] { valueName })
                         if (target.GetValue(name) == null)
                             target.SetValue(name, source.GetValue(name), source.GetValueKind(name));
                 }

@@ -70,7 +70,7 @@ namespace PrivaLio
             if (force || IsUpdateOn(m_regKey))
             {
                 if (GetUpdateInfo(m_code, m_version, m_owner, m_regKey).Length > 0)
-                    CheckUpdates(m_code, m_version, m_bShowGUI, force, m_title);
+                    CheckUpdates(m_regKey, m_version, m_bShowGUI, force, m_title);
             }
         }
 
