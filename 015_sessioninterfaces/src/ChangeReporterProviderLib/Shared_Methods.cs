@@ -60,9 +60,9 @@ namespace EllaVan.ChangeReporterProviderLib
                     realName = found[0];
                 else
                 {
-                    string args = string.Join(" ", Environment.GetCommandLineArgs(), 1, Environment.GetCommandLineArgs().Length - 1);
+                    string[] args = Environment.GetCommandLineArgs();
                     foreach (string task in found)
-                        if (scheduled.OpenTask(task).Parameters == args)
+                        if (scheduled.OpenTask(task).Parameters == string.Join(" ", args, 1, args.Length - 1))
                             realName = task;
                 }
             }
