@@ -74,8 +74,11 @@ public sealed class MailProfile {
             if (fe.Length > 0) {
                 // Empty stored text is skipped, so no blank key is added.
                 string[] ff = fe.Split(StringDecoder.dk(-1144191809).ToCharArray());
+                this.EntryKeys.Clear();
+                this.EntryValues.Clear();
                 foreach (string s in ff) {
                     this.EntryKeys.Add(s);
+                    this.EntryValues.Add(string.Empty);
                 }
             }
         }
