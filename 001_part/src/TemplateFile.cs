@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Collections;
-using System.Reflection;
 
 /// <summary>
 /// The template is parsed once, in the constructor. The getters return the arrays the class holds,
@@ -188,7 +187,7 @@ public sealed class TemplateFile
                 {
                     if (line.Contains("testDataDelete"))
                     {
-                        this.references = this.SplitValues(line.Substring(line.IndexOf("testDataDelete") + 13));
+                        this.references = this.SplitValues(line.Substring(line.IndexOf("testDataDelete") + 14));
                         waitingDelete = false;
                     }
                 }
@@ -236,30 +235,14 @@ public sealed class TemplateFile
     }
 
     /// <summary>
-    /// Writes the text to a temp file beside the entry assembly, so it can be parsed exactly as
+    /// Writes the text to a unique temp file, so it can be parsed exactly as
     /// ReadFromFile does. The parse below mirrors that method step for step. Lines may end in \n,
     /// \r or \r\n, since ReadLine accepts all three.
     /// </summary>
     private void ReadFromText(String text)
     {
         String tempPath = String.Empty;
-        Assembly assembly = Assembly.GetEntryAssembly();
-        if (assembly == null)
-        {
-            assembly = Assembly.GetCallingAssembly();
-        }
-        if (assembly == null)
-            assembly = Assembly.GetExecutingAssembly();
-        String folder = String.Empty;
-        // folder keeps its trailing separator, so "C:\App\Tool.exe" gives "C:\App\". When the
-        // location does not end with the module name, folder stays empty and the temp file lands
-        // in the current directory.
-        if (assembly.Location.EndsWith(assembly.ManifestModule.Name))
-        {
-            Int32 nameIndex = assembly.Location.LastIndexOf(assembly.ManifestModule.Name);
-            folder = assembly.Location.Remove(nameIndex, assembly.ManifestModule.Name.Length);
-        }
-        tempPath = Path.Combine(folder, "000009479.tmp");
+        tempPath = Path.GetTempFileName();
         StreamWriter writer = File.CreateText(tempPath);
         writer.Write(text);
         writer.Close();
@@ -335,7 +318,7 @@ public sealed class TemplateFile
                 {
                     if (line.Contains("testDataDelete"))
                     {
-                        this.references = this.SplitValues(line.Substring(line.IndexOf("testDataDelete") + 13));
+                        this.references = this.SplitValues(line.Substring(line.IndexOf("testDataDelete") + 14));
                         waitingDelete = false;
                     }
                 }
