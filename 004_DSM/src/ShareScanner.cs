@@ -162,7 +162,8 @@ public sealed class ShareScanner
         // A requested local path that matched nothing is reported as an error for this server, and
         // an empty result is still returned.
         if (drivesList.Count == 0 && !string.IsNullOrEmpty(localPath))
-            m_BadServersInfoList.Add(new ScanError(string.Format(Messages.PathNotFound(), localPath, remoteName), remoteName));
+            lock (m_BadServersInfoList)
+                m_BadServersInfoList.Add(new ScanError(string.Format(Messages.PathNotFound(), localPath, remoteName), remoteName));
 
         return drivesList;
     }
@@ -288,11 +289,12 @@ public sealed class ShareScanner
 
             try
             {
-                // If Name cannot be read, the previous volume's name is kept.
+                // If Name cannot be read, the volume is skipped.
                 name = volume[StringTable.Get(-1598621424)].ToString();
             }
             catch
             {
+                continue;
             }
 
             name = name.TrimEnd('\\');
@@ -328,7 +330,8 @@ public sealed class ShareScanner
         Trace.TraceInformation(StringTable.Get(-1598621309));
 
         if (diskSpace.Count == 0 && !string.IsNullOrEmpty(localPath))
-            m_BadServersInfoList.Add(new ScanError(string.Format(Messages.PathNotFound(), localPath, parts[0]), parts[0]));
+            lock (m_BadServersInfoList)
+                m_BadServersInfoList.Add(new ScanError(string.Format(Messages.PathNotFound(), localPath, parts[0]), parts[0]));
 
         return diskSpace;
     }
@@ -401,7 +404,8 @@ public sealed class ShareScanner
             }
 
             // The full path is stored as ServerName, not the bare server name.
-            m_BadServersInfoList.Add(new ScanError(message, path));
+            lock (m_BadServersInfoList)
+                m_BadServersInfoList.Add(new ScanError(message, path));
             Trace.TraceError(message + StringTable.Get(-1598621661) + ex.Message);
         }
 
@@ -437,16 +441,19 @@ public sealed class ShareScanner
 
         Trace.TraceInformation(StringTable.Get(-1598621671), shares.GetName());
         // servers and diskSpaces are plain collections shared by all threads when useThreads is
-        // set, and no lock is taken here.
-        servers.Add(shares);
-
-        foreach (KeyValuePair<string, MemoryUsage> disk in disks)
+        // set, so they are updated under a lock.
+        lock (servers)
         {
-            // The key is the server name plus the disk key. The first entry wins, and only disks
-            // that shares also accepts are recorded.
-            string key = serverName + StringTable.Get(-1598629648) + disk.Key;
-            if (shares.ContainsDisk(disk.Key) && !diskSpaces.ContainsKey(key))
-                diskSpaces.Add(key, disk.Value);
+            servers.Add(shares);
+
+            foreach (KeyValuePair<string, MemoryUsage> disk in disks)
+            {
+                // The key is the server name plus the disk key. The first entry wins, and only disks
+                // that shares also accepts are recorded.
+                string key = serverName + StringTable.Get(-1598629648) + disk.Key;
+                if (shares.ContainsDisk(disk.Key) && !diskSpaces.ContainsKey(key))
+                    diskSpaces.Add(key, disk.Value);
+            }
         }
     }
 
