@@ -444,10 +444,17 @@ public sealed class TaskSettingsForm : Form {
             // column. int.Parse throws FormatException if that box is empty or not a number.
             NumericTextBox ctrl = taskInfo.bPercent ? ctrlPThreshold : ctrlAbsThreshold;
 
+            int nSmtpPort;
+            if ( !int.TryParse ( ctrlSmtpPort.Text, out nSmtpPort ) ) {
+                CloseWindow( Messages.sNoSMTP );
+                ctrlSmtpPort.Focus();
+                return false;
+            } //if
+
             taskInfo.ServerList.Clear();
 
-            // i advances only when a row is kept. Removing a duplicate row shifts the next one
-            // into position i.
+            // i advances when a row is kept or has no name. Removing a duplicate row shifts the
+            // next one into position i.
             for ( int i = 0; i < ctrlList.Items.Count; ) {
                 if ( !string.IsNullOrEmpty(ctrlList.Items[i].Text) ) {
                     if ( !taskInfo.ServerList.ContainsKey( ctrlList.Items[i].Text ) ) {
@@ -463,15 +470,17 @@ public sealed class TaskSettingsForm : Form {
                         ctrlList.Items.RemoveAt(i);
 
                     } //else
-                } //if
+                } else {
+                    i++;
+
+                } //else
 
             } //for
 
             taskInfo.lstAdminAddrs = StringToArray( ctrlAdminAddrs.Text );
             taskInfo.strSmtpServer = ctrlSmtpServer.Text;
-            // Throws FormatException when the port box is empty. CheckValid rejects that only when
-            // the scheduled task is enabled.
-            taskInfo.nSmtpPort     = int.Parse(ctrlSmtpPort.Text);
+            // The port was read above, before any server was stored.
+            taskInfo.nSmtpPort     = nSmtpPort;
             taskInfo.strSmtpUser   = ctrlSmtpUser.Text;
         }
 

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using DSM;
 using PrivaLio;
 using Xunit;
@@ -18,6 +20,58 @@ namespace Security.Tests
             ti.strSmtpServer = "127.0.0.1";
             ti.strSmtpUser = "dsm@example.test";
             return ti;
+        }
+
+        /// <summary>
+        /// Opens the settings form for the profile on its own thread, lets the test change its boxes, clicks Save and
+        /// closes each box that then opens, handing on its text; false when Save did not return within a minute.
+        /// </summary>
+        static bool SaveInTheSettingsForm(CTaskInfo ti, Action<Form> edit, Action<string> seen)
+        {
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    using (var form = new TaskSettingsForm(ti))
+                    {
+                        form.Show();
+                        edit(form);
+                        Run.WithMessageBoxes(() => { ((Button)form.Controls.Find("ctrlSave", true)[0]).PerformClick(); return 0; }, seen);
+                    }
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            bool done = thread.Join(60000);
+            Assert.Null(error);
+            return done;
+        }
+
+        [Fact]
+        public void SavingSkipsAServerRowWithNoName()
+        {
+            CTaskInfo ti = NewProfile();
+            ti.bTaskScheduled = false;
+            ti.ServerList.Add("", 10);
+            ti.ServerList.Add("srv1", 10);
+            Assert.True(SaveInTheSettingsForm(ti, form => { }, t => { }));
+            Assert.Equal(new object[] { "srv1" }, ti.ServerList.Keys.Cast<object>().ToArray());
+        }
+
+        [Fact]
+        public void SavingWithScheduledCheckingOffAndNoPortAsksForThePort()
+        {
+            CTaskInfo ti = NewProfile();
+            ti.bTaskScheduled = false;
+            ti.ServerList.Add("srv1", 10);
+            string shown = null;
+            Assert.True(SaveInTheSettingsForm(ti, form => form.Controls.Find("ctrlSmtpPort", true)[0].Text = "", t => shown = t));
+            Assert.Equal("Enter the SMTP server and port.", shown);
         }
 
         [Fact]
