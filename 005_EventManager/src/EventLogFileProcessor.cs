@@ -382,10 +382,10 @@ internal sealed class EventLogFileProcessor
 			num = line.Length;
 		}
 		stringBuilder.Append("<Version>" + this.osInfo.VersionMinor + "</Version>");
-		stringBuilder.Append("<MajorVersion>" + this.osInfo.VersionMajor + "</Version>");
-		stringBuilder.Append("<OSType>" + this.osInfo.Type + "</Version>");
-		stringBuilder.Append("<OSDomain>" + this.osInfo.Domain + "</Version>");
-		stringBuilder.Append("<OSFullName>" + this.osInfo.FullName + "</Version>");
+		stringBuilder.Append("<MajorVersion>" + this.osInfo.VersionMajor + "</MajorVersion>");
+		stringBuilder.Append("<OSType>" + this.osInfo.Type + "</OSType>");
+		stringBuilder.Append("<OSDomain>" + this.osInfo.Domain + "</OSDomain>");
+		stringBuilder.Append("<OSFullName>" + this.osInfo.FullName + "</OSFullName>");
 		string result = line.Insert(num, stringBuilder.ToString());
 		return result;
 	}
@@ -397,7 +397,7 @@ internal sealed class EventLogFileProcessor
 		// key if it is absent.
 		RegistryKey registryKey = Registry.LocalMachine.CreateSubKey(string.Concat(new string[]
 		{
-			"SOFTWARE",
+			"SOFTWARE\\",
 			Program.ProductGuid,
 			"\\",
 			this.taskInfo.Profile,
@@ -531,9 +531,9 @@ internal sealed class EventLogFileProcessor
 			// The packed file is named without ".db". For example, "x.gz.db" becomes "x.gz".
 			File.Move(text2, text + "\\" + fileName.Replace(".db", string.Empty));
 		}
-		if (File.Exists(dbFile.Replace(".gz", ".description")) && writeDescriptions)
+		if (File.Exists(dbFile.Replace(".gz.db", ".description")) && writeDescriptions)
 		{
-			File.Copy(dbFile.Replace(".gz", ".description"), text + "\\" + fileName.Replace(".gz", ".description"));
+			File.Copy(dbFile.Replace(".gz.db", ".description"), text + "\\" + fileName.Replace(".gz.db", ".description"));
 		}
 	}
 
@@ -850,21 +850,32 @@ internal sealed class EventLogFileProcessor
 		//Получим пользователей учётной записи
 		ADChangeSecure adService = new ADChangeSecure();
 		Queue<string>  messages  = new Queue<string>();
+		Queue<string>  subjects  = new Queue<string>();
+		string subjectTemplate = context.GetRule().CustomTemplate.Subject;
 		foreach (EventLogRecord obj2 in context.GetRecords())
 		{
 			NewEventLogRecord eventStruct = (NewEventLogRecord)obj2;
 			// Every message is built before any mail is sent. Subject placeholders on the shared
 			// rule are filled in during this pass.
+			context.GetRule().CustomTemplate.Subject = subjectTemplate;
 			messages.Enqueue(BuildAlertMessage(context, eventStruct, adService, text));
+			subjects.Enqueue(context.GetRule().CustomTemplate.Subject);
 			
 		}
+		context.GetRule().CustomTemplate.Subject = subjectTemplate;
 		//собрали сообщения
 		StringBuilder stringBuilder = new StringBuilder(512);
 		int num2 = 0;
+		string batchSubject = subjectTemplate;
 
 		while (messages.Count > 0)
 		{
 			stringBuilder.Append(messages.Dequeue());
+			string messageSubject = subjects.Dequeue();
+			if (num2 == 0)
+			{
+				batchSubject = messageSubject;
+			}
 			num2++;
 			// Messages are sent in batches of AlertsPerMassage, which must be greater than zero
 			// for the modulo. For example, with 3 per mail and 7 messages, the mails hold 3, 3 and
@@ -872,7 +883,7 @@ internal sealed class EventLogFileProcessor
 			if (num2 % context.GetRule().AlertsPerMassage == 0)
 			{
 				CMailer cAlertMessage = new CMailer(this.taskInfo, stringBuilder.ToString());
-				int num3 = cAlertMessage.RealTimeMailing(adminEmails, context.GetRule().CustomTemplate.Subject);
+				int num3 = cAlertMessage.RealTimeMailing(adminEmails, batchSubject);
 				// The alert count grows by the mailer's result times the batch size.
 				num += num3 * context.GetRule().AlertsPerMassage;
 				num2 = 0;
@@ -892,7 +903,7 @@ internal sealed class EventLogFileProcessor
 		if (stringBuilder.Length != 0)
 		{
 			CMailer cAlertMessage2 = new CMailer(this.taskInfo, stringBuilder.ToString());
-			int num4 = cAlertMessage2.RealTimeMailing(adminEmails, context.GetRule().CustomTemplate.Subject);
+			int num4 = cAlertMessage2.RealTimeMailing(adminEmails, batchSubject);
 			// Here num2 holds the size of the final partial batch.
 			num += num4 * num2;
 		}
@@ -1007,9 +1018,8 @@ internal sealed class EventLogFileProcessor
 		{
 			stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.STRING + i + "#", WebUtility.HtmlEncode(record.Strings[i - 1]));
 		}
-		// Subject placeholders are replaced on the shared rule template. After the first record
-		// fills a placeholder, the token is gone, so the subject keeps the first record's values
-		// for all later records.
+		// Subject placeholders are replaced on the shared rule template. The caller resets the
+		// template before each record and restores it afterwards.
 		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.COMPUTER_NAME + "#", computer);
 		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.DATE_TIME + "#", dateTime.ToString());
 		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_CATEGORY + "#", text);

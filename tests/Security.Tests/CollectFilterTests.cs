@@ -109,7 +109,7 @@ namespace Security.Tests
         public void RecordWrittenToARepositoryFileIsParsedBack()
         {
             // One line as the collector writes it, with the OS elements the event manager puts
-            // before <Computer> (their closing tags as it writes them).
+            // before <Computer> (with the closing tags that earlier versions wrote).
             string line = "<RecordNumber>3000000000</RecordNumber><TimeGenerated>1709281815</TimeGenerated><TimeWritten>1709281816</TimeWritten>"
                 + "<EventID>4624</EventID><EventType>8</EventType><EventCategory>12544</EventCategory><EventSource>Security-Auditing</EventSource>"
                 + "<Version>1</Version><MajorVersion>6</Version><OSType>18</Version><OSDomain>corp</Version><OSFullName>pc1.corp.test</Version>"

@@ -124,6 +124,19 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void RealTimeAlertsLeaveTheRulesSubjectTemplateForLaterAlerts()
+        {
+            TaskInfo task = NewTask();
+            Rule rule = NewRule(RuleType.RealTime, "Application", 7);
+            task.RuleCollection.Add(rule);
+            string file = RepositoryFile(task, "Application", Line(1, 7, "Disk"), Line(2, 7, "Disk"));
+            LastTimeAlertKeeper.Save(new Dictionary<string, DateTime> { { "SRV1", DateTime.UtcNow.AddHours(-1) } },
+                new Dictionary<string, DateTime>(), elm_lib.GetPathToDataFolder(task.Profile));
+            Process(file, Path.GetFileName(file), task, new OSInfo());
+            Assert.Equal("Alert #EVENT_ID# on #COMPUTER_NAME#", rule.CustomTemplate.Subject);
+        }
+
+        [Fact]
         public void EvtExportWritesTheRecordsOfTheDateRange()
         {
             TaskInfo task = NewTask();
