@@ -121,9 +121,9 @@ namespace EventManager
 
                 using (SqlCommand sqlCommand = new SqlCommand(cmdText, cn))
 				{
-					// The text is a DBCC statement run with CommandType.StoredProcedure; a change
-					// to CommandType.Text alters how SqlClient sends the batch.
-					sqlCommand.CommandType = CommandType.StoredProcedure;
+					// The text is a DBCC statement, so it is run with CommandType.Text and sent
+					// to the server as a batch.
+					sqlCommand.CommandType = CommandType.Text;
 					// The timeout is 86400 seconds, or 24 hours, so a long shrink is not cut off
 					// by the 30-second default.
 					sqlCommand.CommandTimeout = 86400;
@@ -137,7 +137,7 @@ namespace EventManager
 
 		public void DeleteOldEvents()
 		{
-			string cmdText = "EXEC DeleteRecByOldDate";
+			string cmdText = "DeleteRecByOldDate";
 
 			// A StoreRecDays of -1 disables deletion even when DeleteOldRecs is true; other
 			// values, including 0 or negatives, still run the procedure.
