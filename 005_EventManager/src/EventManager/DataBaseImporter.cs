@@ -356,7 +356,8 @@ namespace EventManager
                     Trace.TraceError("Exception during trans + {0}: {1}", mainExp.GetType(), mainExp.Message);
                     try
                     {
-                        trans.Rollback();
+                        // A transaction already ended by the server has no connection and is not rolled back again.
+                        if (trans.Connection != null) trans.Rollback();
                     }
                     catch (Exception rollbackEsc)
                     {
