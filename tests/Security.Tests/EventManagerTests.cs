@@ -196,6 +196,25 @@ namespace Security.Tests
             Assert.True(filters.UseFilter);
         }
 
+        [Fact]
+        public void FilterConverterGivesTheCollectorAUserAtDomainAsDomainBackslashUser()
+        {
+            TaskInfo task = NewTask();
+            Rule rule = NewRule(RuleType.EventLogAlert, "Security", 4624);
+            rule.IncludingFilters[0].Flags |= FilterFlags.UserIncluding;
+            rule.IncludingFilters[0].User = "alice@CORP";
+            task.RuleCollection.Add(rule);
+            var filters = new EventCollectorLib.Filters();
+            filters.Init(Path.Combine(Run.TempDir(), "filters.xml"));
+
+            new FilterConverter(true, new List<string> { "SRV1" }, task).Convert_RuleFilters_To_Native(task.RuleCollection, filters);
+
+            var users = new List<string>();
+            foreach (EventCollectorLib.Filter f in filters.IncludingFilters)
+                users.Add(f.User);
+            Assert.Equal(new[] { @"CORP\alice" }, users);
+        }
+
         /// <summary>Main's lookup of its task when several profiles have one: the task whose parameters are this process's arguments.</summary>
         [Fact]
         public void ScheduledRunFindsTheTaskThatStartedItAmongSeveral()

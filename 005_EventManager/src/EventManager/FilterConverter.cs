@@ -263,13 +263,12 @@ namespace EventManager
 		/// </summary>
 		private void ConvertUserName(EventCollectorLib.Filter pFilter, ELMLib.Filter atom_f)
 		{
-			if (atom_f.User.Contains(@"\"))
+			if (atom_f.User.Contains("@"))
 			{
 				try
 				{
 					// The part before '@' goes after the backslash and the part after '@' goes
-					// before it; a name with no '@' throws on index 1 and falls back to the name
-					// as given.
+					// before it; on failure the name is used as given.
 					string[] strNounces = atom_f.User.Split('@');
 					pFilter.User = string.Format(@"{1}\{0}", strNounces[0], strNounces[1]);
 				}
