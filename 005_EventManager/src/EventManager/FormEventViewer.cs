@@ -196,10 +196,10 @@ namespace EventManager
 
             pbar.Complete();
 
-            this.waiter.Set();
-
             if (logs == 0)
                 pbar.max = 0;
+
+            this.waiter.Set();
         }
         
         private void comboBox_computer_SelectedValueChanged(object sender, EventArgs e)
@@ -543,7 +543,7 @@ namespace EventManager
                 
                 Repository.ParseEventFileName(eventlog, out eventlogName, out backEencoding, out dwReserved, out dtStart, out dwRecords, out dtStop);
 
-                if (0 == string.Compare(backEencoding, this.selectedEventLog, true))
+                if (0 == string.Compare(backEencoding.Replace("_", " "), this.selectedEventLog, true))
                 {
                     
                     // Tests whether the archived file's span and the chosen range overlap; an
