@@ -80,10 +80,10 @@ namespace EventManager
 			else
 				item.SubItems.Add(string.Join(", ", rule.AdminEmails.ToArray()));
 	
+			item.Checked = rule.Enabled;
 			// The Tag holds the same rule object that sits in the rules list, so edits through the
 			// list item change the saved rule.
 			item.Tag = rule;
-			item.Checked = rule.Enabled;
 		}
 
 		private void MakeRulesEnabled()
@@ -182,6 +182,7 @@ namespace EventManager
 		/// </summary>
 		private void OnLVItemCheck(object sender, ItemCheckEventArgs e)
 		{
+			if (this.lvRules.Items[e.Index].Tag == null) return;
 			bool isChecked = e.NewValue == System.Windows.Forms.CheckState.Checked;
 
 			((ELMLib.Rule)this.lvRules.Items[e.Index].Tag).Enabled = isChecked;
