@@ -424,7 +424,7 @@ internal static partial class Program
                         scriptCommandLine = args[1];
                     }
                     FormEventViewer fev = new FormEventViewer(names, scriptCommandLine);
-                    ELMLib.Tracer.TraceInfo(0u, StringResources.LookupString(-151541781) + tiTask.FullRepositoryPath);
+                    ELMLib.Tracer.TraceInfo(0u, StringResources.LookupString(-151541781) + (tiTask != null ? tiTask.FullRepositoryPath : string.Empty));
                     fev.ShowDialog();
                 }
                 else if (IsFullVersion && args.Length > 0 && args[0].CompareTo(StringResources.LookupString(-151543650)) == 0)
