@@ -2335,6 +2335,7 @@ sealed class ReportJob
     void LoadExcludedServers(string m)
     {
         this.excludedServers = new PrivaLio.HashSet<string>();
+        if (!File.Exists(m)) return;
         foreach (string line in File.ReadAllLines(m))
         {
             string server = line.Trim();
