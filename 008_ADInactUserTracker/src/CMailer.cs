@@ -430,7 +430,7 @@ namespace ADInactUserTracker
       mail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpauthenticate", 1);
       if (ti.bUseAuth)
       {
-        mail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername", ti.strSmtpUser);
+        mail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername", ti.strUserName);
         mail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword", ti.strUserPassword);
       }
       mail.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpusessl", ti.bUseSSLImplicit);
@@ -526,8 +526,8 @@ namespace ADInactUserTracker
                 $"(&(|(objectClass=computer)(objectClass=user))(name={EscapeLdapFilterValue(managerName)}))", fields,
                 System.DirectoryServices.SearchScope.Subtree);
             var result = ds.FindOne();
-            var employer = result.GetDirectoryEntry();
-            if (employer.Properties.Contains("mail"))
+            var employer = result?.GetDirectoryEntry();
+            if (employer != null && employer.Properties.Contains("mail"))
             {
               mailTo = (String)employer.Properties["mail"][0];
             }
@@ -593,7 +593,7 @@ namespace ADInactUserTracker
           if (Program.WriteEventLog)
             PrivaLio.CEventLog.GetInstance().LogEvent("ERROR", "Iteration finished with error: " + StrLastError);
           Trace.TraceError(string.Format("Iteration finished with error: {0}", StrLastError));
-          break;
+          continue;
         }
       }
     }
