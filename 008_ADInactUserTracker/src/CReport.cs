@@ -167,7 +167,7 @@ namespace ADInactUserTracker
 			if (report.ParseColumnsHeader == null)
 				return;
 
-			for (int i = 0; i < report.ParseColumnsHeader.Length; i++)
+			for (int i = 0; i < report.ParseColumnsHeader.Length && i < report.ParseColumnsBody.Length; i++)
 				if (report.ParseColumnsBody[i].Contains("{"))
 				{
 					continue;
