@@ -100,6 +100,16 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void CsvReportFromAMissingTemplateStillHasItsRows()
+        {
+            string dir = Run.TempDir();
+            var users = new ArrayList { new SUserInfo { sUsername = "acted", Enabled = false, userOutReportInfo = "Account deleted", Props = new Hashtable() } };
+            var builder = new CSVReportBuilder(new CsvFile(Path.Combine(dir, "report.csv")));
+            ReportDirector.Construct(builder, users, new CustomMailReportIUT(Path.Combine(dir, "missing.txt"), true));
+            Assert.Equal(2, File.ReadAllLines(builder.GetReport()).Length);
+        }
+
+        [Fact]
         public void SessionReadsBackAsSavedAndSortsByTime()
         {
             var saved = new OneSession { DateTimeGenerated = new DateTime(2024, 5, 6, 7, 8, 9), Provider = eSessionProvider.InactiveUsers, Status = SessionStatus.Error, ErrorText = "Error parsing the command line." };

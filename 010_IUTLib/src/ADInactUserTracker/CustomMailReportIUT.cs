@@ -23,8 +23,8 @@ namespace IUTLib.ADInactUserTracker
 
         /// <summary>
         /// When bParse is true the argument is a file path, otherwise it is the template text
-        /// itself. Any exception leaves subject, header and footer empty, while the column arrays
-        /// can stay null or partly filled.
+        /// itself. Any exception leaves subject, header, footer and column arrays empty and marks
+        /// the report as empty.
         /// </summary>
         public CustomMailReportIUT(string fileNameorRepTemplate, bool bParse)
         {
@@ -38,6 +38,10 @@ namespace IUTLib.ADInactUserTracker
             }
             catch (Exception)
             {
+                this.flgEmptyReportFile = true;
+                this.strPropName = new string[0];
+                this.strColHeader = new string[0];
+                this.strColBody = new string[0];
                 this.ReportTtlHTML = string.Empty;
                 this.ReportBodyHTML = string.Empty;
                 this.ReportEndHTML = string.Empty;
@@ -167,8 +171,8 @@ namespace IUTLib.ADInactUserTracker
 
                 // The shorter of the two column arrays is padded with empty strings so headers and
                 // bodies pair up by index. For example, 3 headers and 1 body give bodies [b0, "",
-                // ""]. If either array is null here, the exception is caught by the constructor.
-                if (strColBody.Length != strColHeader.Length)
+                // ""]. If either array is null here, padding is skipped.
+                if (strColBody != null && strColHeader != null && strColBody.Length != strColHeader.Length)
                 {
                     if (strColHeader.Length > strColBody.Length)
                     {
@@ -188,8 +192,8 @@ namespace IUTLib.ADInactUserTracker
                     }
                 }
 
-                // The null checks below run after the padding step, so they only matter when both
-                // arrays were set. Any null result marks the report as empty.
+                // The null checks below run after the padding step. Any null result marks the
+                // report as empty.
                 strPropName = GetPropNames(strColBody);
                 if (strPropName == null)
                 {
@@ -405,10 +409,9 @@ namespace IUTLib.ADInactUserTracker
                             }
                             else
                             {
-                                // The look-ahead compares against the shortened allProps. An index
-                                // equal to its length throws, because the length check only
-                                // rejects values above it.
-                                if (allProps.Length < charNum + 1 || allProps[charNum + 1] == '\\') replaceChar = c;
+                                // The look-ahead compares the next character in the shortened
+                                // allProps, and treats a backslash at the end as escaping.
+                                if (allProps.Length < charNum + 1 || allProps[charNum] == '\\') replaceChar = c;
                                 else replaceChar = ' ';
                             }
                             break;
