@@ -133,8 +133,8 @@ namespace IUTLib
 			{
 				s = sr.ReadLine();
 				// Lines whose first non-blank character is '#' are comments; whitespace-only lines
-				// throw on [0].
-				if (!String.IsNullOrEmpty(s))
+				// are skipped.
+				if (!String.IsNullOrEmpty(s) && s.Trim().Length > 0)
 					if (s.TrimStart()[0] != '#')
 					{
 						lst.Add(s);
@@ -199,6 +199,7 @@ namespace IUTLib
 
 			strFilter = null;
 			secondaryAttributes = null;
+			ht_OU = null;
 
 			if (pbar != null)
 			{
@@ -1108,9 +1109,9 @@ namespace IUTLib
 								var dateString = singleSearchResult.Attributes[value][0] as string;
 								try
 								{
-									// A value that cannot be parsed as generalized time is stored
+									// A value that cannot be parsed as a file time is stored
 									// as the raw string instead of failing the record.
-									userInfo.Props[value] = GetDateTimeFromADAttribute(dateString);
+									userInfo.Props[value] = DateTime.FromFileTime(Int64.Parse(dateString));
 								}
 								catch (Exception ex)
 								{
@@ -1514,7 +1515,7 @@ namespace IUTLib
 				{
 					// When plain removal fails (for example because the object has children) and
 					// DeleteTree is set, the whole subtree is removed instead; otherwise the error
-					// is only logged and the method still reports success.
+					// is logged and the method reports failure.
 					containerEntry.Children.Remove(oUser);
 				}
 				catch (Exception ex1)
@@ -1524,6 +1525,8 @@ namespace IUTLib
 					//Remove All of its subtree
 					if (bDeleteTree == true)
 						oUser.DeleteTree();
+					else
+						throw;
 				}
 
 				containerEntry.CommitChanges();
