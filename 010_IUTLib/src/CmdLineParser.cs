@@ -53,9 +53,9 @@ namespace IUTLib
 				{
                     int lnStartIdx = strParams.IndexOf("-profile=");
                     
-                    // The extra +1 skips one character after "-profile=", the quote that
-                    // GenerateCmdLine writes there; an unquoted name would lose its first letter.
-                    string strProfile = strParams.Substring(lnStartIdx + ("-profile=").Length+1).Trim();
+                    // The name starts right after "-profile="; the quotes that GenerateCmdLine
+                    // writes around the switch are trimmed off.
+                    string strProfile = strParams.Substring(lnStartIdx + ("-profile=").Length).Trim().Trim('"');
 
                     string strPath = Path.Combine(SharedFuncs.GetDataPath(), strProfile + ".config");
 
@@ -164,8 +164,8 @@ namespace IUTLib
 				    {
                         int lnStartIdx = lstrParam.IndexOf("-profile=");
                     
-                        // Skips the quote after "-profile=" the same way as the string overload.
-                        string strProfile = lstrParam.Substring(lnStartIdx + ("-profile=").Length+1).Trim();
+                        // Trims the quotes the same way as the string overload.
+                        string strProfile = lstrParam.Substring(lnStartIdx + ("-profile=").Length).Trim().Trim('"');
                         
                         SharedFuncs.ProfileName = strProfile;
 

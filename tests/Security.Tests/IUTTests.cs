@@ -66,6 +66,20 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void ProfileSwitchTakesTheWholeName()
+        {
+            bool ok;
+            try
+            {
+                Parse(false, out ok, "-profile=Sales");
+                Assert.Equal("Sales", SharedFuncs.ProfileName);
+                Parse(false, out ok, "CMDLine=\"/-profile=Sales\"");
+                Assert.Equal("Sales", SharedFuncs.ProfileName);
+            }
+            finally { SharedFuncs.ProfileName = string.Empty; }
+        }
+
+        [Fact]
         public void CsvReportQuotesCellsThatHoldTheSeparatorOrQuotes()
         {
             string path = Path.Combine(Run.TempDir(), "report.csv");
