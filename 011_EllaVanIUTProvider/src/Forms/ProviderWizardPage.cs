@@ -337,7 +337,11 @@ namespace EllaVan.IUTProvider.Forms
             ((TextBox)(object)cNumericTextBox1).TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             ((System.Windows.Forms.Control)(object)cNumericTextBox1).LostFocus += delegate
             {
-                OUMoveConfig.Configuration.DayExpPeriod = int.Parse(((System.Windows.Forms.Control)(object)cNumericTextBox1).Text);
+                int dayExpPeriod;
+                if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox1).Text, out dayExpPeriod))
+                {
+                    OUMoveConfig.Configuration.DayExpPeriod = dayExpPeriod;
+                }
             };
             label23.AutoSize = true;
             label23.Location = new System.Drawing.Point(10, 10);
@@ -678,6 +682,7 @@ namespace EllaVan.IUTProvider.Forms
             checkBox8.Checked = OUMoveConfig.Configuration.IncludeCompAccts;
             cbxOnce.Checked = OUMoveConfig.Configuration.IncludeUserAccts;
             chkboxDelTree.Checked = OUMoveConfig.Configuration.DeleteTree;
+            chkboxSendUser.Checked = OUMoveConfig.Configuration.OnceNotifyManager;
             ((System.Windows.Forms.Control)(object)cNumericTextBox1).Text = OUMoveConfig.Configuration.DayExpPeriod.ToString();
             ((System.Windows.Forms.Control)(object)cNumericTextBox6).Text = OUMoveConfig.Configuration.DaySendToManags.ToString();
             ((System.Windows.Forms.Control)(object)cNumericTextBox5).Text = OUMoveConfig.Configuration.DayPasswAccts.ToString();
@@ -758,27 +763,42 @@ namespace EllaVan.IUTProvider.Forms
         }
 
         /// <summary>
-        /// int.Parse throws on empty text or values outside the Int32 range. Nothing in these
-        /// handlers catches that.
+        /// Empty text or values outside the Int32 range leave the stored value unchanged.
         /// </summary>
         private void OnLostFocusSendToMan(object sender, EventArgs e)
         {
-            OUMoveConfig.Configuration.DaySendToManags = int.Parse(((System.Windows.Forms.Control)(object)cNumericTextBox6).Text);
+            int days;
+            if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox6).Text, out days))
+            {
+                OUMoveConfig.Configuration.DaySendToManags = days;
+            }
         }
 
         private void OnLostFocusPasswordACC(object sender, EventArgs e)
         {
-            OUMoveConfig.Configuration.DayPasswAccts = int.Parse(((System.Windows.Forms.Control)(object)cNumericTextBox5).Text);
+            int days;
+            if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox5).Text, out days))
+            {
+                OUMoveConfig.Configuration.DayPasswAccts = days;
+            }
         }
 
         private void OnLostFocusDisAcc(object sender, EventArgs e)
         {
-            OUMoveConfig.Configuration.DayDisableAccts = int.Parse(((System.Windows.Forms.Control)(object)cNumericTextBox3).Text);
+            int days;
+            if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox3).Text, out days))
+            {
+                OUMoveConfig.Configuration.DayDisableAccts = days;
+            }
         }
 
         private void OnLostFocusDelDay(object sender, EventArgs e)
         {
-            OUMoveConfig.Configuration.DayDeleteAccts = int.Parse(((System.Windows.Forms.Control)(object)cNumericTextBox4).Text);
+            int days;
+            if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox4).Text, out days))
+            {
+                OUMoveConfig.Configuration.DayDeleteAccts = days;
+            }
         }
 
         private void checkBox7_CheckedChanged(object sender, EventArgs e)
@@ -871,7 +891,11 @@ namespace EllaVan.IUTProvider.Forms
 
         private void OnLostFocusMoveOUDay(object sender, EventArgs e)
         {
-            OUMoveConfig.Configuration.DayPeriodMoveTo = int.Parse(((System.Windows.Forms.Control)(object)cNumericTextBox2).Text);
+            int days;
+            if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox2).Text, out days))
+            {
+                OUMoveConfig.Configuration.DayPeriodMoveTo = days;
+            }
         }
     }
 }
