@@ -323,9 +323,9 @@ namespace EllaVan.IUTProvider.Forms
 			{
 				// The session process is killed before the runner is told to stop.
 				Shared_Methods.Kill_Session_Process(eSessionProvider.Provider);
-				// The loop ends only when Stop returns without throwing. There is no retry limit
-				// or delay.
-				while (!stopped)
+				// The loop ends when Stop returns without throwing, or at once if no runner exists.
+				// There is no retry limit or delay.
+				while (!stopped && sessionReportRunner != null)
 				{
 					try
 					{
