@@ -25,9 +25,9 @@ internal partial class AsyncWorker<T0> : IAsyncWorker<T0> {
     /// <param name="argument">An argument to pass into the work delegate</param>
     protected virtual void RunAsync(Action<T0> work, T0 argument) {
         // Captures the caller's SynchronizationContext here, on the calling thread; on the UI
-        // thread this is what later routes results back to it. If there is no current context the
-        // captured value is null and the later Post calls would fail.
-        var newItem = new WorkContext<AsyncWorker<T0>, T0>(this, work, argument, SynchronizationContext.Current);
+        // thread this is what later routes results back to it. If there is no current context a
+        // default context is used, which posts callbacks to the thread pool.
+        var newItem = new WorkContext<AsyncWorker<T0>, T0>(this, work, argument, SynchronizationContext.Current ?? new SynchronizationContext());
         // The work item is also passed as the state object, but the delegate ignores it and uses
         // the closed-over variable.
         System.Threading.ThreadPool.QueueUserWorkItem(delegate { InternalExecuteWork(newItem); }, newItem);
@@ -97,11 +97,11 @@ internal partial class AsyncWorker<T0> : IAsyncWorker<T0> {
     }
 
     /// <summary>
-    /// Returns the same flag that DoWork sets to true and the worker clears once the delegate has
+    /// Returns the inverse of the flag that DoWork sets to true and the worker clears once the delegate has
     /// returned or thrown.
     /// </summary>
     protected bool IsFinished() {
-        return _cancellationPending;
+        return !_cancellationPending;
     }
 
     #region work failed exception
