@@ -115,6 +115,8 @@ namespace CRVM
 					int iColon = -1;
 					if(iEqual != -1)
 						iColon = line.IndexOf(":",0, iEqual);
+					else
+						iColon = line.IndexOf(":");
 					if(iEqual != -1)
 					{
 						m_PropsMap[line.Substring(iColon + 1 , iEqual - iColon - 1).Trim()] = line.Substring(iEqual + 1).Trim();
@@ -178,7 +180,7 @@ namespace CRVM
 			{
 				int iExprBeg = str.IndexOf("{");
 				if( iExprBeg == -1) break;
-				int iExprEnd = str.IndexOf("}");
+				int iExprEnd = str.IndexOf("}", iExprBeg);
 				if( iExprEnd == -1) break;
 				arrReturn.Add(str.Substring(iExprBeg + 1, iExprEnd - iExprBeg - 1));
 				str = str.Substring(iExprEnd + 1);
