@@ -740,19 +740,18 @@ sealed class IisFeatureInstaller
 
             if (String.Compare("IIS_Security", kvp.Key, true) == 0 && kvp.Value == 1)
             {
-                featureStates["IIS-URLAuthorization"] = true;
                 featureStates["IIS-Security"] = true;
             }
             
             if (String.Compare("IISCertMapping", kvp.Key, true) == 0 && kvp.Value == 1)
             {
-                featureStates["IIS-RequestFiltering"] = true;
+                featureStates["IIS-URLAuthorization"] = true;
                 featureStates["IIS-Security"] = true;
             }
 
             if (String.Compare("URLAuth", kvp.Key, true) == 0 && kvp.Value == 1)
             {
-                featureStates["IIS-IPSecurity"] = true;
+                featureStates["IIS-RequestFiltering"] = true;
                 featureStates["IIS-Security"] = true;
             }
 
@@ -1405,7 +1404,7 @@ sealed class IisFeatureInstaller
         SetComponentsListForInstallComponentsLines();
 
         // On X64 the helper is started by file name alone, so Windows resolves it through its
-        // normal search. The exit code is not examined on this path, and any exception thrown here
+        // normal search. A non-zero exit code is stored in installError, and any exception thrown here
         // reaches RunWorkerCompleted as e.Error.
         if (this.platform == OSBits.Platform.X64)
         {  
@@ -1414,6 +1413,8 @@ sealed class IisFeatureInstaller
             l_p.StartInfo.Arguments = "-Install " + this.featureArguments;
             l_p.Start();
             l_p.WaitForExit();   
+            if (l_p.ExitCode != 0)
+                this.installError = "PerfHost exitCode was [" + l_p.ExitCode.ToString();
         }
         else
         {
