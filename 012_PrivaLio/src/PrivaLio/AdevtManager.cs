@@ -14,6 +14,7 @@ namespace PrivaLio
         private List<string> fileNames;
         private string currFileName;
         private FileStream fs;
+        private readonly object saveLock = new object();
         public string eventSource = string.Empty;
 
         public AdevtManager(List<string> adevtPathes)
@@ -142,6 +143,8 @@ namespace PrivaLio
         public bool SaveEvent(AdevtEvent adevt, int file_max_size)
         {
             bool ret = false;
+            lock (saveLock)
+            {
             if (adevt.eventSource.Length == 0 && eventSource.Length > 0)
                 adevt.eventSource = eventSource;
             FileInfo currInfo = new FileInfo(currFileName);
@@ -161,6 +164,7 @@ namespace PrivaLio
 
             //save event to fileStream
             ret = saveEventRecord(adevt, record);
+            }
 
             return ret;
         }//SaveEvent
