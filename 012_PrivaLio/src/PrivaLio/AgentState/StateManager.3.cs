@@ -23,6 +23,7 @@ namespace PrivaLio.AgentState
         public USBBlockerState state = new USBBlockerState();
 
         FileStream fs;
+        private readonly object saveLock = new object();
         public StateManager()
         {
         }
@@ -91,6 +92,7 @@ namespace PrivaLio.AgentState
 
         public void Save(string destPathState)
         {
+            lock (saveLock)
             try
             {
 
