@@ -49,6 +49,18 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void AgentStateKeepsWhatItHeldWhenAReadFails()
+        {
+            string broken = Path.Combine(Run.TempDir(), "broken.xml");
+            File.WriteAllText(broken, "<PowerSavingState><");
+            var held = new PowerSavingState();
+            var manager = new StateManager<PowerSavingState>(held);
+
+            manager.ReadState(broken);
+            Assert.Same(held, manager.state);
+        }
+
+        [Fact]
         public void PaginatedListSwapsFullPagesToDiskAndReadsThemBack()
         {
             var list = new PaginatedList(3);

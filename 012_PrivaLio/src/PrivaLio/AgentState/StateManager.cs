@@ -12,6 +12,7 @@ namespace PrivaLio.AgentState {
     public class StateManager<T> {
         public T state;
         FileStream unsavedFileStateStream;
+        readonly object saveLock = new object();
 
         public StateManager(T SerializableObject) {
             state = SerializableObject;
@@ -37,7 +38,6 @@ namespace PrivaLio.AgentState {
                 fs = new FileStream(pathState, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 sr = new StreamReader(fs);
                 objRes = ReadState(sr);
-                state = objRes;
                 sr.Close();
                 fs.Close();
             }
@@ -50,7 +50,7 @@ namespace PrivaLio.AgentState {
                     fs.Close();
                 return default(T);
             }
-            return state;
+            return objRes;
         }
 
         /// <summary>
@@ -86,6 +86,7 @@ namespace PrivaLio.AgentState {
             if(state == null)
                 throw new NullReferenceException(ResourceLookup.GetResourceString(631197028));
             bool ret = false;
+            lock (saveLock) {
             try {
                 String strDestDir = Path.GetDirectoryName(destPathState);
                 if (!Directory.Exists(strDestDir)) {
@@ -104,7 +105,7 @@ namespace PrivaLio.AgentState {
 
                 bool bCanSave = false;
                 // Waits up to 150 × 100 ms = 15 s for another save on this instance to finish. The
-                // check is not locked, so two threads can still pass it together.
+                // save runs under saveLock, so only one thread writes at a time.
                 for (int i=0; i < 150; i++) {
                     if (unsavedFileStateStream == null) {
                         bCanSave = true;
@@ -134,6 +135,7 @@ namespace PrivaLio.AgentState {
                     unsavedFileStateStream = null;
                 }
                 System.Diagnostics.Trace.TraceInformation(ResourceLookup.GetResourceString(631197407) + destPathState + Environment.NewLine + e.Message + e.StackTrace);
+            }
             }
             return ret;
         }
