@@ -77,6 +77,17 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void PaginatedListIsEmptyAfterClear()
+        {
+            var list = new PaginatedList(3);
+            for (int i = 0; i < 10; i++)
+                list.Add("item" + i);
+
+            list.Clear();
+            Assert.Equal(0, list.Count);
+        }
+
+        [Fact]
         public void AdevtRecordsGoToTheNewestFileAndNumberingGoesOn()
         {
             string dir = Run.TempDir();

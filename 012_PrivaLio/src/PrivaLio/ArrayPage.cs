@@ -97,7 +97,7 @@ namespace PrivaLio
         public override void Clear()
         {
             // Also deletes the backing file, so a swapped-out page loses its data.
-            base.Clear(); Dispose();
+            base.Clear(); _PageState = PageState.InMemory; _Count = 0; Dispose();
         }
         #endregion
 
