@@ -98,8 +98,8 @@ namespace PrivaLio.Audit
 		}
 
 		/// <summary>
-		/// Lookups use the text from Guid.ToString(), so an entry matches only if its key is stored
-		/// in that exact text form.
+		/// Lookups use the braced text from Guid.ToString("B"), and keys are compared without
+		/// regard to case.
 		/// </summary>
 		private Dictionary<string, SubauditEventType> dicGUID;
 
@@ -147,7 +147,7 @@ namespace PrivaLio.Audit
 				// starts 48 bytes in.
 				for (int i = 0; i < count; i++)
 				{
-					guidArray[i] = (Guid)Marshal.PtrToStructure((IntPtr)((uint)pSubCategoryGuids + i * Marshal.SizeOf(typeof(Guid))), typeof(Guid));
+					guidArray[i] = (Guid)Marshal.PtrToStructure(new IntPtr(pSubCategoryGuids.ToInt64() + i * Marshal.SizeOf(typeof(Guid))), typeof(Guid));
 				}
 
 				// The array is pinned so its address stays valid while the native call reads it;
@@ -167,7 +167,7 @@ namespace PrivaLio.Audit
 				{
 					// Records lie back to back, so record n starts at n times the size of
 					// AuditRecord.
-					AuditRecord info = (AuditRecord)Marshal.PtrToStructure((IntPtr)((uint)infoArrayPtr + nativeArrayIterator * Marshal.SizeOf(typeof(AuditRecord))), typeof(AuditRecord));
+					AuditRecord info = (AuditRecord)Marshal.PtrToStructure(new IntPtr(infoArrayPtr.ToInt64() + nativeArrayIterator * Marshal.SizeOf(typeof(AuditRecord))), typeof(AuditRecord));
 
 					SubauditEventType res = GetSubauditEventTypeByGUID(info.SubCategoryGuid);
 					// Unknown subcategories are dropped, so the result can hold fewer than count
@@ -199,7 +199,7 @@ namespace PrivaLio.Audit
 				}
 				if (pSubCategoryGuids != IntPtr.Zero)
 				{
-					Marshal.ThrowExceptionForHR(LsaNtStatusToWinError(LsaFreeMemory(pSubCategoryGuids)));
+					AuditFree(pSubCategoryGuids);
 				}
 
 			}			
@@ -229,8 +229,8 @@ namespace PrivaLio.Audit
 		/// <returns><code>SubAuditEvent</code></returns>
 		private SubauditEventType GetSubauditEventTypeByGUID(Guid guid)
 		{
-			// The key is the default text form of the GUID.
-			string guidStr = guid.ToString();
+			// The key is the braced text form of the GUID.
+			string guidStr = guid.ToString("B");
 			if (dicGUID.ContainsKey(guidStr))
 				return dicGUID[guidStr];
 			return SubauditEventType.IncorrectGUID;
@@ -243,7 +243,7 @@ namespace PrivaLio.Audit
 		/// </summary>
 		private void InitGUIDtoEnumCorrespond()
 		{
-			dicGUID = new Dictionary<string, SubauditEventType>();
+			dicGUID = new Dictionary<string, SubauditEventType>(StringComparer.OrdinalIgnoreCase);
 			// System
 			dicGUID["{69979850-797a-11d9-bed3-505054503030}"] = SubauditEventType.System_SecurityStateChange;
 			dicGUID["{69979851-797a-11d9-bed3-505054503030}"] = SubauditEventType.System_SecuritySubsystemExtension;
