@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using Microsoft.Win32;
 using PrivaLio;
+using PrivaLio.BackgroundWork;
 using PrivaLio.SharedMemory;
 using Xunit;
 
@@ -78,6 +79,18 @@ namespace Security.Tests
             var bar = new ProgressBarF(true);
             bar.Do(new Task { Work = t => ran = Thread.CurrentThread.ManagedThreadId });
             Assert.Equal(caller, ran);
+        }
+
+        [Fact]
+        public void LongOperationStartedOnAThreadWithoutContextReportsSuccess()
+        {
+            var worker = new LongOperationWorker<int>();
+            var done = new ManualResetEvent(false);
+            worker.SuccessEvent += (s, e) => done.Set();
+            var starter = new Thread(() => worker.DoWork(n => { }, 1));
+            starter.Start();
+            starter.Join();
+            Assert.True(done.WaitOne(10000));
         }
 
         [Fact]

@@ -173,9 +173,9 @@ namespace PrivaLio.BackgroundWork
         protected virtual void InternalDoWork( Action<T> waitCallback, T state )
         {
             // Captures SynchronizationContext.Current here on the caller's thread; called from a
-            // thread with no context, it is null and the later Post throws.
+            // thread with no context, a default context is used and results are posted to the pool.
             WaitCallbackData<AsyncWorker<T>, T> waitCallbackData =
-                new WaitCallbackData<AsyncWorker<T>, T>( this, waitCallback, state, SynchronizationContext.Current );
+                new WaitCallbackData<AsyncWorker<T>, T>( this, waitCallback, state, SynchronizationContext.Current ?? new SynchronizationContext() );
 
             ThreadPool.QueueUserWorkItem( (uncastState) =>
                 {
