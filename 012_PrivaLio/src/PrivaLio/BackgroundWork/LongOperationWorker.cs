@@ -28,8 +28,8 @@ namespace PrivaLio.BackgroundWork
     /// </summary>
     public void DoWork(System.Action<T> waitCallback, T state)
     {
-      // Attaches the handlers present at this moment. Calling DoWork again attaches them again to
-      // the same cached worker, so they run more than once.
+      // Attaches the handlers present at this moment. Calling DoWork again replaces the handlers
+      // attached earlier on the same cached worker.
       this.SubscribeAsyncWorkerEvents();
       AsyncWorker.DoWork(waitCallback, state);
     }
@@ -39,10 +39,18 @@ namespace PrivaLio.BackgroundWork
     /// </summary>
     public void SubscribeAsyncWorkerEvents()
     {
-      if (this.successEvent != null)
-        this.AsyncWorker.SuccessEvent += this.successEvent;
-      if (this.failedEvent != null)
-        this.AsyncWorker.FailedEvent += this.failedEvent;
+      WorkHandler<T> success = this.successEvent;
+      WorkHandler<T> failed = this.failedEvent;
+      if (this.subscribedSuccessEvent != null)
+        this.AsyncWorker.SuccessEvent -= this.subscribedSuccessEvent;
+      if (this.subscribedFailedEvent != null)
+        this.AsyncWorker.FailedEvent -= this.subscribedFailedEvent;
+      this.subscribedSuccessEvent = success;
+      this.subscribedFailedEvent = failed;
+      if (success != null)
+        this.AsyncWorker.SuccessEvent += success;
+      if (failed != null)
+        this.AsyncWorker.FailedEvent += failed;
     }
 
     /// <summary>
@@ -109,6 +117,8 @@ namespace PrivaLio.BackgroundWork
 
     private WorkHandler<T> successEvent;
     private WorkHandler<T> failedEvent;
+    private WorkHandler<T> subscribedSuccessEvent;
+    private WorkHandler<T> subscribedFailedEvent;
 
     private IAsyncWorker<T> asyncWorker;
 
