@@ -931,6 +931,10 @@ namespace PrivaLio.ConfigureDBWizard.Pages
 
         private bool DoWithWebError(Exception ex, bool manuallyDownload)
         {
+            if (InvokeRequired)
+            {
+                return (bool)Invoke(new Func<Exception, bool, bool>(DoWithWebError), ex, manuallyDownload);
+            }
 
             DialogResult results = MessageBox.Show(this, string.Format(UiResources.GetText193(), ex.Message), UiResources.GetText215(), MessageBoxButtons.RetryCancel, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
             if (results == DialogResult.Cancel)
@@ -959,7 +963,7 @@ namespace PrivaLio.ConfigureDBWizard.Pages
             client.UseDefaultCredentials = true;
             if (checkProxy && noConnection==false)
             {
-                if (DialogResult.OK == _proxyCredentials.ShowDialog(this))
+                if (DialogResult.OK == (DialogResult)Invoke(new Func<DialogResult>(() => _proxyCredentials.ShowDialog(this))))
                 {
                     noConnection = _proxyCredentials.IsCheckedRemind;
                     rs = _proxyCredentials.Settings.GetProxy();
