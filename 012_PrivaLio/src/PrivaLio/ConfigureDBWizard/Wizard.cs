@@ -716,6 +716,11 @@ namespace PrivaLio.ConfigureDBWizard
             {
                 System.ComponentModel.CancelEventArgs args = new System.ComponentModel.CancelEventArgs();
                 m_CurrentPage.OnQueryCancel(args);
+                if (args.Cancel)
+                {
+                    this.DialogResult = DialogResult.None;
+                    return;
+                }
                 this.Close();
             });
             // 
