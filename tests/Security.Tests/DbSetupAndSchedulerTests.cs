@@ -211,6 +211,23 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void MonthlyRunCountsGregorianMonthLengthsWhateverTheCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+            try
+            {
+                var s = new MonthScheduleInfo { DayOfMonth = 29, Months = Months(Month.February) };
+                Assert.Equal(new DateTime(2024, 2, 29, 9, 0, 0),
+                    s.NextRun(new DateTime(2024, 2, 1, 9, 0, 0), new DateTime(2024, 1, 1, 9, 0, 0), new DateTime(2024, 2, 1)));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void WeeklyRunTakesTheNearestSelectedDay()
         {
             var s = new WeekScheduleInfo();

@@ -28,9 +28,9 @@ namespace PrivaLio.Controls.Scheduler
 
         public static int DaysInMonth( int year, int month )
         {
-            // Uses the current culture's calendar, so the result follows the user's regional
-            // settings rather than always the Gregorian calendar.
-            return System.Globalization.CultureInfo.CurrentCulture.Calendar.GetDaysInMonth(year, month);
+            // Uses the Gregorian calendar, matching the year and month values callers pass,
+            // whatever the user's regional settings.
+            return System.DateTime.DaysInMonth(year, month);
         }
 
         /// <summary>
