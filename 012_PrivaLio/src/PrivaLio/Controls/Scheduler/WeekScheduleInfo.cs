@@ -103,7 +103,7 @@ namespace PrivaLio.Controls.Scheduler
                 {
                     int dayOffset = DateInfoConverter.DayDistance( currentTime.DayOfWeek, item.Key, direction );
                     DateTime temp = res.AddDays( direction == SearchDirection.Forward ? dayOffset : -dayOffset );
-                    TimeSpan timeOffset = DateInfoConverter.TimeDistance( currentTime, temp, SearchDirection.Forward );
+                    TimeSpan timeOffset = DateInfoConverter.TimeDistance( currentTime, temp, direction );
                     if ( timeOffset < nearest )
                     {
                         nearOffset = dayOffset;
