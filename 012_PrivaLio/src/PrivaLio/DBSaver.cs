@@ -163,7 +163,8 @@ namespace PrivaLio
 
             if (string.IsNullOrEmpty(dbConnectString))
                 throw new Exception(UiResources.GetText55());
-            SqlConnection cn = new SqlConnection(dbConnectString);
+            using (SqlConnection cn = new SqlConnection(dbConnectString))
+            {
             cn.Open();
             DB_Utils.CreateDBStructure(cn);
             this.iProductID = ProductId;
@@ -172,6 +173,7 @@ namespace PrivaLio
             // Only the part before the first backslash is stored as the version's product name.
             // For example, "Name\Instance" gives "Name".
             DB_Utils.PopulateDBVersion(cn, ProductId, ProductName.Split('\\')[0]);
+            }
         }
 
         /// <summary>
@@ -259,7 +261,8 @@ namespace PrivaLio
             }
 
             Trace.TraceInformation(ResourceLookup.GetResourceString(631179014));
-            SqlConnection cn = new SqlConnection(dbConnectString);
+            using (SqlConnection cn = new SqlConnection(dbConnectString))
+            {
             cn.Open();
             DB_Utils.CreateDBStructure(cn);
             // These fields must be set before any Save method runs, because GetSnapshotId and the
@@ -335,6 +338,7 @@ namespace PrivaLio
                 // empty collections are logged and skipped.
                 ICollection<ReportString> reportStrings = (ICollection<ReportString>)WhatSave;
                 SaveSPReportStrings(reportStrings, TimeOfSnapshot, cn);
+            }
             }
         }
 
