@@ -817,7 +817,7 @@ namespace PrivaLio
                 {
                     RegistryKey newkeys = GetOrCreateWorkedRegistryKey(string.Format(@"SOFTWARE\{0}\{1}", productName, key), root);
                     if (!key.Equals("DataBase"))
-                        newkeys = newkeys.OpenSubKey("DataBase");
+                        newkeys = newkeys.OpenSubKey("DataBase", true);
                     RegistryKey oldkeys = rkeys.OpenSubKey(key);
 
                     if (oldkeys != null && !key.Equals("DataBase"))
@@ -2047,12 +2047,12 @@ namespace PrivaLio
 
         public static string GetDBUserName(string product, string FullProductName)
         {
-            return GetRegistryDBSetting(product, FullProductName, "DBUserName").ToString();
+            return Convert.ToString(GetRegistryDBSetting(product, FullProductName, "DBUserName"));
         }
 
         public static string GetDBPassword(string product, string FullProductName)
         {
-            return GetRegistryDBSetting(product, FullProductName, "DBPassword").ToString();
+            return Convert.ToString(GetRegistryDBSetting(product, FullProductName, "DBPassword"));
         }
 
         public static void SetSQLServer(string product, string FullProductName, string serverName)
