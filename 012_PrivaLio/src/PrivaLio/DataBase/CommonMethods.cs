@@ -40,7 +40,7 @@ namespace PrivaLio.DataBase
                     }
                 }
 
-                return GetWhere(sList);
+                if (sList.Count > 0) return GetWhere(sList);
             }
             return "n/a";
         }
