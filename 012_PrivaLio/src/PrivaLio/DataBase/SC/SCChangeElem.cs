@@ -204,16 +204,16 @@ namespace PrivaLio.DataBase.SC
 
         /// <summary>
         /// Unlike the FS version, this only checks that the server name appears somewhere in the
-        /// path, and returns empty on a mismatch. The cut length is the server name length + 2 and
-        /// the rest is unescaped.
+        /// path, and returns empty on a mismatch or when nothing follows the name. The path is cut
+        /// after the server name and one separator, and the rest is unescaped.
         /// </summary>
         public string GetPathWithoutServerName(string fullPath, string serverName)
         {
             if (!string.IsNullOrEmpty(serverName))
             {
-                if (!string.IsNullOrEmpty(fullPath) && fullPath.Contains(serverName))
+                if (!string.IsNullOrEmpty(fullPath) && fullPath.Contains(serverName) && fullPath.Length > fullPath.IndexOf(serverName, StringComparison.Ordinal) + serverName.Length)
                 {
-                    return AD_Utils.UnescapeString(fullPath.Substring(serverName.Length + 1 + 1));
+                    return AD_Utils.UnescapeString(fullPath.Substring(fullPath.IndexOf(serverName, StringComparison.Ordinal) + serverName.Length + 1));
                 }
                 else
                 {
