@@ -394,12 +394,12 @@ namespace PrivaLio
                     foreach (ProductDatabaseInfo dbProd in info)
                         productIdList.Add(dbProd.ProductId);
                     
-                    bVersionOk = IsSameStructure(conn, databaseName, databaseVersion, productIdList, connectionTimeout);
+                    bVersionOk = TableExists(conn, connectionTimeout) &&
+                        IsSameStructure(conn, databaseName, databaseVersion, productIdList, connectionTimeout);
                 }
                 catch (DatabaseNotExistsException) // if DB does not exists = its a problem to upgrade it
                 {
-                    // An incompatible product or a missing version table is not caught here, so it
-                    // aborts the whole upgrade.
+                    // An incompatible product is not caught here, so it aborts the whole upgrade.
                     bVersionOk = false;
                 }
                 
@@ -418,23 +418,30 @@ namespace PrivaLio
                         {
                             // начало синхронизации
                             dbMutex.WaitOne();
-                            UpgradeDatabase(conn, connectionTimeout, scriptPath);
-                            // конец синхронизации
-                            dbMutex.ReleaseMutex();
+                            try
+                            {
+                                UpgradeDatabase(conn, connectionTimeout, scriptPath);
+                            }
+                            finally
+                            {
+                                // конец синхронизации
+                                dbMutex.ReleaseMutex();
+                            }
                         }
                     }
                     catch (Exception ex)
                     {
-                        // Upgrade failures, including a missing script file, are only logged;
-                        // product rows are still written below.
+                        // Upgrade failures, including a missing script file, are logged and
+                        // rethrown, so product rows are not written below.
                         Trace.TraceError(
                             string.Format("Exception in CheckAndUpgradeDatabase(). Database: {0}, Err: {1}, Err: {2}",
                                             databaseName, ex.Message, ex.StackTrace));
+                        throw;
                     }
                 }
 
-                // Runs whether or not the upgrade succeeded, recording every given product against
-                // this database.
+                // Runs when no upgrade was needed or the upgrade succeeded, recording every given
+                // product against this database.
                 foreach (ProductDatabaseInfo product in info)
                 {
                     DB_Utils.PopulateDBVersion(conn, product.ProductId, product.ProductName);
@@ -498,14 +505,20 @@ namespace PrivaLio
                 using (Mutex dbMutex = SynchronizationPrimitives.CreateMutex(mutexName))
                 {
                     dbMutex.WaitOne();
-                    using (SqlConnection conn = new SqlConnection(connStr))
+                    try
                     {
-                        conn.Open();
-                        UpgradeDatabase(conn, cachedTimeout.OperationTimeout, scriptPath);
+                        using (SqlConnection conn = new SqlConnection(connStr))
+                        {
+                            conn.Open();
+                            UpgradeDatabase(conn, cachedTimeout.OperationTimeout, scriptPath);
+                        }
                     }
-                    // If the script throws, ReleaseMutex is skipped and disposal closes the handle
-                    // while it is still owned, so the next waiter gets AbandonedMutexException.
-                    dbMutex.ReleaseMutex();
+                    finally
+                    {
+                        // ReleaseMutex runs even if the script throws, so the handle is never
+                        // closed while still owned.
+                        dbMutex.ReleaseMutex();
+                    }
                 }
             }
             catch (Exception ex)
