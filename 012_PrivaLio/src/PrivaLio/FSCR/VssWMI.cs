@@ -39,8 +39,8 @@ namespace PrivaLio.FSCR
 
             inParams.SetPropertyValue("Volume", volume);
             // ClientAccessible sets the shadow copy's VSS context. Create reports failure through
-            // its return value, which is not checked here; an empty ShadowID is the only failure
-            // detected.
+            // its return value, which is not checked here; a null or empty ShadowID is the only
+            // failure detected.
             inParams.SetPropertyValue("Context", "ClientAccessible");
 
             // Execute the create method passing the input parameters.
@@ -49,8 +49,8 @@ namespace PrivaLio.FSCR
             // Read the shadow ID.
 
             a = (string)outParams["ShadowID"];
-            // A null ShadowID passes this check and is returned as null.
-            if (a == string.Empty)
+            // A null or empty ShadowID is treated as a failure.
+            if (string.IsNullOrEmpty(a))
                 throw new Exception();
             return a;
         }
