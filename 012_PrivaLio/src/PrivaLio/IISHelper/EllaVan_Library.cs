@@ -662,9 +662,17 @@ namespace PrivaLio.IISHelper.IPHelper
             {
                 if (tcrow.LocalEndPoint.Equals(ip))
                 {
-                    Process p = Process.GetProcessById(tcrow.ProcessId);
-                    // Returns just the file name, e.g. "first.exe", or null when no row matches.
-                    return (p.ProcessName == "System") ? "System" : Path.GetFileName(p.MainModule.FileName);
+                    try
+                    {
+                        Process p = Process.GetProcessById(tcrow.ProcessId);
+                        // Returns just the file name, e.g. "first.exe", or null when no row whose
+                        // owner can be read matches.
+                        return (p.ProcessName == "System") ? "System" : Path.GetFileName(p.MainModule.FileName);
+                    }
+                    catch (Exception)
+                    {
+                        // Owner is the idle pseudo-process, has exited or cannot be read; try the next row.
+                    }
                 }
             }
             return null;
@@ -677,11 +685,18 @@ namespace PrivaLio.IISHelper.IPHelper
             {
                 if (tcrow.LocalEndPoint.Port == port)
                 {
-                    Process p = Process.GetProcessById(tcrow.ProcessId);
-                    // Returns the full module path, or "System" for the kernel-owned process,
-                    // whose module cannot be read. The first matching row wins, and an unused port
-                    // gives an empty string.
-                    return (p.ProcessName.Equals("System")) ? "System" : p.MainModule.FileName;
+                    try
+                    {
+                        Process p = Process.GetProcessById(tcrow.ProcessId);
+                        // Returns the full module path, or "System" for the kernel-owned process,
+                        // whose module cannot be read. The first matching row whose owner can be
+                        // read wins, and an unused port gives an empty string.
+                        return (p.ProcessName.Equals("System")) ? "System" : p.MainModule.FileName;
+                    }
+                    catch (Exception)
+                    {
+                        // Owner is the idle pseudo-process, has exited or cannot be read; try the next row.
+                    }
                 }
             }
             return String.Empty;
