@@ -122,6 +122,18 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void PaginatedListSortsItemsAcrossPages()
+        {
+            var list = new PaginatedList(2);
+            foreach (string s in new[] { "d", "b", "e", "a", "c" })
+                list.Add(s);
+
+            list.Sort(System.Collections.Comparer.DefaultInvariant);
+
+            Assert.Equal(new[] { "a", "b", "c", "d", "e" }, System.Linq.Enumerable.Cast<string>(list));
+        }
+
+        [Fact]
         public void NoUpdateServerSetFindsNoUpdate()
         {
             Assert.True(Updater.IsUpdateOn(product));

@@ -242,16 +242,26 @@ namespace PrivaLio
 
         public override void Sort(IComparer comparer)
         {
-            // Each page is sorted on its own; items never move between pages.
+            // The items of all pages are sorted together, then written back page by page.
             if (_pageSize > 0)
             {
+                ArrayList all = new ArrayList(this.Count);
+                foreach (object obj in this)
+                {
+                    all.Add(obj);
+                }
+                all.Sort(comparer);
+                int k = 0;
                 foreach (ArrayPage p in _page)
                 {
                     if (p.GetPageState() == PageState.Saved)
                     {
                         p.RestoreFromFile();
                     }
-                    p.Sort(comparer);
+                    for (int j = 0; j < p.Count; j++)
+                    {
+                        p[j] = all[k++];
+                    }
                     ClearPage();
                 }
             }
