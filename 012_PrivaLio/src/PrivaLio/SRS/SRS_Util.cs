@@ -315,9 +315,9 @@ namespace PrivaLio.SRS
                     if (destPath.Length > rdlPath.Length)
                     {
                         destPath = destPath.Replace(rdlPath, folderName + @"/");
-                        if (destPath.Contains(@"/"))
+                        if (destPath.Contains(@"\"))
                         {
-                            destPath = destPath.Replace(@"/", "/");
+                            destPath = destPath.Replace(@"\", "/");
                         }
                         destPath = destPath.Remove(destPath.Length - 1);
                     }
@@ -358,9 +358,9 @@ namespace PrivaLio.SRS
             {
                 tmp = tmp.Remove(0, DirParentPath.Length);
                 path = tmp;
-                if (path.Contains(@"/"))
+                if (path.Contains(@"\"))
                 {
-                    path.Replace(@"/", "/");
+                    path = path.Replace(@"\", "/");
                 }
             }
             else
