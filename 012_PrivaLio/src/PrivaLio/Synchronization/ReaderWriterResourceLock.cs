@@ -388,9 +388,6 @@ namespace PrivaLio.Synchronization
             /* Done. Set the m_writeLock member so I know to release the locks later in ExitWriteLock()*/
             m_writeLock = bSemaAcquired;
 
-            if (m_writeLock)
-                m_writeSemaphore.WaitOne();
-            
             return bSemaAcquired;
         }
 
