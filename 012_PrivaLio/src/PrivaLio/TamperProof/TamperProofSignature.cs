@@ -51,7 +51,7 @@ namespace PrivaLio.TamperProof
         private bool Check(string filename,SignaturePlace place,byte[] hashCode)
         {
             bool result = false;
-            if (hashCode != null)
+            if (hashCode != null && hashCode.Length != 0)
             {
                 result = hashCode.Length == 0;
                 if (!result)
@@ -59,9 +59,10 @@ namespace PrivaLio.TamperProof
                     byte[] encryptedByRsaBlock = NewMethod(filename, true);
 
                     //Arrays to string
-                    string encryptedByRsaBlockStr = ByteHasher.GetString(EllaVanRsaCryptProvider.RSAEncrypt(encryptedByRsaBlock, false));
-                    string encryptedHashCode = ByteHasher.GetString(EllaVanRsaCryptProvider.RSAEncrypt(hashCode, false));
-                    result = encryptedByRsaBlock == hashCode;
+                    byte[] decryptedHashCode = EllaVanRsaCryptProvider.RSADecrypt(hashCode, false);
+                    string encryptedByRsaBlockStr = Convert.ToBase64String(GetHashCode(filename));
+                    string encryptedHashCode = decryptedHashCode == null ? null : Convert.ToBase64String(decryptedHashCode);
+                    result = encryptedHashCode != null && encryptedByRsaBlockStr == encryptedHashCode;
                 }
             }
 
@@ -75,7 +76,7 @@ namespace PrivaLio.TamperProof
             if (File.Exists(filename))
             {
                 byte[] hashCode = GetSignature(filename, place);
-                if (hashCode.Length == 0)
+                if (hashCode != null && hashCode.Length == 0)
                 {
                     hashCode = NewMethod(filename, false);
                     WriteSignature(filename, hashCode, place);
@@ -128,7 +129,7 @@ namespace PrivaLio.TamperProof
                                 {
                                     if (curr_line.Length > SignaturePrefix.Length)
                                     {
-                                        result = ByteHasher.GetBytes(curr_line.Substring(SignaturePrefix.Length));
+                                        result = Convert.FromBase64String(curr_line.Substring(SignaturePrefix.Length));
                                     }
                                 }
                                 else
@@ -163,7 +164,7 @@ namespace PrivaLio.TamperProof
                             //Assume that signature is written at the new line
                             sw.Write(Environment.NewLine);
                             sw.Write(SignaturePrefix);
-                            sw.Write(ByteHasher.GetString(addInfo));
+                            sw.Write(Convert.ToBase64String(addInfo));
                         }
                         break;
                 }
