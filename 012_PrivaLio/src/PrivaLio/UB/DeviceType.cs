@@ -72,16 +72,22 @@ namespace PrivaLio.UB
     #region IComparable Members
 
     /// <summary>
-    /// A DisplayName of exactly "Default" sorts before every other type without looking at obj. Any
-    /// other obj must be a DeviceType, or the cast throws InvalidCastException.
+    /// A DisplayName of exactly "Default" sorts before every other type, and two such types compare
+    /// equal. Any other obj must be a DeviceType, or the cast throws InvalidCastException.
     /// </summary>
     public int CompareTo(object obj)
     {
       if (this.DisplayName == "Default")
       {
-        return -1;
+        DeviceType otherType = obj as DeviceType;
+        return (otherType != null && otherType.DisplayName == "Default") ? 0 : -1;
       }
-      return this.DisplayName.CompareTo(((DeviceType)obj).DisplayName);
+      string otherName = ((DeviceType)obj).DisplayName;
+      if (otherName == "Default")
+      {
+        return 1;
+      }
+      return this.DisplayName.CompareTo(otherName);
     }
 
     #endregion
