@@ -92,6 +92,7 @@ namespace PrivaLio
 			public string UserName;
 			public string Action;
 			public string Details;
+			public string Raw;
 		}
 
 		private sealed class AuditFile
@@ -123,10 +124,10 @@ namespace PrivaLio
 						line = reader.ReadLine();
 						m_header = m_header + line + "\r\n";
 					}
-					while (Trim(line) != lastHeaderLine);
+					while (line != null && Trim(line) != lastHeaderLine);
 					m_header = m_header + reader.ReadLine() + "\r\n";
 					line = reader.ReadLine();
-					while (Trim(line) != "</table>")
+					while (line != null && Trim(line) != "</table>")
 					{
 						if (line.Length > 0)
 						{
@@ -134,7 +135,12 @@ namespace PrivaLio
 							{
 								m_entries.Add(Parse(line));
 							}
-							catch {}
+							catch
+							{
+								AuditEntry rawEntry = default(AuditEntry);
+								rawEntry.Raw = line;
+								m_entries.Add(rawEntry);
+							}
 						}
 						line = reader.ReadLine();
 					}
@@ -156,26 +162,34 @@ namespace PrivaLio
 				FileSecurity security = null;
 				try
 				{
-					security = File.GetAccessControl(m_path);
+					security = File.Exists(m_path) ? File.GetAccessControl(m_path) : null;
 					StreamWriter writer = File.CreateText(m_path);
 					writer.Write(m_header);
 					foreach (AuditEntry entry in m_entries)
 					{
+						if (entry.Raw != null)
+						{
+							writer.WriteLine(entry.Raw);
+							continue;
+						}
 						writer.WriteLine(string.Format("<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td></tr>",
 							HttpUtility.HtmlEncode(entry.Time.ToString()), HttpUtility.HtmlEncode(entry.UserName),
 							HttpUtility.HtmlEncode(entry.Action), HttpUtility.HtmlEncode(entry.Details)));
 					}
 					writer.Write(m_footer);
 					writer.Close();
-					File.SetAccessControl(m_path, security);
+					if (security != null)
+					{
+						File.SetAccessControl(m_path, security);
+					}
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
 					if (security != null)
 					{
 						File.SetAccessControl(m_path, security);
 					}
-					Save();
+					Trace.TraceError(ex.Message);
 				}
 			}
 
@@ -186,6 +200,7 @@ namespace PrivaLio
 				entry.UserName = userName;
 				entry.Action = action;
 				entry.Details = details;
+				entry.Raw = null;
 				m_entries.Add(entry);
 			}
 
