@@ -167,10 +167,11 @@ namespace belraLio
 
 					           // siteObject is a DN such as "CN=Site1,CN=Sites,..."; dropping the
 					           // first three characters ("CN=") leaves the site name.
-					           string sitename = str_ar[0].Substring(3);
+					           string sitename = str_ar.Length > 0 ? str_ar[0].Substring(3) : null;
 
 
-					           getServersFromSite(sitename,ldapdomainname,DC_list);
+					           if (sitename != null)
+					               getServersFromSite(sitename,ldapdomainname,DC_list);
 						       // Only the first matching subnet is used, even if later subnets
 						       // also contain the address.
 						       break;
