@@ -13,8 +13,9 @@ namespace ProfilePreload
 {
     public class _Default : System.Web.UI.Page
     {
+        [ThreadStatic]
         protected static string m_strCommonSystemMessage = "";
-        protected static List<UserAccount> m_listUA = new List<UserAccount>();
+        protected List<UserAccount> m_listUA = new List<UserAccount>();
         protected List<UserAccount> m_listUAnotImported = new List<UserAccount>();
 
         //
@@ -117,6 +118,12 @@ namespace ProfilePreload
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            List<UserAccount> sessionList = Session["ProfilePreload.AccountList"] as List<UserAccount>;
+            if (sessionList == null)
+                Session["ProfilePreload.AccountList"] = m_listUA;
+            else
+                m_listUA = sessionList;
+
             ApplyButton.Style[HtmlTextWriterStyle.Display] = "";
 
             if (!Page.IsPostBack)
@@ -258,10 +265,19 @@ namespace ProfilePreload
                         ApplyButton.Visible = false;
                         CancelButton.Src = "images/OK.gif";
 
-                        string FileName = Path.GetFullPath(AccountFile.PostedFile.FileName);
+                        string FileName = Path.GetTempFileName();
+                        AccountFile.PostedFile.SaveAs(FileName);
 
                         SecretManagerWrap Obj = new SecretManagerWrap();
-                        int iResult = Obj.CustomLoad(FileName);
+                        int iResult;
+                        try
+                        {
+                            iResult = Obj.CustomLoad(FileName);
+                        }
+                        finally
+                        {
+                            File.Delete(FileName);
+                        }
                         AccountFile.Visible = false;
                         ChooseFile.Visible = false;
 

@@ -77,7 +77,7 @@ namespace Security.Tests
             ServiceData();
             var site = new Site();
             site.Get();
-            Assert.Contains("OK:1", site.Upload(file, File.ReadAllText(file, Encoding.GetEncoding(28591))));
+            Assert.Contains("OK:1", site.Upload(Path.GetFileName(file), File.ReadAllText(file, Encoding.GetEncoding(28591))));
             Assert.True(new SecretManagerClass().IsSecretExist(BobSid));
         }
 
@@ -149,12 +149,16 @@ namespace Security.Tests
     /// <summary>Hands one request to ASP.NET inside the site's application and gives back the page it wrote.</summary>
     public class PageHost : MarshalByRefObject
     {
+        /// <summary>The session cookie, sent back with each request as a browser does.</summary>
+        string cookie;
+
         public string Process(string verb, string contentType, byte[] body, string page = "Default.aspx")
         {
             var output = new StringWriter();
-            var request = new Request(page, verb, contentType, body, output);
+            var request = new Request(page, verb, contentType, body, output) { Cookie = cookie };
             HttpRuntime.ProcessRequest(request);
             request.Done.WaitOne();
+            cookie = request.Cookie;
             return output.ToString();
         }
 
@@ -168,6 +172,7 @@ namespace Security.Tests
             readonly string verb, contentType;
             readonly byte[] body;
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
+            public string Cookie;
 
             public Request(string page, string verb, string contentType, byte[] body, TextWriter output) : base(page, "", output)
             {
@@ -182,7 +187,18 @@ namespace Security.Tests
             {
                 if (body != null && index == HeaderContentType) return contentType;
                 if (body != null && index == HeaderContentLength) return body.Length.ToString();
+                if (index == HeaderCookie) return Cookie;
                 return base.GetKnownRequestHeader(index);
+            }
+
+            public override void SendKnownResponseHeader(int index, string value)
+            {
+                if (index == HeaderSetCookie) Cookie = value.Split(';')[0];
+            }
+
+            public override void SendUnknownResponseHeader(string name, string value)
+            {
+                if (name == "Set-Cookie") Cookie = value.Split(';')[0];
             }
 
             public override byte[] GetPreloadedEntityBody() { return body; }
