@@ -21,7 +21,8 @@ namespace sessioninterfaces.Collection
 
         public void AddRange(IEnumerable<T> items)
         {
-            _innerList.AddRange(items);
+            foreach (T item in items)
+                Add(item);
         }
 
         public bool Contains(T item)
