@@ -440,7 +440,7 @@ namespace sessioninterfaces.DiscoveryControls
 
                     if (sr != null && sr.Properties.Contains("canonicalName") && sr.Properties.Contains("name"))
                     {
-                        path = sr.Properties["name"][0].ToString();
+                        path = sr.Properties["canonicalName"][0].ToString();
                     }
                 }
                 catch
