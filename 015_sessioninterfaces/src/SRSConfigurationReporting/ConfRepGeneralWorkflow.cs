@@ -260,21 +260,17 @@ namespace sessioninterfaces.SRSConfigurationReporting
                     ConfRepObject crObject = new ConfRepObject();
                     List<IConfRepPropertyValue> crpvList = new List<IConfRepPropertyValue>();
 
-                    // i counts items seen so far; when i equals the list size the current item is
-                    // the last one and takes the else branch.
-                    int i = 0;
                     foreach (IConfRepPropertyValue change in ObjectsList)
                     {
                      
-                        i += 1;
                         if (localGUID == String.Empty)
                             localGUID = change.ObjectGUID;
 
                         // The else branch writes the group collected so far and then starts a new
-                        // group with the current item, so the very last item is never written by
-                        // this loop. For three items A,A,B: at B (i=3) the A group is written and
-                        // B is only collected.
-                        if (localGUID == change.ObjectGUID && i < ObjectsList.Count)
+                        // group with the current item, so the last group is never written by
+                        // this loop and is flushed after it. For three items A,A,B: at B the
+                        // A group is written and B is only collected.
+                        if (localGUID == change.ObjectGUID)
                         {
                             if (string.Compare(change.ObjectProperty.ObjectPropertyName, _sName, true) == 0)
                                 crObject.ObjectName = change.Value.ToString();
@@ -286,8 +282,8 @@ namespace sessioninterfaces.SRSConfigurationReporting
                         }
                         else
                         {
-                            // This branch needs at least one collected item; with a single-item
-                            // list crpvList is empty here and indexing it throws.
+                            // This branch needs at least one collected item; it is reached only
+                            // after a group has been collected.
                             crObject.ObjectGUID = crpvList[0].ObjectGUID;
                             crObject.ObjectType = crpvList[0].ObjectType.ObjectTypeName;
                             crObject.Session = crsSession;
@@ -311,6 +307,20 @@ namespace sessioninterfaces.SRSConfigurationReporting
                                 crObject.ObjectPath = change.Value.ToString();
 
                             crpvList.Add(change);
+                        }
+                    }
+
+                    if (crpvList.Count > 0)
+                    {
+                        crObject.ObjectGUID = crpvList[0].ObjectGUID;
+                        crObject.ObjectType = crpvList[0].ObjectType.ObjectTypeName;
+                        crObject.Session = crsSession;
+
+                        int iRecordsCount = doOperator.AddObjectReturnGuid(crObject, sManagedObject);
+
+                        foreach (IConfRepPropertyValue prop in crpvList)
+                        {
+                            doOperator.AddProperty(prop, iRecordsCount);
                         }
                     }
 
