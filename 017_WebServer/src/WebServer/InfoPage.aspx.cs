@@ -95,7 +95,7 @@ namespace WebServer
 
                         lbPwdDays.Text = !policy.GetEndId().HasValue ? StringResolver.Resolve(-1679457584) : policy.GetEndId().ToString() + StringResolver.Resolve(-1679457546);
 
-                        lbPwdChange.Text = policy.GetIncludeArchived().Value ? StringResolver.Resolve(-1679457758) : StringResolver.Resolve(-1679457542);
+                        lbPwdChange.Text = !policy.GetIncludeArchived().HasValue ? StringResolver.Resolve(-1679457584) : (policy.GetIncludeArchived().Value ? StringResolver.Resolve(-1679457758) : StringResolver.Resolve(-1679457542));
 
                         lbTbl.Visible = true;
                     }
