@@ -123,6 +123,15 @@ namespace Security.Tests
             Assert.Throws<SerializationException>(() => PropertiesManager.LoadProperties());
         }
 
+        [Fact]
+        public void CleanedPropertiesLoadAsAnEmptySet()
+        {
+            var props = new Dictionary<string, string> { { "PROPERTIES_TO_SAVE", "PORT" }, { "PORT", "8080" } };
+            Assert.True(PropertiesManager.SaveProperties(InstallerSession.Open(props), null));
+            PropertiesManager.CleanTempProperties();
+            Assert.Empty(PropertiesManager.LoadProperties().Values);
+        }
+
         /// <summary>
         /// An installer session without msiexec. DTF hands each MSI call on a handle with the remote bit
         /// to its remoting delegate, as in a custom-action host process; this one answers property reads

@@ -74,8 +74,9 @@ namespace Wix3Lib.PropertiesStorage
         public static SetupProperties LoadProperties()
         {
             object savedData = Registry.GetValue(s_tempRegKey, s_regValue, null);
-            // A missing or non-binary value loads as an empty set.
-            if (!(savedData is byte[]))
+            // A missing or non-binary value, or the one byte CleanTempProperties leaves, loads as
+            // an empty set.
+            if (!(savedData is byte[]) || ((byte[])savedData).Length == 1)
                 return new SetupProperties();
 
             // Deserialize properties object from byte array
@@ -94,8 +95,8 @@ namespace Wix3Lib.PropertiesStorage
 
         public static void CleanTempProperties()
         {
-            // Writes one zero byte instead of deleting the value. That byte is not a valid stream,
-            // so a later load throws unless it is caught.
+            // Writes one zero byte instead of deleting the value. LoadProperties reads that byte
+            // as an empty set.
             Registry.SetValue(s_tempRegKey, s_regValue, new byte[1]);
         }
 
