@@ -1,5 +1,0 @@
-using PrivaLio.AgentState;
-using System.Xml.Serialization;
-
-namespace PrivaLio.AgentState {
-}

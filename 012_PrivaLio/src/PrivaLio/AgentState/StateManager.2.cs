@@ -1,4 +1,0 @@
-using System.Xml.Serialization;
-
-namespace PrivaLio.AgentState {
-}
