@@ -59,15 +59,15 @@ namespace PrivaLio.AgentsHelper
         /// </summary>
         private void WaitForPendingStatus(TimeSpan timeout)
         {
-            int num = 5;
-            TimeSpan span = new TimeSpan(0, 0, num);
-            int num2 = (int)timeout.TotalSeconds / num;
+            int pollSeconds = 5;
+            TimeSpan span = new TimeSpan(0, 0, pollSeconds);
+            int maxIterations = (int)timeout.TotalSeconds / pollSeconds;
             int nNumIterations = 0;
             // Only continue, pause and stop transitions are waited on; StartPending falls straight
             // through.
             while (((this.mServiceController.Status == ServiceControllerStatus.ContinuePending) || (this.mServiceController.Status == ServiceControllerStatus.PausePending)) || (this.mServiceController.Status == ServiceControllerStatus.StopPending))
             {
-                if (nNumIterations >= num2)
+                if (nNumIterations >= maxIterations)
                 {
                     throw new System.TimeoutException(ResourceLookup.GetResourceString(631174821));
                 }
