@@ -123,8 +123,8 @@ internal sealed class AgentProcessInfo
             p.Start();
             // Waits at most 10000 ms, that is 10 seconds; a hung tool is killed rather than
             // blocking setup.
-            bool flag = p.WaitForExit(10000);
-            if (!flag)
+            bool exited = p.WaitForExit(10000);
+            if (!exited)
             {
                 Trace.TraceError(ResourceLookup.GetResourceString(631212852) + info.GetName());
                 // Kill is reached only after the timeout is logged; if the process exits between

@@ -186,20 +186,20 @@ namespace sessioninterfaces.ChangesManager
         {
             int[] GZIP_MAGIC_FILE_HEADER = { 31, 139 };
 
-            bool flag = true;
+            bool compressed = true;
             using (FileStream stream = File.OpenRead(filename))
             {
                 foreach (int headerByte in GZIP_MAGIC_FILE_HEADER)
                 {
                     if (headerByte != stream.ReadByte())
                     {
-                        flag = false;
+                        compressed = false;
                         break;
                     }
                 }
             }
 
-            return flag;
+            return compressed;
         }
         #endregion
 

@@ -101,13 +101,13 @@ namespace PrivaLio.FSCR
             System.TimeSpan dt = new System.TimeSpan(0, 0, step);
             // Number of 5-second polls that fit in the timeout: 60 s gives 12, so the wait lasts
             // at most about a minute. A timeout under 5 s gives 0 polls and no wait.
-            int num = (int)timeout.TotalSeconds / step;
+            int maxPolls = (int)timeout.TotalSeconds / step;
             int cnt = 0;
             // Only pending states are awaited. A service in StartPending or already Stopped or
             // Paused skips this wait and goes straight to the checks below.
             while (sc.Status == ServiceControllerStatus.ContinuePending || sc.Status == ServiceControllerStatus.PausePending || sc.Status == ServiceControllerStatus.StopPending)
             {
-                if (cnt < num)
+                if (cnt < maxPolls)
                 {
                     cnt += 1;
                     Thread.Sleep(dt);
@@ -212,12 +212,12 @@ namespace PrivaLio.FSCR
 
         void RemoveListContains(string path)
         {
-            int num = this.listShares.Count;
-            for (int i = 0; i < num; i++)
+            int count = this.listShares.Count;
+            for (int i = 0; i < count; i++)
                 if (this.listShares[i].StartsWith(path))
                 {
                     this.listShares.RemoveAt(i);
-                    num -= 1;
+                    count -= 1;
                     // Step back so the entry that shifted into slot i after RemoveAt is checked
                     // too.
                     i -= 1;

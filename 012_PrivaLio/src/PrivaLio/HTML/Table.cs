@@ -121,19 +121,19 @@ namespace PrivaLio.HTML
 			}
 			builder.Append(ResourceLookup.GetResourceString(631199523));
 			// The first row gets the alternate attributes, the second the normal ones, and so on.
-			bool flag = false;
+			bool normalRow = false;
 			foreach (string[] current in this.rows)
 			{
 				// Attribute strings and cell values are appended raw, so any markup in them
 				// reaches the output unchanged.
-				builder.Append(ResourceLookup.GetResourceString(631199543) + (flag ? this.rowAttributes : this.rowAltAttributes) + ResourceLookup.GetResourceString(631199544));
+				builder.Append(ResourceLookup.GetResourceString(631199543) + (normalRow ? this.rowAttributes : this.rowAltAttributes) + ResourceLookup.GetResourceString(631199544));
 				foreach (string value in current)
 				{
 					builder.Append(ResourceLookup.GetResourceString(631197891));
 					builder.Append(value);
 					builder.Append(ResourceLookup.GetResourceString(631197908));
 				}
-				flag = !flag;
+				normalRow = !normalRow;
 			}
 			// The same closing fragment used after the header block is appended again after the
 			// rows.
