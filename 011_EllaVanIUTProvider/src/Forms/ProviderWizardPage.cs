@@ -280,11 +280,11 @@ namespace EllaVan.IUTProvider.Forms
             cNumericTextBox4.Location = new System.Drawing.Point(335, 150);
             cNumericTextBox4.Margin = new System.Windows.Forms.Padding(2);
             cNumericTextBox4.Name = StringDecoder.DecodeString(1674644523);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox4).Size = new System.Drawing.Size(47, 20);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox4).TabIndex = 22;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox4).Text = StringDecoder.DecodeString(1674644511);
-            ((TextBox)(object)cNumericTextBox4).TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox4).LostFocus += new System.EventHandler(OnLostFocusDelDay);
+            cNumericTextBox4.Size = new System.Drawing.Size(47, 20);
+            cNumericTextBox4.TabIndex = 22;
+            cNumericTextBox4.Text = StringDecoder.DecodeString(1674644511);
+            cNumericTextBox4.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            cNumericTextBox4.LostFocus += new System.EventHandler(OnLostFocusDelDay);
             button4.BackColor = System.Drawing.SystemColors.Control;
             button4.Enabled = false;
             button4.Font = new System.Drawing.Font(StringDecoder.DecodeString(1674644485), 7.8f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 204);
@@ -331,14 +331,14 @@ namespace EllaVan.IUTProvider.Forms
             cNumericTextBox1.Location = new System.Drawing.Point(336, 7);
             cNumericTextBox1.Margin = new System.Windows.Forms.Padding(2);
             cNumericTextBox1.Name = StringDecoder.DecodeString(1674644874);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox1).Size = new System.Drawing.Size(47, 20);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox1).TabIndex = 2;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox1).Text = StringDecoder.DecodeString(1674644986);
-            ((TextBox)(object)cNumericTextBox1).TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox1).LostFocus += delegate
+            cNumericTextBox1.Size = new System.Drawing.Size(47, 20);
+            cNumericTextBox1.TabIndex = 2;
+            cNumericTextBox1.Text = StringDecoder.DecodeString(1674644986);
+            cNumericTextBox1.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            cNumericTextBox1.LostFocus += delegate
             {
                 int dayExpPeriod;
-                if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox1).Text, out dayExpPeriod))
+                if (int.TryParse(cNumericTextBox1.Text, out dayExpPeriod))
                 {
                     OUMoveConfig.Configuration.DayExpPeriod = dayExpPeriod;
                 }
@@ -382,38 +382,38 @@ namespace EllaVan.IUTProvider.Forms
             cNumericTextBox2.Location = new System.Drawing.Point(335, 106);
             cNumericTextBox2.Margin = new System.Windows.Forms.Padding(2);
             cNumericTextBox2.Name = StringDecoder.DecodeString(1674644783);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox2).Size = new System.Drawing.Size(47, 20);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox2).TabIndex = 16;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox2).Text = StringDecoder.DecodeString(1674644739);
-            ((TextBox)(object)cNumericTextBox2).TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox2).LostFocus += new System.EventHandler(OnLostFocusMoveOUDay);
+            cNumericTextBox2.Size = new System.Drawing.Size(47, 20);
+            cNumericTextBox2.TabIndex = 16;
+            cNumericTextBox2.Text = StringDecoder.DecodeString(1674644739);
+            cNumericTextBox2.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            cNumericTextBox2.LostFocus += new System.EventHandler(OnLostFocusMoveOUDay);
             cNumericTextBox3.Enabled = false;
             cNumericTextBox3.Location = new System.Drawing.Point(335, 85);
             cNumericTextBox3.Margin = new System.Windows.Forms.Padding(2);
             cNumericTextBox3.Name = StringDecoder.DecodeString(1674644745);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox3).Size = new System.Drawing.Size(47, 20);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox3).TabIndex = 13;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox3).Text = StringDecoder.DecodeString(1674644860);
-            ((TextBox)(object)cNumericTextBox3).TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox3).LostFocus += new System.EventHandler(OnLostFocusDisAcc);
+            cNumericTextBox3.Size = new System.Drawing.Size(47, 20);
+            cNumericTextBox3.TabIndex = 13;
+            cNumericTextBox3.Text = StringDecoder.DecodeString(1674644860);
+            cNumericTextBox3.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            cNumericTextBox3.LostFocus += new System.EventHandler(OnLostFocusDisAcc);
             cNumericTextBox5.Enabled = false;
             cNumericTextBox5.Location = new System.Drawing.Point(336, 64);
             cNumericTextBox5.Margin = new System.Windows.Forms.Padding(2);
             cNumericTextBox5.Name = StringDecoder.DecodeString(1674644843);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox5).Size = new System.Drawing.Size(47, 20);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox5).TabIndex = 10;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox5).Text = StringDecoder.DecodeString(1674644830);
-            ((TextBox)(object)cNumericTextBox5).TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox5).LostFocus += new System.EventHandler(OnLostFocusPasswordACC);
+            cNumericTextBox5.Size = new System.Drawing.Size(47, 20);
+            cNumericTextBox5.TabIndex = 10;
+            cNumericTextBox5.Text = StringDecoder.DecodeString(1674644830);
+            cNumericTextBox5.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            cNumericTextBox5.LostFocus += new System.EventHandler(OnLostFocusPasswordACC);
             cNumericTextBox6.Enabled = false;
             cNumericTextBox6.Location = new System.Drawing.Point(335, 43);
             cNumericTextBox6.Margin = new System.Windows.Forms.Padding(2);
             cNumericTextBox6.Name = StringDecoder.DecodeString(1674644805);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox6).Size = new System.Drawing.Size(47, 20);
-            ((System.Windows.Forms.Control)(object)cNumericTextBox6).TabIndex = 7;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox6).Text = StringDecoder.DecodeString(1674645177);
-            ((TextBox)(object)cNumericTextBox6).TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox6).LostFocus += new System.EventHandler(OnLostFocusSendToMan);
+            cNumericTextBox6.Size = new System.Drawing.Size(47, 20);
+            cNumericTextBox6.TabIndex = 7;
+            cNumericTextBox6.Text = StringDecoder.DecodeString(1674645177);
+            cNumericTextBox6.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            cNumericTextBox6.LostFocus += new System.EventHandler(OnLostFocusSendToMan);
             checkBox3.AutoSize = true;
             checkBox3.Location = new System.Drawing.Point(43, 108);
             checkBox3.Margin = new System.Windows.Forms.Padding(2);
@@ -437,7 +437,7 @@ namespace EllaVan.IUTProvider.Forms
                 else if (checkBox3.Checked)
                 {
                     label20.Enabled = true;
-                    ((System.Windows.Forms.Control)(object)cNumericTextBox2).Enabled = true;
+                    cNumericTextBox2.Enabled = true;
                     textBox3.Enabled = true;
                     button4.Enabled = true;
                     OUMoveConfig.Configuration.MoveToOU = true;
@@ -445,7 +445,7 @@ namespace EllaVan.IUTProvider.Forms
                 else
                 {
                     label20.Enabled = false;
-                    ((System.Windows.Forms.Control)(object)cNumericTextBox2).Enabled = false;
+                    cNumericTextBox2.Enabled = false;
                     textBox3.Enabled = false;
                     button4.Enabled = false;
                     OUMoveConfig.Configuration.MoveToOU = false;
@@ -473,12 +473,12 @@ namespace EllaVan.IUTProvider.Forms
                 }
                 else if (checkBox4.Checked)
                 {
-                    ((System.Windows.Forms.Control)(object)cNumericTextBox3).Enabled = true;
+                    cNumericTextBox3.Enabled = true;
                     OUMoveConfig.Configuration.DisableAccounts = true;
                 }
                 else
                 {
-                    ((System.Windows.Forms.Control)(object)cNumericTextBox3).Enabled = false;
+                    cNumericTextBox3.Enabled = false;
                     OUMoveConfig.Configuration.DisableAccounts = false;
                 }
             };
@@ -504,7 +504,7 @@ namespace EllaVan.IUTProvider.Forms
                 }
                 else
                 {
-                    ((System.Windows.Forms.Control)(object)cNumericTextBox5).Enabled = checkBox5.Checked;
+                    cNumericTextBox5.Enabled = checkBox5.Checked;
                     OUMoveConfig.Configuration.PasswAccts = checkBox5.Checked;
                 }
             };
@@ -530,16 +530,16 @@ namespace EllaVan.IUTProvider.Forms
                 }
                 else
                 {
-                    ((System.Windows.Forms.Control)(object)cNumericTextBox6).Enabled = checkBox6.Checked;
+                    cNumericTextBox6.Enabled = checkBox6.Checked;
                     OUMoveConfig.Configuration.SendNotifyManags = checkBox6.Checked;
                 }
             };
             helpIcon7.Image = (System.Drawing.Image)resources.GetObject(StringDecoder.DecodeString(1674645117));
-            ((System.Windows.Forms.Control)(object)helpIcon7).Location = new System.Drawing.Point(385, 300);
-            ((System.Windows.Forms.Control)(object)helpIcon7).Name = StringDecoder.DecodeString(1674645072);
-            ((System.Windows.Forms.Control)(object)helpIcon7).Size = new System.Drawing.Size(16, 16);
-            ((System.Windows.Forms.Control)(object)helpIcon7).TabIndex = 30;
-            ((System.Windows.Forms.Control)(object)helpIcon7).TabStop = false;
+            helpIcon7.Location = new System.Drawing.Point(385, 300);
+            helpIcon7.Name = StringDecoder.DecodeString(1674645072);
+            helpIcon7.Size = new System.Drawing.Size(16, 16);
+            helpIcon7.TabIndex = 30;
+            helpIcon7.TabStop = false;
             helpIcon7.ToolTipText = StringDecoder.DecodeString(1674645057);
             cbxOnce.AutoSize = true;
             cbxOnce.Location = new System.Drawing.Point(43, 191);
@@ -683,12 +683,12 @@ namespace EllaVan.IUTProvider.Forms
             cbxOnce.Checked = OUMoveConfig.Configuration.IncludeUserAccts;
             chkboxDelTree.Checked = OUMoveConfig.Configuration.DeleteTree;
             chkboxSendUser.Checked = OUMoveConfig.Configuration.OnceNotifyManager;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox1).Text = OUMoveConfig.Configuration.DayExpPeriod.ToString();
-            ((System.Windows.Forms.Control)(object)cNumericTextBox6).Text = OUMoveConfig.Configuration.DaySendToManags.ToString();
-            ((System.Windows.Forms.Control)(object)cNumericTextBox5).Text = OUMoveConfig.Configuration.DayPasswAccts.ToString();
-            ((System.Windows.Forms.Control)(object)cNumericTextBox3).Text = OUMoveConfig.Configuration.DayDisableAccts.ToString();
-            ((System.Windows.Forms.Control)(object)cNumericTextBox2).Text = OUMoveConfig.Configuration.DayPeriodMoveTo.ToString();
-            ((System.Windows.Forms.Control)(object)cNumericTextBox4).Text = OUMoveConfig.Configuration.DayDeleteAccts.ToString();
+            cNumericTextBox1.Text = OUMoveConfig.Configuration.DayExpPeriod.ToString();
+            cNumericTextBox6.Text = OUMoveConfig.Configuration.DaySendToManags.ToString();
+            cNumericTextBox5.Text = OUMoveConfig.Configuration.DayPasswAccts.ToString();
+            cNumericTextBox3.Text = OUMoveConfig.Configuration.DayDisableAccts.ToString();
+            cNumericTextBox2.Text = OUMoveConfig.Configuration.DayPeriodMoveTo.ToString();
+            cNumericTextBox4.Text = OUMoveConfig.Configuration.DayDeleteAccts.ToString();
             textBox3.Text = OUMoveConfig.Configuration.StrOU;
             string text = TakeMailsFromList();
             textBox5.Text = text;
@@ -739,26 +739,26 @@ namespace EllaVan.IUTProvider.Forms
         {
             if (checkBox6.Checked)
             {
-                ((System.Windows.Forms.Control)(object)cNumericTextBox6).Enabled = true;
+                cNumericTextBox6.Enabled = true;
             }
             if (checkBox5.Checked)
             {
-                ((System.Windows.Forms.Control)(object)cNumericTextBox5).Enabled = true;
+                cNumericTextBox5.Enabled = true;
             }
             if (checkBox4.Checked)
             {
-                ((System.Windows.Forms.Control)(object)cNumericTextBox3).Enabled = true;
+                cNumericTextBox3.Enabled = true;
             }
             if (checkBox3.Checked)
             {
                 label20.Enabled = true;
-                ((System.Windows.Forms.Control)(object)cNumericTextBox2).Enabled = true;
+                cNumericTextBox2.Enabled = true;
                 textBox3.Enabled = true;
                 button4.Enabled = true;
             }
             if (checkBox7.Checked)
             {
-                ((System.Windows.Forms.Control)(object)cNumericTextBox4).Enabled = true;
+                cNumericTextBox4.Enabled = true;
             }
         }
 
@@ -768,7 +768,7 @@ namespace EllaVan.IUTProvider.Forms
         private void OnLostFocusSendToMan(object sender, EventArgs e)
         {
             int days;
-            if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox6).Text, out days))
+            if (int.TryParse(cNumericTextBox6.Text, out days))
             {
                 OUMoveConfig.Configuration.DaySendToManags = days;
             }
@@ -777,7 +777,7 @@ namespace EllaVan.IUTProvider.Forms
         private void OnLostFocusPasswordACC(object sender, EventArgs e)
         {
             int days;
-            if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox5).Text, out days))
+            if (int.TryParse(cNumericTextBox5.Text, out days))
             {
                 OUMoveConfig.Configuration.DayPasswAccts = days;
             }
@@ -786,7 +786,7 @@ namespace EllaVan.IUTProvider.Forms
         private void OnLostFocusDisAcc(object sender, EventArgs e)
         {
             int days;
-            if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox3).Text, out days))
+            if (int.TryParse(cNumericTextBox3.Text, out days))
             {
                 OUMoveConfig.Configuration.DayDisableAccts = days;
             }
@@ -795,7 +795,7 @@ namespace EllaVan.IUTProvider.Forms
         private void OnLostFocusDelDay(object sender, EventArgs e)
         {
             int days;
-            if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox4).Text, out days))
+            if (int.TryParse(cNumericTextBox4.Text, out days))
             {
                 OUMoveConfig.Configuration.DayDeleteAccts = days;
             }
@@ -818,12 +818,12 @@ namespace EllaVan.IUTProvider.Forms
             }
             else if (checkBox7.Checked)
             {
-                ((System.Windows.Forms.Control)(object)cNumericTextBox4).Enabled = true;
+                cNumericTextBox4.Enabled = true;
                 OUMoveConfig.Configuration.DeleteAccts = true;
             }
             else
             {
-                ((System.Windows.Forms.Control)(object)cNumericTextBox4).Enabled = false;
+                cNumericTextBox4.Enabled = false;
                 OUMoveConfig.Configuration.DeleteAccts = false;
             }
         }
@@ -854,22 +854,22 @@ namespace EllaVan.IUTProvider.Forms
         {
             changed = true;
             checkBox6.Enabled = false;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox6).Enabled = false;
+            cNumericTextBox6.Enabled = false;
             label27.Enabled = false;
             checkBox5.Enabled = false;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox5).Enabled = false;
+            cNumericTextBox5.Enabled = false;
             label26.Enabled = false;
             checkBox4.Enabled = false;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox3).Enabled = false;
+            cNumericTextBox3.Enabled = false;
             label25.Enabled = false;
             checkBox3.Enabled = false;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox2).Enabled = false;
+            cNumericTextBox2.Enabled = false;
             label24.Enabled = false;
             label20.Enabled = false;
             textBox3.Enabled = false;
             button4.Enabled = false;
             checkBox7.Enabled = false;
-            ((System.Windows.Forms.Control)(object)cNumericTextBox4).Enabled = false;
+            cNumericTextBox4.Enabled = false;
             label18.Enabled = false;
             checkBox8.Enabled = false;
         }
@@ -892,7 +892,7 @@ namespace EllaVan.IUTProvider.Forms
         private void OnLostFocusMoveOUDay(object sender, EventArgs e)
         {
             int days;
-            if (int.TryParse(((System.Windows.Forms.Control)(object)cNumericTextBox2).Text, out days))
+            if (int.TryParse(cNumericTextBox2.Text, out days))
             {
                 OUMoveConfig.Configuration.DayPeriodMoveTo = days;
             }
