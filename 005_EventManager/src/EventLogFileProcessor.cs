@@ -136,10 +136,10 @@ internal sealed class EventLogFileProcessor
 		GZipInputStream gZipInputStream = new GZipInputStream(fileStream);
 		StreamReader streamReader = new StreamReader(gZipInputStream);
 
-		string text = this.filePath + ".new";
-		StreamWriter repStreamWriter = new StreamWriter(text);
-		string text2 = this.filePath + ".db";
-		StreamWriter dbStreamWriter = new StreamWriter(text2, false);
+		string repFilePath = this.filePath + ".new";
+		StreamWriter repStreamWriter = new StreamWriter(repFilePath);
+		string dbFilePath = this.filePath + ".db";
+		StreamWriter dbStreamWriter = new StreamWriter(dbFilePath, false);
 
 		string konfigurationKey = this.taskInfo.Profile + "\\" + Program.DefaultScriptName;
 		// Database import for alert rules needs the job setting and the full version. If either is
@@ -149,31 +149,31 @@ internal sealed class EventLogFileProcessor
 		int dbRecNum = 0;
 		int alertRecNum = 0;
 
-		long num = 0L;
-		long num2 = 0L;
-		long num3 = 0L;
-		long num4 = 0L;
+		long notInRepCount = 0L;
+		long notInDbCount = 0L;
+		long notSentInRTCount = 0L;
+		long lineCount = 0L;
 		try
 		{
-			string text3;
+			string recordLine;
 			bool multipleWritingInRep;
 			bool multipleWritingInDb;
 			bool notWrittenToDb = true;
 			bool notWrittenToRep = true;
 			bool notSentInRT = true;
-			while ((text3 = streamReader.ReadLine()) != null)
+			while ((recordLine = streamReader.ReadLine()) != null)
 			{
-				num4 += 1L;
+				lineCount += 1L;
 
-				text3 = this.InsertOsInfo(text3);
+				recordLine = this.InsertOsInfo(recordLine);
 
-				NewEventLogRecord newEventLogRecord = NewEventLogRecord.Parse(text3);
+				NewEventLogRecord newEventLogRecord = NewEventLogRecord.Parse(recordLine);
 				ServerEntry descriptionEntry = this.descriptionCache.GetEntry(new KeyValuePair<string, uint>(newEventLogRecord.EventSource, newEventLogRecord.EventID));
 				if (descriptionEntry != null)
 				{
 					newEventLogRecord.CreateFullDescription(descriptionEntry.Address);
 				}
-				Tracer.TraceInfo(100U, text3);
+				Tracer.TraceInfo(100U, recordLine);
 				foreach (Rule type in this.taskInfo.RuleCollection)
 				{
 					if (type.Enabled)
@@ -208,7 +208,7 @@ internal sealed class EventLogFileProcessor
 										multipleWritingInDb    = multipleWritingInDb  && isAREnabled && (!multipleWritingFilterExists || !multipleWritingInDb_simulationOfReportWrite);
 										if (multipleWritingInRep)
 										{
-											repStreamWriter.WriteLine(text3);
+											repStreamWriter.WriteLine(recordLine);
 
 											repRecNum++;
 											notWrittenToRep = false;
@@ -220,7 +220,7 @@ internal sealed class EventLogFileProcessor
 											// database writing.
 											if (newEventLogRecord.evtDate > this.importThreshold)
 											{
-												dbStreamWriter.WriteLine(text3);
+												dbStreamWriter.WriteLine(recordLine);
 												dbRecNum++;
 												notWrittenToDb = false;
 											}
@@ -260,15 +260,15 @@ internal sealed class EventLogFileProcessor
 				}
 				if (notWrittenToRep)
 				{
-					num += 1L;
+					notInRepCount += 1L;
 				}
 				if (notWrittenToDb)
 				{
-					num2 += 1L;
+					notInDbCount += 1L;
 				}
 				if (notSentInRT)
 				{
-					num3 += 1L;
+					notSentInRTCount += 1L;
 				}
 			}
 		}
@@ -288,8 +288,8 @@ internal sealed class EventLogFileProcessor
 			// repacked repository lines, so after processing the file holds only matched events.
 			File.Delete(this.filePath);
 			IFileCompress type = new FileCompress();
-			type.PackFile(text, this.filePath);
-			File.Delete(text);
+			type.PackFile(repFilePath, this.filePath);
+			File.Delete(repFilePath);
 		}
 
 		int dbAlertsCount = 0;
@@ -303,14 +303,14 @@ internal sealed class EventLogFileProcessor
 			}
 		}
 
-		int num5 = 0;
+		int importResult = 0;
 		try
 		{
 			if (isAREnabled && dbRecNum > 0)
 			{
 				// ImportOrDefer returns -1 when the file was moved to the import folder instead of
 				// imported.
-				num5 = this.ImportOrDefer(text2, dbRecNum);
+				importResult = this.ImportOrDefer(dbFilePath, dbRecNum);
 			}
 		}
 		catch (Exception ex3)
@@ -322,24 +322,24 @@ internal sealed class EventLogFileProcessor
 		{
 			// On -1 (deferred), dbRecNum keeps the number of lines written. Otherwise it takes the
 			// importer's result.
-			if (num5 != -1)
+			if (importResult != -1)
 			{
-				dbRecNum = num5;
+				dbRecNum = importResult;
 			}
 			Trace.TraceInformation("Repository {0}. Event rules triggered {1}. Bytes written in DB {2}. Alerts sent in real time {3}", new object[]
 			{
 				this.repositoryTitle,
 				repRecNum,
-				num5,
+				importResult,
 				dbAlertsCount,
 				GetRepositoryName()
 			});
 			Tracer.TraceInfo(1U, string.Format("Repository stat:{0} DB stat:{1} RT stat:{2} Total number of rows in the file:{3}", new object[]
 			{
-				num,
-				num2,
-				num3,
-				num4
+				notInRepCount,
+				notInDbCount,
+				notSentInRTCount,
+				lineCount
 			}));
 
 			//Сохраняем статистику для отчёта
@@ -361,8 +361,8 @@ internal sealed class EventLogFileProcessor
 			{
 				// Removes the import file and the packed copy that ImportToDatabase leaves next to
 				// it.
-				File.Delete(text2);
-				File.Delete(text2 + ".new");
+				File.Delete(dbFilePath);
+				File.Delete(dbFilePath + ".new");
 			}
 			catch (Exception ex4)
 			{
@@ -376,17 +376,17 @@ internal sealed class EventLogFileProcessor
 		StringBuilder stringBuilder = new StringBuilder();
 		// The OS info elements go just before "<Computer>". If that tag is missing, they are
 		// appended at the end of the line.
-		int num = line.IndexOf("<Computer>");
-		if (num == -1)
+		int insertAt = line.IndexOf("<Computer>");
+		if (insertAt == -1)
 		{
-			num = line.Length;
+			insertAt = line.Length;
 		}
 		stringBuilder.Append("<Version>" + this.osInfo.VersionMinor + "</Version>");
 		stringBuilder.Append("<MajorVersion>" + this.osInfo.VersionMajor + "</MajorVersion>");
 		stringBuilder.Append("<OSType>" + this.osInfo.Type + "</OSType>");
 		stringBuilder.Append("<OSDomain>" + this.osInfo.Domain + "</OSDomain>");
 		stringBuilder.Append("<OSFullName>" + this.osInfo.FullName + "</OSFullName>");
-		string result = line.Insert(num, stringBuilder.ToString());
+		string result = line.Insert(insertAt, stringBuilder.ToString());
 		return result;
 	}
 
@@ -432,18 +432,17 @@ internal sealed class EventLogFileProcessor
 	private int ImportToDatabase(string dbFile)
 	{
 		int result;
-		int num = 0;
+		int importResult = 0;
 		try
 		{
 			Trace.TraceInformation("[Importer] Importing database... ");
-			string text = dbFile + ".new";
+			string packedPath = dbFile + ".new";
 			// The importer is given the compressed "<dbFile>.new", not the plain .db file.
-			new FileCompress().PackFile(dbFile, text);
-			string[] array = new string[]
+			new FileCompress().PackFile(dbFile, packedPath);
+			string[] logPaths = new string[]
 			{
-				text
+				packedPath
 			};
-			string[] array2 = array;
 			List<string> list = new List<string>();
 			list.Add(this.repositoryTitle);
 			ElmDataBaseImporter elmDataBaseImporter = new ElmDataBaseImporter();
@@ -455,19 +454,19 @@ internal sealed class EventLogFileProcessor
 			elmDataBaseImporter.StoreRecBlockSize = dBHelper.StoreRecBlockSize;
 			elmDataBaseImporter.DeleteOldRecs = dBHelper.DeleteOldRecs;
 			elmDataBaseImporter.WriteDescriptions = elm_lib.GetWriteDescriptionsState(this.taskInfo.Profile);
-			elmDataBaseImporter.AddLogPaths(new List<string>(array2));
+			elmDataBaseImporter.AddLogPaths(new List<string>(logPaths));
 			SqlConnection sqlConnection = new SqlConnection(dBHelper.ConnectionString);
 			sqlConnection.Open();
 			Trace.TraceInformation("[Importer] Checking database...");
 			// If the database version check fails, the structure is created before the import
 			// runs.
-			bool flag = DB_Utils.CheckDBVersionBeforeSaveProductChanges(Program.ScriptName, Program.JobName + "\\" + this.taskInfo.Profile, 0, Program.RetryCount);
-			if (!flag)
+			bool dbVersionOk = DB_Utils.CheckDBVersionBeforeSaveProductChanges(Program.ScriptName, Program.JobName + "\\" + this.taskInfo.Profile, 0, Program.RetryCount);
+			if (!dbVersionOk)
 			{
 				DB_Utils.CreateDBStructure(sqlConnection);
 			}
 			sqlConnection.Close();
-			num = elmDataBaseImporter.Run(sqlConnection, list);
+			importResult = elmDataBaseImporter.Run(sqlConnection, list);
 			Trace.TraceInformation("[Importer] Database imported. {0} bytes written", new object[]
 			{
 				elmDataBaseImporter.TotalRecordsImported
@@ -484,11 +483,11 @@ internal sealed class EventLogFileProcessor
 			}));
 			throw;
 		}
-		result = num;
+		result = importResult;
 		return result;
 	}
 
-	private int ImportOrDefer(string dbFile, int num)
+	private int ImportOrDefer(string dbFile, int dbRecNum)
 	{
 		int result = 0;
 		// Mode 1 always defers the import. In other modes, a failed import also moves the file to
@@ -516,24 +515,24 @@ internal sealed class EventLogFileProcessor
 	private void MoveToImportFolder(string dbFile)
 	{
 		string fileName = Path.GetFileName(dbFile);
-		string fileName2 = Path.GetFileName(Path.GetDirectoryName(dbFile));
+		string folderName = Path.GetFileName(Path.GetDirectoryName(dbFile));
 		// The target folder is importToDbPath\<profile>\<name of the folder holding dbFile>, and
 		// it is created when missing.
-		string text = importToDbPath + "\\" + this.taskInfo.Profile + "\\" + fileName2;
-		if (!Directory.Exists(text))
+		string importFolder = importToDbPath + "\\" + this.taskInfo.Profile + "\\" + folderName;
+		if (!Directory.Exists(importFolder))
 		{
-			Directory.CreateDirectory(text);
+			Directory.CreateDirectory(importFolder);
 		}
 		if (File.Exists(dbFile))
 		{
-			string text2 = dbFile + ".new";
-			new FileCompress().PackFile(dbFile, text2);
+			string packedPath = dbFile + ".new";
+			new FileCompress().PackFile(dbFile, packedPath);
 			// The packed file is named without ".db". For example, "x.gz.db" becomes "x.gz".
-			File.Move(text2, text + "\\" + fileName.Replace(".db", string.Empty));
+			File.Move(packedPath, importFolder + "\\" + fileName.Replace(".db", string.Empty));
 		}
 		if (File.Exists(dbFile.Replace(".gz.db", ".description")) && writeDescriptions)
 		{
-			File.Copy(dbFile.Replace(".gz.db", ".description"), text + "\\" + fileName.Replace(".gz.db", ".description"));
+			File.Copy(dbFile.Replace(".gz.db", ".description"), importFolder + "\\" + fileName.Replace(".gz.db", ".description"));
 		}
 	}
 
@@ -542,7 +541,7 @@ internal sealed class EventLogFileProcessor
 		bool result = false;
 		saveToRepository = false;
 		saveToDataBase = false;
-		bool flag = false;
+		bool anyMatch = false;
 		foreach (Filter filter in filters)
 		{
 			// The Security log is never matched by a "*" filter. A filter must name it explicitly.
@@ -552,11 +551,11 @@ internal sealed class EventLogFileProcessor
 				{
 					saveToRepository |= filter.SaveToRepository;
 					saveToDataBase |= filter.SaveToDataBase;
-					flag = true;
+					anyMatch = true;
 				}
 			}
 		}
-		result = flag;
+		result = anyMatch;
 		return result;
 	}
 
@@ -641,30 +640,30 @@ internal sealed class EventLogFileProcessor
 			{
 				if (filter.User.Contains("\\") || filter.User.Contains("@"))
 				{
-					string[] array3 = null;
+					string[] userParts = null;
 					if (filter.User.Contains("\\"))
 					{
-						array3 = filter.User.Split(new char[]
+						userParts = filter.User.Split(new char[]
 						{
 							'\\'
 						});
 					}
 					else if (filter.User.Contains("@"))
 					{
-						array3 = filter.User.Split(new char[]
+						userParts = filter.User.Split(new char[]
 						{
 							'@'
 						});
 					}
-					if (array3 == null || array3.Length != 2)
+					if (userParts == null || userParts.Length != 2)
 					{
 						return false;
 					}
-					string expression = (!filter.User.Contains("\\")) ? array3[0] : array3[1];
-					string expression2 = (!filter.User.Contains("\\")) ? array3[1] : array3[0];
-					bool flag2 = AD_Utils.IsInWildcards(record.UserDomain, expression2);
-					bool flag3 = AD_Utils.IsInWildcards(record.UserName, expression);
-					if (!flag3 || !flag2)
+					string namePattern = (!filter.User.Contains("\\")) ? userParts[0] : userParts[1];
+					string domainPattern = (!filter.User.Contains("\\")) ? userParts[1] : userParts[0];
+					bool domainMatches = AD_Utils.IsInWildcards(record.UserDomain, domainPattern);
+					bool nameMatches = AD_Utils.IsInWildcards(record.UserName, namePattern);
+					if (!nameMatches || !domainMatches)
 					{
 						return false;
 					}
@@ -771,8 +770,8 @@ internal sealed class EventLogFileProcessor
 		{
 			while (enumerator.MoveNext())
 			{
-				int num = enumerator.Current;
-				if (eventId == (uint)num)
+				int id = enumerator.Current;
+				if (eventId == (uint)id)
 				{
 					result = true;
 					return result;
@@ -786,12 +785,11 @@ internal sealed class EventLogFileProcessor
 	private string RemoveControlChars(string value)
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		string text = value;
-		for (int i = 0; i < text.Length; i++)
+		for (int i = 0; i < value.Length; i++)
 		{
-			char c = text[i];
-			bool flag = c == '\t' || c == '\n' || c == '\r';
-			if (!flag)
+			char c = value[i];
+			bool isControlChar = c == '\t' || c == '\n' || c == '\r';
+			if (!isControlChar)
 			{
 				stringBuilder.Append(c);
 			}
@@ -814,8 +812,8 @@ internal sealed class EventLogFileProcessor
 	private int SendRealTimeAlerts(RuleContext context)
 	{
 		string errorMessage = string.Empty;
-		int num = 0;
-		string text = this.GetDomainShortName(ref errorMessage);
+		int alertsSent = 0;
+		string domain = this.GetDomainShortName(ref errorMessage);
 		if (!String.IsNullOrEmpty(errorMessage))
 		{
 			Trace.TraceError(errorMessage);
@@ -852,41 +850,41 @@ internal sealed class EventLogFileProcessor
 		Queue<string>  messages  = new Queue<string>();
 		Queue<string>  subjects  = new Queue<string>();
 		string subjectTemplate = context.GetRule().CustomTemplate.Subject;
-		foreach (EventLogRecord obj2 in context.GetRecords())
+		foreach (EventLogRecord record in context.GetRecords())
 		{
-			NewEventLogRecord eventStruct = (NewEventLogRecord)obj2;
+			NewEventLogRecord eventStruct = (NewEventLogRecord)record;
 			// Every message is built before any mail is sent. Subject placeholders on the shared
 			// rule are filled in during this pass.
 			context.GetRule().CustomTemplate.Subject = subjectTemplate;
-			messages.Enqueue(BuildAlertMessage(context, eventStruct, adService, text));
+			messages.Enqueue(BuildAlertMessage(context, eventStruct, adService, domain));
 			subjects.Enqueue(context.GetRule().CustomTemplate.Subject);
 			
 		}
 		context.GetRule().CustomTemplate.Subject = subjectTemplate;
 		//собрали сообщения
 		StringBuilder stringBuilder = new StringBuilder(512);
-		int num2 = 0;
+		int batchCount = 0;
 		string batchSubject = subjectTemplate;
 
 		while (messages.Count > 0)
 		{
 			stringBuilder.Append(messages.Dequeue());
 			string messageSubject = subjects.Dequeue();
-			if (num2 == 0)
+			if (batchCount == 0)
 			{
 				batchSubject = messageSubject;
 			}
-			num2++;
+			batchCount++;
 			// Messages are sent in batches of AlertsPerMassage, which must be greater than zero
 			// for the modulo. For example, with 3 per mail and 7 messages, the mails hold 3, 3 and
 			// 1 messages.
-			if (num2 % context.GetRule().AlertsPerMassage == 0)
+			if (batchCount % context.GetRule().AlertsPerMassage == 0)
 			{
 				CMailer cAlertMessage = new CMailer(this.taskInfo, stringBuilder.ToString());
-				int num3 = cAlertMessage.RealTimeMailing(adminEmails, batchSubject);
+				int batchMails = cAlertMessage.RealTimeMailing(adminEmails, batchSubject);
 				// The alert count grows by the mailer's result times the batch size.
-				num += num3 * context.GetRule().AlertsPerMassage;
-				num2 = 0;
+				alertsSent += batchMails * context.GetRule().AlertsPerMassage;
+				batchCount = 0;
 				stringBuilder = new StringBuilder(512);
 			}
 			else
@@ -903,22 +901,22 @@ internal sealed class EventLogFileProcessor
 		if (stringBuilder.Length != 0)
 		{
 			CMailer cAlertMessage2 = new CMailer(this.taskInfo, stringBuilder.ToString());
-			int num4 = cAlertMessage2.RealTimeMailing(adminEmails, batchSubject);
-			// Here num2 holds the size of the final partial batch.
-			num += num4 * num2;
+			int lastBatchMails = cAlertMessage2.RealTimeMailing(adminEmails, batchSubject);
+			// Here batchCount holds the size of the final partial batch.
+			alertsSent += lastBatchMails * batchCount;
 		}
 
 		//Включит вызов GC.Collect после записи RealTime-лога в вакууме
 		System.GC.Collect();
 		Trace.TraceInformation("[Collection processor] Real time log for alert rule name « " + context.GetRule().Name + " » with type « " + context.GetRule().Type + " » has been written with recepients «" + adminEmails + "», count of messages in log " + context.GetRecords().Count);
-		return num;
+		return alertsSent;
 	}
 
 	private string BuildAlertMessage(RuleContext context, NewEventLogRecord record, ADChangeSecure adService, string domain)
 	{			
 	    StringBuilder stringBuilder = new StringBuilder(context.GetRule().CustomTemplate.Body);
-		string text = record.EventCategory.ToString();
-		string text2 = context.GetOwner();
+		string category = record.EventCategory.ToString();
+		string logName = context.GetOwner();
 		string computer = record.Computer;
 		string insertionString = string.Empty;
 		string name = string.Empty;
@@ -1005,9 +1003,9 @@ internal sealed class EventLogFileProcessor
 		record.FullDescription = record.FullDescription.Replace("\n", "<br />");
 		stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.COMPUTER_NAME + "#", WebUtility.HtmlEncode(computer));
 		stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.DATE_TIME + "#", WebUtility.HtmlEncode(dateTime.ToString()));
-		stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_CATEGORY + "#", WebUtility.HtmlEncode(text));
+		stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_CATEGORY + "#", WebUtility.HtmlEncode(category));
 		stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_ID + "#", record.EventID.ToString());
-		stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_LOG_NAME + "#", WebUtility.HtmlEncode(text2));
+		stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_LOG_NAME + "#", WebUtility.HtmlEncode(logName));
 		stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_SOURCE + "#", WebUtility.HtmlEncode(record.EventSource));
 		stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_TYPE + "#", insertionString);
 		stringBuilder = stringBuilder.Replace("#" + CustomAlertTemplateAvalibleWords.USER_NAME + "#", WebUtility.HtmlEncode(name));
@@ -1022,9 +1020,9 @@ internal sealed class EventLogFileProcessor
 		// template before each record and restores it afterwards.
 		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.COMPUTER_NAME + "#", computer);
 		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.DATE_TIME + "#", dateTime.ToString());
-		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_CATEGORY + "#", text);
+		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_CATEGORY + "#", category);
 		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_ID + "#", record.EventID.ToString());
-		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_LOG_NAME + "#", text2);
+		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_LOG_NAME + "#", logName);
 		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_SOURCE + "#", record.EventSource);
 		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.EVENT_TYPE + "#", insertionString);
 		context.GetRule().CustomTemplate.Subject = context.GetRule().CustomTemplate.Subject.Replace("#" + CustomAlertTemplateAvalibleWords.USER_NAME + "#", name);
