@@ -356,7 +356,7 @@ namespace ADInactUserTracker
 								strRep.Append(str1);
 							}
 
-                            int num1 = 0;
+                            int nRow = 0;
                             // Fill report columns.
                             foreach (SUserInfo uio in lstUsers)
                             {   // skip collected accounts to disable (don't have disable attr and flgOutReportInfo)
@@ -411,7 +411,7 @@ namespace ADInactUserTracker
                                                     dicProp["performedAction"] = "None";
                                                 }
                                             }
-                                            string str2 = FormatString(num1, dicProp, parseColumnsBody);
+                                            string str2 = FormatString(nRow, dicProp, parseColumnsBody);
                                             strRep.Append(str2);
                                         }
 
@@ -436,7 +436,7 @@ namespace ADInactUserTracker
                                                     {
                                                         dicProp["performedAction"] = "None";
                                                     }
-                                                    strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                    strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                                 }
                                                 else
                                                 {
@@ -444,7 +444,7 @@ namespace ADInactUserTracker
                                                     {
                                                         dicProp["performedAction"] = uio.userOutReportInfo;
                                                     }
-                                                    strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                    strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                                 }
                                             }
                                             else
@@ -456,7 +456,7 @@ namespace ADInactUserTracker
                                                     {
                                                         dicProp["performedAction"] = "none";
                                                     }
-                                                    strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                    strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                                 }
                                                 else
                                                 {
@@ -465,7 +465,7 @@ namespace ADInactUserTracker
                                                         dicProp["performedAction"] = uio.userOutReportInfo
                                                                                      + " (" + Resources.STR_FAIL_DC + ")";
                                                     }
-                                                    strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                    strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                                 }
 
                                             }
@@ -495,7 +495,7 @@ namespace ADInactUserTracker
                                                 dicProp["performedAction"] = "None";
                                             }
                                         }
-                                        string str2 = FormatString(num1, dicProp, parseColumnsBody);
+                                        string str2 = FormatString(nRow, dicProp, parseColumnsBody);
                                         strRep.Append(str2);
                                     }
                                     else
@@ -518,7 +518,7 @@ namespace ADInactUserTracker
                                                 {
                                                     dicProp["performedAction"] = "None";
                                                 }
-                                                strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                             }
                                             else
                                             {
@@ -531,7 +531,7 @@ namespace ADInactUserTracker
                                                     {
                                                         dicProp["performedAction"] = uio.userOutReportInfo;
                                                     }
-                                                    strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                    strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                                 }
                                                 else
                                                 {
@@ -539,7 +539,7 @@ namespace ADInactUserTracker
                                                     {
                                                         dicProp["performedAction"] = "None";
                                                     }
-                                                    strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                    strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                                 }
                                             }
                                         }
@@ -553,7 +553,7 @@ namespace ADInactUserTracker
                                                     {
                                                         dicProp["performedAction"] = "None";
                                                     }
-                                                    strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                    strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                                 }
                                                 else
                                                 {
@@ -561,7 +561,7 @@ namespace ADInactUserTracker
                                                     {
                                                         dicProp["performedAction"] = "None";
                                                     }
-                                                    strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                    strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                                 }
                                             }
                                             else
@@ -574,7 +574,7 @@ namespace ADInactUserTracker
                                                                                                    uio.userOutReportInfo,
                                                                                                    Resources.STR_FAIL_DC);
                                                     }
-                                                    strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                    strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                                 }
                                                 else
                                                 {
@@ -582,7 +582,7 @@ namespace ADInactUserTracker
                                                     {
                                                         dicProp["performedAction"] = "None";
                                                     }
-                                                    strRep.Append(FormatString(num1, dicProp, parseColumnsBody));
+                                                    strRep.Append(FormatString(nRow, dicProp, parseColumnsBody));
                                                 }
                                             }
                                         }
@@ -592,7 +592,7 @@ namespace ADInactUserTracker
                                 strRep.Append("</tr>");
                                 // Advances once for every listed account, which keeps the row
                                 // styles alternating.
-                                num1++;
+                                nRow++;
 
                             } // end ui
                         } // end if emptyReport

@@ -376,8 +376,7 @@ namespace EventManager
 
         private void ValidateForm()
         {
-            bool flag = (comboBox_computer.Text.Length > 0) && (comboBox_eventlog.Text.Length > 0);
-            button_ok.Enabled = flag;
+            button_ok.Enabled = (comboBox_computer.Text.Length > 0) && (comboBox_eventlog.Text.Length > 0);
         }
 
         private DateTime TrimmedDate(DateTime time)

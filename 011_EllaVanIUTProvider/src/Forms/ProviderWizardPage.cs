@@ -216,10 +216,9 @@ namespace EllaVan.IUTProvider.Forms
             textBox5.TabIndex = 29;
             textBox5.LostFocus += delegate
             {
-                string[] array = textBox5.Text.Split(StringDecoder.DecodeString(1674641658).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                string[] mails = textBox5.Text.Split(StringDecoder.DecodeString(1674641658).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                 List<MailAddress> list = new List<MailAddress>();
-                string[] array2 = array;
-                foreach (string mail in array2)
+                foreach (string mail in mails)
                 {
                     MailAddress mailAddress = new MailAddress();
                     mailAddress.Checked = true;
