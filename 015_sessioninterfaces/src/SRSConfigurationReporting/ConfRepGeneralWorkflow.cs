@@ -284,18 +284,7 @@ namespace sessioninterfaces.SRSConfigurationReporting
                         {
                             // This branch needs at least one collected item; it is reached only
                             // after a group has been collected.
-                            crObject.ObjectGUID = crpvList[0].ObjectGUID;
-                            crObject.ObjectType = crpvList[0].ObjectType.ObjectTypeName;
-                            crObject.Session = crsSession;
-
-                            // The returned number links each property row to the object row just
-                            // added, so the object must be written before its properties.
-                            int iRecordsCount = doOperator.AddObjectReturnGuid(crObject, sManagedObject);
-                            
-                            foreach (IConfRepPropertyValue prop in crpvList)
-                            {
-                                doOperator.AddProperty(prop, iRecordsCount);
-                            }
+                            SaveSnapshotObject(doOperator, crObject, crpvList, crsSession);
 
                             crObject = new ConfRepObject();
                             crpvList.Clear();
@@ -311,18 +300,7 @@ namespace sessioninterfaces.SRSConfigurationReporting
                     }
 
                     if (crpvList.Count > 0)
-                    {
-                        crObject.ObjectGUID = crpvList[0].ObjectGUID;
-                        crObject.ObjectType = crpvList[0].ObjectType.ObjectTypeName;
-                        crObject.Session = crsSession;
-
-                        int iRecordsCount = doOperator.AddObjectReturnGuid(crObject, sManagedObject);
-
-                        foreach (IConfRepPropertyValue prop in crpvList)
-                        {
-                            doOperator.AddProperty(prop, iRecordsCount);
-                        }
-                    }
+                        SaveSnapshotObject(doOperator, crObject, crpvList, crsSession);
 
                     doOperator.CloseConnection();
                     Trace.TraceInformation("Saving snapshot to database finished.");
@@ -346,6 +324,26 @@ namespace sessioninterfaces.SRSConfigurationReporting
         public virtual void SaveSnapshotToDatabase(List<IConfRepObjectValue> ObjectsList)
         {
             throw new Exception("This method is not useful for a given managed object.");
+        }
+
+        /// <summary>
+        /// Writes one collected group: the object row, with GUID and type taken from the group's
+        /// first value, then each property linked to it.
+        /// </summary>
+        private void SaveSnapshotObject(DatabaseOperator doOperator, ConfRepObject crObject, List<IConfRepPropertyValue> crpvList, IConfRepSession crsSession)
+        {
+            crObject.ObjectGUID = crpvList[0].ObjectGUID;
+            crObject.ObjectType = crpvList[0].ObjectType.ObjectTypeName;
+            crObject.Session = crsSession;
+
+            // The returned number links each property row to the object row just
+            // added, so the object must be written before its properties.
+            int iRecordsCount = doOperator.AddObjectReturnGuid(crObject, sManagedObject);
+            
+            foreach (IConfRepPropertyValue prop in crpvList)
+            {
+                doOperator.AddProperty(prop, iRecordsCount);
+            }
         }
 
         /// <summary>

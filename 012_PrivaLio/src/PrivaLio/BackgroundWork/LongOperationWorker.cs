@@ -39,18 +39,14 @@ namespace PrivaLio.BackgroundWork
     /// </summary>
     public void SubscribeAsyncWorkerEvents()
     {
-      WorkHandler<T> success = this.successEvent;
-      WorkHandler<T> failed = this.failedEvent;
-      if (this.subscribedSuccessEvent != null)
-        this.AsyncWorker.SuccessEvent -= this.subscribedSuccessEvent;
-      if (this.subscribedFailedEvent != null)
-        this.AsyncWorker.FailedEvent -= this.subscribedFailedEvent;
-      this.subscribedSuccessEvent = success;
-      this.subscribedFailedEvent = failed;
-      if (success != null)
-        this.AsyncWorker.SuccessEvent += success;
-      if (failed != null)
-        this.AsyncWorker.FailedEvent += failed;
+      this.AsyncWorker.SuccessEvent -= this.subscribedSuccessEvent;
+      this.AsyncWorker.FailedEvent -= this.subscribedFailedEvent;
+      this.subscribedSuccessEvent = this.successEvent;
+      this.subscribedFailedEvent = this.failedEvent;
+      if (this.successEvent != null)
+        this.AsyncWorker.SuccessEvent += this.successEvent;
+      if (this.failedEvent != null)
+        this.AsyncWorker.FailedEvent += this.failedEvent;
     }
 
     /// <summary>
