@@ -82,8 +82,10 @@ namespace Security.Tests
             ti.ServerList.Add(@"srv2\d:\data", 25);
             ti.nSmtpPort = 2525;
             ti.lstAdminAddrs.Add("admin@example.test");
+            ti.strSmtpPass = "smtp-secret";
             string error;
             Assert.True(CTaskInfo.SaveToProfile(ti, out error));
+            Assert.DoesNotContain("smtp-secret", System.IO.File.ReadAllText(System.IO.Path.Combine(ti.ProfilePath, "servers.xml")));
 
             CTaskInfo loaded = new CTaskInfo(false);
             Assert.True(ReportSettingsParser.TryLoadProfile(ReportSettingsParser.GetProfileFile(ti), ref loaded));
@@ -92,6 +94,7 @@ namespace Security.Tests
             Assert.Equal("25", loaded.ServerList[@"srv2\d:\data"]);
             Assert.Equal(2525, loaded.nSmtpPort);
             Assert.Equal("dsm@example.test", loaded.strSmtpUser);
+            Assert.Equal("smtp-secret", loaded.strSmtpPass);
             Assert.Equal(new object[] { "admin@example.test" }, loaded.lstAdminAddrs.ToArray());
         }
 

@@ -493,6 +493,16 @@ namespace DSM
         public int nSmtpPort;
         public string strSmtpUser;
         public string strSmtpPass;
+        public bool ShouldSerializestrSmtpPass() { return false; }
+        /// <summary>
+        /// strSmtpPass reaches the shared profile only in this encoded form; a plain strSmtpPass
+        /// that an older profile holds is still read.
+        /// </summary>
+        public string strCrptedSmtpPass
+        {
+            get { return AD_Utils.EncodeString(strSmtpPass); }
+            set { strSmtpPass = AD_Utils.DecodeString(value); }
+        }
 
         [XmlArrayItem("ServerName")]
         public List<string> Servers = new List<string>();
