@@ -42,9 +42,16 @@ namespace IUTLib
         /// </summary>
         public string strSmtpUser;                                      
         /// <summary>
-        /// Пароль для входа на почтовый сервер.
+        /// Пароль для входа на почтовый сервер. It reaches the file only encoded, through
+        /// strCrptedSmtpPass; a plain value that an older file holds is still read.
         /// </summary>
         public string strSmtpPass;                                      
+        public bool ShouldSerializestrSmtpPass() { return false; }
+        public string strCrptedSmtpPass
+        {
+            set { strSmtpPass = PrivaLio.AD_Utils.DecodeString(value); }
+            get { return PrivaLio.AD_Utils.EncodeString(strSmtpPass); }
+        }
 
         /// <summary>
         /// Отбирать аккаунты по именам (в списке lstUsersWildcards)

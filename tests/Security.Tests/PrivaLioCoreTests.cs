@@ -25,14 +25,18 @@ namespace Security.Tests
         [Fact]
         public void TaskFileKeepsThePasswordEncodedAndGivesItBack()
         {
-            var ti = new IUTLib.CTaskInfo { strUserPassword = "P@ss#wörd~1" };
+            var ti = new IUTLib.CTaskInfo { strUserPassword = "P@ss#wörd~1", strSmtpPass = "smtp-secret" };
 
             string xml = XmlUtility.Obj2XmlStr(ti);
             var read = XmlUtility.XmlStr2Obj<IUTLib.CTaskInfo>(xml);
 
             Assert.DoesNotContain("P@ss#wörd~1", xml);
+            Assert.DoesNotContain("smtp-secret", xml);
             Assert.Contains(ti.strCrptedPwd, xml);
             Assert.Equal("P@ss#wörd~1", read.strUserPassword);
+            Assert.Equal("smtp-secret", read.strSmtpPass);
+            Assert.Equal("older", XmlUtility.XmlStr2Obj<IUTLib.CTaskInfo>("<CTaskInfo><strSmtpPass>older</strSmtpPass></CTaskInfo>").strSmtpPass);
+            Assert.DoesNotContain("smtp-secret", XmlUtility.Obj2XmlStr(new PrivaLio.ADInactUserTracker.CTaskInfo { strSmtpPass = "smtp-secret" }));
             Assert.Equal(string.Empty, AD_Utils.DecodeString("not encoded!"));
         }
 

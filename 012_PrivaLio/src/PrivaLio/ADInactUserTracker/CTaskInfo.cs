@@ -29,6 +29,7 @@ namespace PrivaLio.ADInactUserTracker
 		public int                        nSmtpPort;
 		public string                     strSmtpUser;
 		public string                     strSmtpPass;
+		public bool ShouldSerializestrSmtpPass() { return false; }
 		public bool                       bFilterByAccountName;
 		public ArrayList                  lstUsersWildcards;
 		public bool                       bDisableAccount;
@@ -145,6 +146,16 @@ namespace PrivaLio.ADInactUserTracker
 		{
 			get { return AD_Utils.EncodeString(userPassword); }
 			set { userPassword = AD_Utils.DecodeString(value); }
+		}
+
+		/// <summary>
+		/// strSmtpPass reaches XML only in this encoded form, as the account password does; a plain
+		/// strSmtpPass that an older file holds is still read.
+		/// </summary>
+		public string strCrptedSmtpPass
+		{
+			get { return AD_Utils.EncodeString(strSmtpPass); }
+			set { strSmtpPass = AD_Utils.DecodeString(value); }
 		}
 
 		public bool DeleteTree 
