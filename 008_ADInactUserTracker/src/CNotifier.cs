@@ -93,6 +93,10 @@ namespace ADInactUserTracker {
                 iaf.DownloadFileToList(filter, "filter.txt");
             }
 
+            // As for a domain, the users file is read before any account is acted on, so an
+            // account it lists gets no new password.
+            ReadUsersFileInUsersHash(htUsersFile);
+
             var res = false;
             var ms = new ManagementScope($@"\\{lclmTaskInfo.strDomainName}\root\cimv2");
 
@@ -287,8 +291,9 @@ namespace ADInactUserTracker {
 
                                                                     // The Sid is recorded so later runs skip the
                                                                     // password reset for this account. The table is
-                                                                    // written to the users file at the end of Run.
-                                                                    htUsersFile.Add(tusr.Sid, tusr.sUsername);
+                                                                    // written to the users file at the end of Run. A
+                                                                    // re-enabled account may be listed there already.
+                                                                    htUsersFile[tusr.Sid] = tusr.sUsername;
                                                                 } catch (Exception err) {
                                                                     tusr.bNDisable = true;
                                                                     tusr.sError = err.ToString();
@@ -322,7 +327,9 @@ namespace ADInactUserTracker {
 
                                                     if (lclmTaskInfo.bPasswAccts) {
                                                         Trace.WriteLine("setting passwords enabled");
-                                                        if (lastLogonDT < DateTime.Now.AddDays(-lclmTaskInfo.nDayExpPeriodPasswAccts)) {
+                                                        // As in Run, a disabled account or one listed in the
+                                                        // users file keeps its password.
+                                                        if (lastLogonDT < DateTime.Now.AddDays(-lclmTaskInfo.nDayExpPeriodPasswAccts) && tusr.Enabled && !htUsersFile.ContainsKey(tusr.Sid)) {
                                                             // The password is set only when WMI reports it as
                                                             // changeable. Otherwise the account is left alone.
                                                             if ((bool)oQuerey.Properties["PasswordChangeable"].Value) {
@@ -564,7 +571,8 @@ namespace ADInactUserTracker {
                         Trace.TraceInformation("Performing actions...");
 
                         //заполняем hashtable файла учетных записей, в которых мы отключили учетку.
-                        ReadUsersFileInUsersHash(htUsersFile);
+                        // CollectLocalUsers has read it already for a local machine.
+                        if (!mTaskInfo.bIsLocalMachine) ReadUsersFileInUsersHash(htUsersFile);
 
                         //смена пароля учетной записи и перемещение в OU или контейнер, отправка сообщения менеджерам
                         var strDN = string.Empty;
@@ -636,9 +644,9 @@ namespace ADInactUserTracker {
                                         //проверим, что в данный момент эта учетная запись еще активна.
                                         if (!htUsersFile.ContainsKey(usrInf.Sid) && usrInf.Enabled && usrInf.AccType == sAMAccountType.User) {
                                             // For a local machine, CollectLocalUsers has already
-                                            // acted on each account. Here the report text is only
+                                            // acted on each account. Here the report text is
                                             // rebuilt from the bNPasswAccts flag that collection
-                                            // set.
+                                            // set, and a reset is recorded as for a domain.
                                             if (!mTaskInfo.bIsLocalMachine) {
                                                 if (oInactiveAccFinder.SetRandomPasswAccount(usrInf.sDCName, usrInf.sAMAccountName, usrInf.sUsername, ref usrInf.newPassword)) {
                                                     if (Program.WriteEventLog) {
@@ -708,6 +716,7 @@ namespace ADInactUserTracker {
                                                     strSetNewPassword = ADInactUserTracker.Properties.Resources.STR_FAIL_SET_PASS_ACC + usrInf.sErrorPassw;
                                                 } else {
                                                     strSetNewPassword = ADInactUserTracker.Properties.Resources.STR_SET_PASSWORD;
+                                                    htUsersFile.Add(usrInf.Sid, usrInf.sUsername);
                                                 }
                                             }
                                         }
@@ -777,6 +786,7 @@ namespace ADInactUserTracker {
                                                 strSetNewPassword = ADInactUserTracker.Properties.Resources.STR_FAIL_SET_PASS_ACC + usrInf.sErrorPassw;
                                             } else {
                                                 strSetNewPassword = ADInactUserTracker.Properties.Resources.STR_SET_PASSWORD;
+                                                htUsersFile.Add(usrInf.Sid, usrInf.sUsername);
                                             }
                                         }
                                     }
