@@ -492,11 +492,11 @@ namespace ADInactUserTracker {
         /// <summary>
         /// Turns a canonical name into a DN, reading the path from right to left.
         /// "corp.example.com/Sales/East" becomes "OU=East,OU=Sales,DC=corp,DC=example,DC=com". A
-        /// name with fewer than two parts throws FormatException.
+        /// name with fewer than two parts gives an empty string, as a failed NameTranslate does.
         /// </summary>
         private static string ConvertOuNameToDistinguished(string canonicalName) {
             var inputStrs = canonicalName.Split(new[] {'/'}, System.StringSplitOptions.RemoveEmptyEntries);
-            if (inputStrs.Length < 2) throw new FormatException();
+            if (inputStrs.Length < 2) return string.Empty;
             var res1 = "";
 
             for (var i = inputStrs.Length - 1; i >= 0; i--) {
@@ -578,8 +578,8 @@ namespace ADInactUserTracker {
                         var strDN = string.Empty;
                         if (mTaskInfo.bMoveToOU) {
                             // NameTranslate is tried first. If it returns nothing, the canonical
-                            // name is converted by string rules, which throws FormatException for
-                            // a name with fewer than two parts.
+                            // name is converted by string rules. A name that neither converts
+                            // leaves strDN empty, and each move below is then reported as failed.
                             strDN = NameTranslate.ConvertCanonicalToDistinguished(mTaskInfo.strOU);
                             if (string.IsNullOrEmpty(strDN)) strDN = ConvertOuNameToDistinguished(mTaskInfo.strOU);
                         }
