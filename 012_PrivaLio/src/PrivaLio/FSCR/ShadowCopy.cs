@@ -122,12 +122,12 @@ namespace PrivaLio.FSCR
         bool IsSupport2003()
         {
             bool res = true;
-            string ver = VssWMI.getVersionOS(this.server);
             try
             {
+                string ver = VssWMI.getVersionOS(this.server);
                 string[] sa = ver.Split(".".ToCharArray());
-                // A missing, empty or non-numeric version throws here and is caught below, so the
-                // server is treated as unsupported.
+                // An unreachable server, a refused WMI query or a missing, empty or non-numeric
+                // version throws here and is caught below, so the server is treated as unsupported.
                 int iver = System.Convert.ToInt32(sa[0]);
                 int isub = 0;
                 if (sa.Length > 1)
