@@ -195,5 +195,12 @@ namespace Security.Tests
             typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(null) });
         }
+
+        [Fact]
+        public void UpgradeDatabaseTellsTheCallerThatItFailed()
+        {
+            string script = Path.Combine(Run.TempDir(), "missing.sql");
+            Assert.ThrowsAny<Exception>(() => DatabaseManager.UpgradeDatabase("127.0.0.1,1", "Reports", false, "sa", "pw", script));
+        }
     }
 }

@@ -526,6 +526,7 @@ namespace PrivaLio
                 Trace.TraceError(
                     string.Format("Exception in UpgradeDatabase(). Database: {0}, Err: {1}, Err: {2}",
                                     databaseName, ex.Message, ex.StackTrace));
+                throw;
             }
         }
 
