@@ -191,9 +191,8 @@ namespace CRVM
 
 		/// <summary>
 		/// Patterns fill "{0}", "{1}" and so on from wildcard captures, then "{Type.Prop}" from the
-		/// object's after snapshot, falling back to the before one. The result is mapped again, and
-		/// the first matching pattern wins. The recursion ends only when no pattern matches the new
-		/// name.
+		/// object's after snapshot, falling back to the before one. The result is mapped again unless
+		/// it still matches the pattern that gave it, and the first matching pattern wins.
 		/// </summary>
 		private string MapPropertyName(string propname, string objguid)
 		{
@@ -223,6 +222,7 @@ namespace CRVM
 							strReturn = strReturn.Replace("{" + str + "}", ((ADProp)((ADObject)arrWhere[objguid]).m_arrProps[strTemp]).m_value.ToString());
 						}
 					}
+					if(AD_Utils.IsInWildcards(strReturn, dic.Key.ToString())) break;
 					string strTemp2 = MapPropertyName(strReturn, objguid);
 					if(string.IsNullOrEmpty(strTemp2)) break;
 					strReturn = strTemp2;
@@ -296,6 +296,7 @@ namespace CRVM
 							strReturn = strReturn.Replace("{" + str + "}", strValue);
 						}
 					}
+					if(AD_Utils.IsInWildcards(strReturn, dic.Key.ToString())) break;
 					string strTemp3 = MapPropertyValue(strReturn, short_value, objguid, bAfter);
 					if(string.IsNullOrEmpty(strTemp3)) break;
 					strReturn = strTemp3;
