@@ -327,5 +327,21 @@ namespace Security.Tests
         {
             return ReadLines(file).ConvertAll(l => NewEventLogRecord.Parse(l).EventSource);
         }
+
+        /// <summary>ElmDataBaseImporter's row for a Security record with the audit-success or audit-failure keyword bit.</summary>
+        [Theory]
+        [InlineData(0x20000000000000UL, "Audit Success")]
+        [InlineData(0x10000000000000UL, "Audit Failure")]
+        public void DatabaseImportLabelsAuditKeywordsAsTheirBitSays(ulong keywords, string label)
+        {
+            var table = new System.Data.DataTable();
+            foreach (string column in new[] { "OpCode", "Keywords", "Level", "ActivityID", "RelatedActivityID", "Qualifiers", "VersionID", "Computer" })
+                table.Columns.Add(column);
+            System.Data.DataRow row = table.NewRow();
+            NewEventLogRecord record = NewEventLogRecord.Parse(Line(1, 4624, "Security") + "<Keywords>Classic</Keywords><HKeywords>" + keywords + "</HKeywords>");
+            typeof(ElmDataBaseImporter).GetMethod("FillAdvancedRows", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new ElmDataBaseImporter(), new object[] { row, record });
+            Assert.Equal("Classic " + label, row["Keywords"]);
+        }
     }
 }

@@ -25,15 +25,15 @@ namespace EventManager
             NewEventLogRecord newRecord = (NewEventLogRecord) record;
             eventRow["OpCode"] = newRecord.OpCode;
 
-            // Bit 0x20000000000000 is tested before 0x10000000000000, so a record carrying both
-            // flags gets only the audit-failure suffix.
+            // Bit 0x20000000000000 (audit success) is tested before 0x10000000000000 (audit
+            // failure), so a record carrying both flags gets only the audit-success suffix.
             if ((newRecord.HKeywords & 0x20000000000000) == 0x20000000000000)
             {
-                eventRow["Keywords"] = newRecord.Keywords + Resources.AuditFailure;
+                eventRow["Keywords"] = newRecord.Keywords + Resources.AuditSuccess;
             }
             else if ((newRecord.HKeywords & 0x10000000000000) == 0x10000000000000)
             {
-                eventRow["Keywords"] = newRecord.Keywords + Resources.AuditSuccess;
+                eventRow["Keywords"] = newRecord.Keywords + Resources.AuditFailure;
             }
             else
                 eventRow["Keywords"] = newRecord.Keywords;
