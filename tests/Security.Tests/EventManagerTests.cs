@@ -343,5 +343,37 @@ namespace Security.Tests
                 .Invoke(new ElmDataBaseImporter(), new object[] { row, record });
             Assert.Equal("Classic " + label, row["Keywords"]);
         }
+
+        /// <summary>
+        /// DBImporter's choice of repository files for a date range, on a repository of files only (the
+        /// database lookups of the stored dates fail and are caught): a file that spans the start is taken.
+        /// </summary>
+        [Fact]
+        public void DatabaseImportTakesTheFileThatSpansTheStartDate()
+        {
+            TaskInfo task = NewTask();
+            DateTime from = DateTime.UtcNow.Date.AddDays(-2);
+            string folder = Path.Combine(task.FullRepositoryPath, "SRV1");
+            Directory.CreateDirectory(folder);
+            var expected = new List<string>();
+            foreach (int hour in new[] { -3, 2 })
+            {
+                string file = Path.Combine(folder, "SRV1_Application_" + (hour + 3) + "_" + from.AddHours(hour).ToString("yyyyMMddHHmmss")
+                    + "_" + (hour + 9) + "_" + from.AddHours(hour + 6).ToString("yyyyMMddHHmmss") + ".gz");
+                File.WriteAllText(file, string.Empty);
+                expected.Add(file);
+            }
+            using (var importer = new DBImporter(new List<TaskInfo> { task }, string.Empty))
+            {
+                Type type = typeof(DBImporter);
+                type.GetField("_dateFrom", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(importer, from);
+                type.GetField("_dateTo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(importer, from.AddDays(1));
+                type.GetField("_importer", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(importer, new ElmDataBaseImporter());
+                var paths = (List<string>)type.GetMethod("GetLogPaths", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(importer, null);
+                paths.Sort(StringComparer.Ordinal);
+                expected.Sort(StringComparer.Ordinal);
+                Assert.Equal(expected, paths);
+            }
+        }
     }
 }

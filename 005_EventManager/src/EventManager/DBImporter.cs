@@ -243,7 +243,7 @@ namespace EventManager
             var files = Directory.GetFiles(_profile.FullRepositoryPath, "*" + RepositoryLib.Repository.LogExtension, SearchOption.AllDirectories);
             var outdatedLogDates = new Dictionary<string, DateWindow>();
             var requiredDate = GetDateFilter(_dateFrom, _dateTo);
-            var startDate = _dateFrom < requiredDate ? requiredDate : _dateFrom;
+            var startDate = _dateFrom > requiredDate ? requiredDate : _dateFrom;
 
             foreach (var file in files)
             {
