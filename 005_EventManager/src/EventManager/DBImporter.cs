@@ -295,8 +295,8 @@ namespace EventManager
                             file, curOutdatedLogReqStartDate, curOutdatedLogReqEndDate,
                             startTime, endTime));
                         logPaths.Add((file));
-                        // _servers stays parallel to logPaths, one server per file, and is passed
-                        // to the importer with them.
+                        // _servers stays parallel to logPaths, one log name per file (the second
+                        // part of its original name), and the importer writes it as the file's log.
                         _servers.Add(conpServer);
                         
                         // Only the first window for each log is recorded for deletion. Every file
