@@ -740,7 +740,7 @@ namespace EventManager
             _dateFrom = dFrom.Subtract(dFrom.TimeOfDay);
             _dateFrom = _dateFrom.ToUniversalTime();
             var dTo = dtTo.Value;
-            _dateTo = dTo.Subtract(dtFrom.Value.TimeOfDay);
+            _dateTo = dTo.Subtract(dTo.TimeOfDay);
             _dateTo = _dateTo.Add(new TimeSpan(23, 59, 59));
             _dateTo = _dateTo.ToUniversalTime();
             var dt = _dateTo - _dateFrom;
