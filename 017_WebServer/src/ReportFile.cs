@@ -106,9 +106,10 @@ internal sealed class ReportFile
         }
         catch (Exception)
         {
+            // A failed save is not retried: a file that stays locked or denied would repeat it
+            // without end.
             if (security != null)
                 File.SetAccessControl(m_path, security);
-            Save();
         }
     }
 

@@ -57,5 +57,17 @@ namespace Security.Tests
             Assert.Equal(before, File.ReadAllText(config));
             Assert.False(File.Exists(config + ".missing"));
         }
+
+        [Fact]
+        public void ReportFileThatCannotBeWrittenIsGivenUp()
+        {
+            Type type = Assembly.Load("WebServer").GetType("ReportFile", true);
+            object report = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+            GC.SuppressFinalize(report);
+            string path = Path.Combine(Run.TempDir(), "missing", "report.txt");
+            type.GetField("m_path", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(report, path);
+            type.GetMethod("Save").Invoke(report, null);
+            Assert.False(File.Exists(path));
+        }
     }
 }
