@@ -194,6 +194,9 @@ public sealed class TaskSettingsForm : Form {
         ctrlExplorer.TabStop = false; //HLine
         ctrlIcon.Image = (Image)Messages.About.ToBitmap();
 
+        edit.Enter += new EventHandler ( EditProcedure );
+        edit.Leave += new EventHandler ( EditLeave );
+
         // Inline threshold editing is only wired up in the full edition.
         if ( Program.IsFullVersion )
             ctrlList.MouseClick += new MouseEventHandler ( CtrlList_MouseClick );
@@ -212,7 +215,7 @@ public sealed class TaskSettingsForm : Form {
 
     #region EditProc
     /// <summary>
-    /// Enter press
+    /// The inline editor gets the focus
     /// </summary>
     void EditProcedure( Object sender, EventArgs e ) {
 
@@ -228,7 +231,7 @@ public sealed class TaskSettingsForm : Form {
 
 
     /// <summary>
-    /// Escape press
+    /// The inline editor loses the focus
     /// </summary>
     void EditLeave( Object sender, EventArgs e ) {
 

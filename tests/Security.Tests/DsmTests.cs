@@ -181,5 +181,46 @@ namespace Security.Tests
             using (var log = new EventLog("Application"))
                 Assert.Contains(log.Entries.Cast<EventLogEntry>(), e => e.Message.StartsWith("Could not send the notification to " + admin));
         }
+
+        /// <summary>The full edition, as the product reads it from its registry key at the start.</summary>
+        [Fact]
+        public void ThresholdTypedIntoTheListShowsInItsColumnInTheFullEdition()
+        {
+            string productKey = Program.ProductRegistryKey, testKey = "SecurityTests_" + Guid.NewGuid().ToString("N");
+            try
+            {
+                using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\EllaVan\" + testKey))
+                    key.SetValue("FullVersion", 1);
+                Program.ProductRegistryKey = testKey;
+                Program.IsFullVersion = AD_Utils.IsFullVersion(Program.ProductRegistryKey);
+                CTaskInfo ti = NewProfile();
+                ti.bTaskScheduled = true;  // the server list is usable only while the scheduled task is on
+                ti.ServerList.Add("srv1", 10);
+                string column = null;
+                bool editorShown = true;
+                Assert.True(SaveInTheSettingsForm(ti, form =>
+                {
+                    var list = (ListView)form.Controls.Find("ctrlList", true)[0];
+                    Application.DoEvents();
+                    list.Items[0].Selected = true;
+                    // The click on the selected row opens the editor in the strip right of the server column; Mono's list
+                    // gives that strip no width, so the editor is opened here as the click opens it.
+                    typeof(TaskSettingsForm).GetMethod("StartEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { 0 });
+                    TextBox editor = list.Controls.OfType<TextBox>().Single();
+                    editor.Text = "42";
+                    form.Controls.Find("ctrlSmtpServer", true)[0].Focus();
+                    column = list.Items[0].SubItems[1].Text;
+                    editorShown = editor.Visible;
+                }, t => { }));
+                Assert.Equal("42", column);
+                Assert.False(editorShown);
+            }
+            finally
+            {
+                Program.IsFullVersion = false;
+                Program.ProductRegistryKey = productKey;
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\EllaVan\" + testKey, false);
+            }
+        }
     }
 }
