@@ -165,5 +165,17 @@ namespace Security.Tests
             }
             Assert.Equal("b", Shared_Methods.GetProviderRegistryValue("ADProvider", name + "B"));
         }
+
+        [Fact]
+        public void ScanScopeByTypeAndNameReadsBackItsSourceKind()
+        {
+            var back = PrivaLio.XmlUtility.XmlStr2Obj<List<DiscoverySharedObject>>(
+                "<ArrayOfDiscoverySharedObject><DiscoverySharedObject><Type>Computer</Type><Name>srv01</Name></DiscoverySharedObject>" +
+                "<DiscoverySharedObject><Name>files</Name><Type>FileShare</Type></DiscoverySharedObject></ArrayOfDiscoverySharedObject>");
+            Assert.IsType<ComputerNameSource>(back[0].Source);
+            Assert.Equal("srv01", ((NameSource)back[0].Source).Name);
+            Assert.IsType<WindowsFileShareSource>(back[1].Source);
+            Assert.Equal("files", ((NameSource)back[1].Source).Name);
+        }
     }
 }

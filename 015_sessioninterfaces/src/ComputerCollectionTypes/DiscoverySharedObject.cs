@@ -60,13 +60,13 @@ namespace sessioninterfaces.ComputerCollectionTypes
                 switch (value)
                 {
                     case ("Computer"):
-                        _platform = PlatformCollection.DefaulCollection[5];
+                        _platform = PlatformCollection.DefaulCollection[4];
                         break;
                     case ("SQLServer"):
                         _platform = PlatformCollection.DefaulCollection[6];
                         break;
                     case ("FileShare"):
-                        _platform = PlatformCollection.DefaulCollection[4];
+                        _platform = PlatformCollection.DefaulCollection[5];
                         break;
                 }
                 if (name != null)
