@@ -28,8 +28,8 @@ public sealed class TemplateFile
 
     /// <summary>
     /// isPath chooses whether source is a file path or the template text itself. Any exception
-    /// while reading is swallowed here: title, comments and description are cleared, but HasErrors
-    /// and the three arrays keep whatever the reader had set, so the arrays may be null.
+    /// while reading is swallowed here and sets HasErrors: title, comments and description are
+    /// cleared and the three arrays left empty, as for an empty file.
     /// </summary>
     public TemplateFile(String source, Boolean isPath)
     {
@@ -45,6 +45,13 @@ public sealed class TemplateFile
         }
         catch (Exception)
         {
+            this.HasErrors = true;
+            this.modules = new String[]
+                    {};
+            this.resources = new String[]
+                    {};
+            this.references = new String[]
+                    {};
             this.title = String.Empty;
             this.comments = String.Empty;
             this.description = String.Empty;

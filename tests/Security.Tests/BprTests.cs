@@ -114,5 +114,13 @@ namespace Security.Tests
                     File.WriteAllBytes(ProfileFile, kept);
             }
         }
+
+        [Fact]
+        public void TemplateThatCannotBeReadHasErrors()
+        {
+            var template = new TemplateFile(Path.Combine(Run.TempDir(), "missing.txt"), true);
+            Assert.True(template.HasErrors);
+            Assert.Empty(template.GetModules());
+        }
     }
 }
