@@ -530,6 +530,8 @@ namespace ADInactUserTracker {
             var mMailer = new CMailer();
             var oSession = new OneSession();
             oSession.DateTimeGenerated = DateTime.Now;
+            // CollSess.DeleteSession finds a stored session by this provider and its time.
+            oSession.Provider = eSessionProvider.PwdExpNotifier;
 
             if (ParseCmdLine(args)) {
                 var oInactiveAccFinder = new CInactiveAccFinder();
